@@ -826,8 +826,9 @@ namespace SoltaBex
 
       public void Disconnect()
       {
-        // Check whether exits or not
-        if ( bExiting == true )
+        // Check whether exits or not; a close already under way (the receive that our own
+        // Shutdown ends calls back here) is not started twice
+        if ( bExiting == true || enCurrentState == CommunicationCurrentState.Disconnecting )
         {
           return;
         }
