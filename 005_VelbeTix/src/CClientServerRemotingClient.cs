@@ -120,7 +120,7 @@ namespace VelbeTix
 								props["authorizedGroup"] = "Everyone";
 								props["portName"] = "CDeviceServiceClientServerRemotingClient_PortName";
 								channel = new IpcChannel(props, clientProvider, serverProvider);
-								ChannelServices.RegisterChannel(channel, true);
+								ChannelServices.RegisterChannel(channel, false);
 								ChannelServices.RegisteredChannels.ToString();
 							}
 
