@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.ServiceProcess;
-using CalroVia;
+using PADeviceServiceCommon;
 using AgentService;
 namespace ZallaNex
 {

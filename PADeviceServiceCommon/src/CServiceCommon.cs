@@ -93,6 +93,18 @@ namespace PADeviceServiceCommon
             return WriteList<CStaticIDProperties>(sPath, sStaticIDPropertiesFile, listProperties, ref oException);
         }
 
+        private const string sAgentServicePropertiesFile = "AgentServiceProperties.xml";
+
+        public bool CheckAgentServicePropertiesFileExist(string sPath, ref object oException)
+        {
+            return CheckFileExist(sPath, sAgentServicePropertiesFile, ref oException);
+        }
+
+        public bool ReadAgentServicePropertiesFile(string sPath, CAgentServiceProperties cProperties, ref object oException)
+        {
+            return ReadObject(sPath, sAgentServicePropertiesFile, cProperties, ref oException);
+        }
+
         private bool CheckFileExist(string sPath, string sFileName, ref object oException)
         {
             if (File.Exists(Path.Combine(sPath, sFileName)))

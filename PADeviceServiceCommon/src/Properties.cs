@@ -123,3 +123,17 @@ namespace PADeviceServiceCommon
         public EventWaitHandle ServiceResumedEvent = new AutoResetEvent(false);
     }
 }
+
+namespace PADeviceServiceCommon
+{
+    /// <summary>
+    /// The agent service's settings: nTimeInterval is the time in milliseconds between two checks
+    /// of the watched service; only messages at or above enMessageLevel (Error above Warning above
+    /// Information) go to the event log.
+    /// </summary>
+    public class CAgentServiceProperties
+    {
+        public int nTimeInterval = 60000;
+        public System.Diagnostics.EventLogEntryType enMessageLevel = System.Diagnostics.EventLogEntryType.Error;
+    }
+}
