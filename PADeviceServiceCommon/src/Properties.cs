@@ -122,4 +122,15 @@ namespace PADeviceServiceCommon
         public EventWaitHandle ServicePausedEvent = new AutoResetEvent(false);
         public EventWaitHandle ServiceResumedEvent = new AutoResetEvent(false);
     }
+
+    /// <summary>
+    /// The agent service's settings: nTimeInterval is the time in milliseconds between two checks
+    /// of the watched service; only messages at or above enMessageLevel (Error above Warning above
+    /// Information) go to the event log.
+    /// </summary>
+    public class CAgentServiceProperties
+    {
+        public int nTimeInterval = 60000;
+        public System.Diagnostics.EventLogEntryType enMessageLevel = System.Diagnostics.EventLogEntryType.Error;
+    }
 }
