@@ -39,7 +39,9 @@ namespace SoltaBex
         MODEM = 0x4,
         LPT = 0x8,
         USB = 0x10,
-        LINK = 0x20
+        LINK = 0x20,
+        DialUpModem = 0x40,
+        PCMCIA = 0x80
     };
     public enum CommunicationProtocol : byte
     {
@@ -47,7 +49,12 @@ namespace SoltaBex
         TransparentTypeA = 1,
         TransparentTypeB = 2,
         TransparentTypeC = 3,
-        TransparentTypeD = 4
+        TransparentTypeD = 4,
+        None = 5,
+        RS232_9600 = 6,
+        RS232_19200 = 7,
+        RS232_38400 = 8,
+        RS232_57600 = 9
     };
     public enum CommunicationCurrentState : byte
     {
@@ -58,7 +65,11 @@ namespace SoltaBex
         Disconnected = 4,
         Timeout = 5,
         Failed = 6,
-        Dialing = 7
+        Dialing = 7,
+        RetryingDialUp = 8,
+        OutOfCoverage = 9,
+        NegotiatingProtocol = 10,
+        ProtocolNegotiated = 11
     };
     /// <summary>
     /// Each value is the ASCII code of the dial mode letter, so it can be written into a modem

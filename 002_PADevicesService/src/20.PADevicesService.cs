@@ -229,6 +229,20 @@ namespace PADevicesService
                     {
                         //----
 
+                        if (htVirtualDeviceConnection2.Value(objKey, ref objValue) == true)
+                        {
+                            //----
+
+                            bUsable = true;
+                        }
+                    }
+
+                    //----
+
+                    if (bUsable == false)
+                    {
+                        //----
+
                         for (int jj = 0; jj < StaticIDProperties.Count; jj++)
                         {
                             //----
@@ -296,11 +310,11 @@ namespace PADevicesService
 
             //----            
 
-            if (cx.CheckStaticIDPropertiesFileExist(Application.StartupPath, ref objRet) == true)
+            if (cx.CheckStaticIDPropertiesFileExist(AppDomain.CurrentDomain.BaseDirectory, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadStaticIDPropertiesFile(Application.StartupPath, StaticIDProperties, ref objRet))
+                if (!cx.ReadStaticIDPropertiesFile(AppDomain.CurrentDomain.BaseDirectory, StaticIDProperties, ref objRet))
                 {
                     //----
 
@@ -371,6 +385,21 @@ namespace PADevicesService
                                 cClientProperty cClientProperty = (cClientProperty)item.Value;
 
                                 if (cClientProperty.sTag.Trim().ToLower().Equals(sTag.ToLower()))
+                                {
+                                    bExist = true;
+
+                                    break;
+                                }
+                            }
+                        }
+
+                        if (bExist == false)
+                        {
+                            foreach (System.Collections.DictionaryEntry item in htVirtualDeviceConnection)
+                            {
+                                cVirtualDeviceProperty cVirtualDeviceProperty = (cVirtualDeviceProperty)item.Value;
+
+                                if (cVirtualDeviceProperty.sTag.Trim().ToLower().Equals(sTag.ToLower()))
                                 {
                                     bExist = true;
 
@@ -598,8 +627,8 @@ namespace PADevicesService
         {
             //----
             
-            if ((enName == PrimitiveName.Connect) ||
-                (enName == PrimitiveName.AreYouAlive))
+            if ((enName == PrimitiveName.DL_CONNECT) ||
+                (enName == PrimitiveName.DL_DISCONNECT))
             {
                 //----
 
@@ -618,7 +647,7 @@ namespace PADevicesService
 
                     //----
 
-                    if (((cDeviceProperty)objValue).enPrimitiveName == PrimitiveName.AreYouAlive)
+                    if (((cDeviceProperty)objValue).enPrimitiveName == PrimitiveName.DL_DISCONNECT)
                     {
                         //----
 
@@ -761,7 +790,7 @@ namespace PADevicesService
             NewDeviceConnection.usID = ReqUSID;
             NewDeviceConnection.sTag = sTag;
 
-            NewDeviceConnection.enDeviceType = DeviceType.OtherType;
+            NewDeviceConnection.enDeviceType = DeviceType.VirtualDevice;
 
             NewDeviceConnection.enCommunicationProtocol = CommunicationProtocol.None;
 
@@ -4970,15 +4999,15 @@ namespace PADevicesService
 
                                     switch (cDeviceProperty.enCurrentState)
                                     {
-                                        case CommunicationCurrentState.DeviceConnectionEstablished:
+                                        case CommunicationCurrentState.Connected:
 
                                             switch (cDeviceProperty.enPrimitiveName)
                                             {
-                                                case PrimitiveName.Connect:
+                                                case PrimitiveName.DL_CONNECT:
 
                                                     break;
 
-                                                case PrimitiveName.AreYouAlive:
+                                                case PrimitiveName.DL_DISCONNECT:
                                                 default:
 
                                                     if (cDeviceProperty.nProtocolFailedCounter > 0)
@@ -5024,18 +5053,18 @@ namespace PADevicesService
                                             break;
 
                                         default:
-                                        case CommunicationCurrentState.DeviceConnectionNotExist:
-                                        case CommunicationCurrentState.DeviceConnectionPending:
-                                        case CommunicationCurrentState.DeviceConnectionFailed:
-                                        case CommunicationCurrentState.NeogtiatingProtocol:
+                                        case CommunicationCurrentState.Disconnected:
+                                        case CommunicationCurrentState.Connecting:
+                                        case CommunicationCurrentState.Failed:
+                                        case CommunicationCurrentState.NegotiatingProtocol:
                                         case CommunicationCurrentState.ProtocolNegotiated:
 
                                             switch (cDeviceProperty.enPrimitiveName)
                                             {
-                                                case PrimitiveName.AreYouAlive:
+                                                case PrimitiveName.DL_DISCONNECT:
                                                     break;
 
-                                                case PrimitiveName.Connect:
+                                                case PrimitiveName.DL_CONNECT:
                                                 default:
 
                                                     //----
@@ -5253,11 +5282,11 @@ namespace PADevicesService
 
             //----
 
-            if (cx.CheckServiceOptionsFileExist(Application.StartupPath, ref objRet) == true)
+            if (cx.CheckServiceOptionsFileExist(AppDomain.CurrentDomain.BaseDirectory, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objRet))
+                if (!cx.ReadServiceOptionsFile(AppDomain.CurrentDomain.BaseDirectory, _CServiceOptions, ref objRet))
                 {
                     //----
 

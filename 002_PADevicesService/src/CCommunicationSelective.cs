@@ -265,11 +265,11 @@ namespace PADevicesService
             // the bLogErrors switch, because the options themselves may be unreadable.
             CServiceCommon common = new CServiceCommon();
             object obj2 = null;
-            if (common.CheckServiceOptionsFileExist(Application.StartupPath, ref obj2))
+            if (common.CheckServiceOptionsFileExist(AppDomain.CurrentDomain.BaseDirectory, ref obj2))
             {
                 // Only a non-empty error text is logged; if the read fails, the options object
                 // keeps whatever values it had before.
-                if (!common.ReadServiceOptionsFile(Application.StartupPath, this._CServiceOptions, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                if (!common.ReadServiceOptionsFile(AppDomain.CurrentDomain.BaseDirectory, this._CServiceOptions, ref obj2) && (obj2.ToString().Trim().Length != 0))
                 {
                     try
                     {
@@ -318,7 +318,7 @@ namespace PADevicesService
                 this.sDeviceName = sDeviceNameValue;
                 this.enCommunicationProtocol = enCommunicationProtocolValue;
                 CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.LAPD)
+                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     // The handlers are attached to the private events before the events are passed
                     // on, so the LAPD object receives non-null delegates.
@@ -374,11 +374,11 @@ namespace PADevicesService
                 // pause.
                 switch (this.enCommunicationProtocol)
                 {
-                    case CommunicationProtocol.LAPD:
-                        this.paLAPDProtocol.SendCalviTroPacket(cCalviTroPacket);
+                    case CommunicationProtocol.CustomizedLAP_D:
+                        this.paLAPDProtocol.SendPalizAfzarPacket(cCalviTroPacket);
                         return;
 
-                    case CommunicationProtocol.Transparency:
+                    case CommunicationProtocol.TransparentTypeA:
                         {
                             // An empty payload or a null payload produces no response.
                             if ((cCalviTroPacket.byData != null) && (cCalviTroPacket.byData.Count > 0))
@@ -409,7 +409,7 @@ namespace PADevicesService
             public void ReceiveTransparency(byte[] byData)
             {
                 CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol != CommunicationProtocol.LAPD)
+                if (enCommunicationProtocol != CommunicationProtocol.CustomizedLAP_D)
                 {
                     CCalviTroPacket cCalviTroPacket = new CCalviTroPacket();
                     // The fixed IDs are MaxValue-2 (65533) for the receiver and MaxValue (65535)
@@ -458,7 +458,7 @@ namespace PADevicesService
             public void DisposeProtocol()
             {
                 CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.LAPD)
+                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     // Safe only for LAPD; for other protocols, paLAPDProtocol stays null and is
                     // never touched.
@@ -471,7 +471,7 @@ namespace PADevicesService
             public void EstablishConnection()
             {
                 CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.LAPD)
+                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     this.paLAPDProtocol.EstablishConnection();
                 }
@@ -481,7 +481,7 @@ namespace PADevicesService
             public void ReleaseConnection()
             {
                 CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.LAPD)
+                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     this.paLAPDProtocol.ReleaseConnection();
                 }
@@ -518,7 +518,7 @@ namespace PADevicesService
                 this.byDataArray = null;
                 this.cCalviTroPacket = null;
                 this.enPrimitiveName = PrimitiveName.MPH_ACTIVATE;
-                this.enPrimitiveType = PrimitiveType.REQUEST;
+                this.enPrimitiveType = PrimitiveType.Request;
             }
         }
 

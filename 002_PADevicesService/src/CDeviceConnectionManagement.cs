@@ -78,9 +78,9 @@ namespace PADevicesService
             // The list is filled by ReadDeviceConnectionPropertiesFile. The table is cleared only
             // after a successful read, so a failed read keeps the previous devices.
             CARRAYLIST listDeviceConnectionProperties = new CARRAYLIST();
-            if(cserviceCommon.CheckDeviceConnectionPropertiesFileExist(Application.StartupPath, ref objectError) == true)
+            if(cserviceCommon.CheckDeviceConnectionPropertiesFileExist(AppDomain.CurrentDomain.BaseDirectory, ref objectError) == true)
             {
-                if(cserviceCommon.ReadDeviceConnectionPropertiesFile(Application.StartupPath, listDeviceConnectionProperties, ref objectError) == true)
+                if(cserviceCommon.ReadDeviceConnectionPropertiesFile(AppDomain.CurrentDomain.BaseDirectory, listDeviceConnectionProperties, ref objectError) == true)
                 {
                     htDeviceConnection.Clear();
                     for(int i=0 ; i<listDeviceConnectionProperties.Count ; i++)
@@ -103,7 +103,7 @@ namespace PADevicesService
                         // The attempt count and state are runtime values. They start fresh on
                         // every load and are not taken from the file.
                         cdeviceProperty.nAttemptCount = 0;
-                        cdeviceProperty.enCurrentState = CommunicationCurrentState.UNKNOWN;
+                        cdeviceProperty.enCurrentState = CommunicationCurrentState.Unspecified;
                         cdeviceProperty.enDeviceType = cdeviceConnectionProperties.enDeviceType;
                         cdeviceProperty.enCommunicationProtocol = cdeviceConnectionProperties.enCommunicationProtocol;
 
@@ -111,7 +111,7 @@ namespace PADevicesService
                         // attempt handlers, or their lookups miss. For example, a serial device on
                         // port 3 gets the key "3", and a network device gets its trimmed IP text.
                         object objectDeviceKey = cdeviceProperty.usPortNumber.ToString().Trim();
-                        if(cdeviceProperty.enConnectionType == ConnectionType.CONNECTION_TYPE_NETWORK)
+                        if(cdeviceProperty.enConnectionType == ConnectionType.LAN)
                         {
                             objectDeviceKey = cdeviceProperty.sIP.Trim();
                         }
@@ -145,9 +145,9 @@ namespace PADevicesService
 
             CARRAYLIST listCameraProperties = new CARRAYLIST();
 
-            if(cserviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref objectError) == true)
+            if(cserviceCommon.CheckCamerasPropertiesFileExist(AppDomain.CurrentDomain.BaseDirectory, ref objectError) == true)
             {
-                if(cserviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, listCameraProperties, ref objectError) == true)
+                if(cserviceCommon.ReadCamerasPropertiesFile(AppDomain.CurrentDomain.BaseDirectory, listCameraProperties, ref objectError) == true)
                 {
                     htCameraConnection.Clear();
                     for(int i=0 ; i<listCameraProperties.Count ; i++)
@@ -315,12 +315,12 @@ namespace PADevicesService
                 sDeviceName = "";
                 sTag = "";
                 byData = null;
-                enCommunicationState = CommunicationCurrentState.UNKNOWN;
+                enCommunicationState = CommunicationCurrentState.Unspecified;
                 nAttemptCount = 0;
-                enExceptionType = ExceptionType.NO_EXCEPTION;
+                enExceptionType = ExceptionType.None;
                 sExceptionMessage = "";
-                enDeviceType = DeviceType.UNKNOWN;
-                enCommunicationProtocol = CommunicationProtocol.AUTOMATIC;
+                enDeviceType = DeviceType.Unspecified;
+                enCommunicationProtocol = CommunicationProtocol.None;
                 sCameraName = "";
                 sDomain = "";
                 sUserName = "";
@@ -448,13 +448,13 @@ namespace PADevicesService
             {
                 _syncEvents = cSyncEvents;
 
-                enConnectionType = ConnectionType.UNKNOWN;
+                enConnectionType = ConnectionType.None;
                 usPortNumber = 0;
                 sIP = "";
                 bConnectAsClient = false;
                 sPhoneNumber = "";
-                enModemVolume = ModemVolume.VOLUME_LOW;
-                enModemDialMode = ModemDialMode.DIAL_TONE;
+                enModemVolume = ModemVolume.Low;
+                enModemDialMode = ModemDialMode.Tone;
                 nRedetectAttempts = 10;
                 nTimeBetweenAttempts = 5000;
                 nAttemptCount = 0;
@@ -512,26 +512,26 @@ namespace PADevicesService
                         // is, including after a forced disconnect.
                         switch(GetPortStateEvent(enConnectionType, usPortNumber, sIP))
                         {
-                            case CommunicationCurrentState.OPEN_FOR_COMMUNICATION:
+                            case CommunicationCurrentState.Connected:
                                 // A successful open resets the budget, so the limit applies to
                                 // consecutive failures only.
                                 nAttemptCount = 0;
                                 break;
-                            case CommunicationCurrentState.DETECTING_AVAILABLE_PORT:
+                            case CommunicationCurrentState.Failed:
                                 bStateChanged = true;
                                 break;
-                            case CommunicationCurrentState.RETRYING_CONNECT_DIAL_UP:
+                            case CommunicationCurrentState.RetryingDialUp:
                                 bStateChanged = true;
                                 break;
-                            case CommunicationCurrentState.RETRYING_CONNECT_ICS:
+                            case CommunicationCurrentState.Timeout:
                                 bStateChanged = true;
                                 break;
-                            case CommunicationCurrentState.CLOSE:
+                            case CommunicationCurrentState.Disconnected:
                                 break;
-                            case CommunicationCurrentState.UNKNOWN:
+                            case CommunicationCurrentState.Unspecified:
                                 bStateChanged = true;
                                 break;
-                            case CommunicationCurrentState.OUT_OF_COVERAGE:
+                            case CommunicationCurrentState.OutOfCoverage:
                                 break;
                             default:
                                 break;
@@ -574,28 +574,28 @@ namespace PADevicesService
                                 // case here and is never opened by this loop.
                                 switch (enConnectionType)
                                 {
-                                    case ConnectionType.CONNECTION_TYPE_NETWORK:
-                                        SetPortDelayEvent(ConnectionType.CONNECTION_TYPE_NETWORK, usPortNumber, sIP, nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.CONNECTION_TYPE_NETWORK, usPortNumber, sIP, nTimeBetweenAttempts);
-                                        OpenConnectionEvent(ConnectionType.CONNECTION_TYPE_NETWORK, usPortNumber, sIP, bConnectAsClient);
+                                    case ConnectionType.LAN:
+                                        SetPortDelayEvent(ConnectionType.LAN, usPortNumber, sIP, nDelay);
+                                        SetConnectionTimeoutEvent(ConnectionType.LAN, usPortNumber, sIP, nTimeBetweenAttempts);
+                                        OpenConnectionEvent(ConnectionType.LAN, usPortNumber, sIP, bConnectAsClient);
                                         break;
-                                    case ConnectionType.CONNECTION_TYPE_RS232:
-                                        SetPortDelayEvent(ConnectionType.CONNECTION_TYPE_RS232, usPortNumber, "", nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.CONNECTION_TYPE_RS232, usPortNumber, "", nTimeBetweenAttempts);
+                                    case ConnectionType.COM:
+                                        SetPortDelayEvent(ConnectionType.COM, usPortNumber, "", nDelay);
+                                        SetConnectionTimeoutEvent(ConnectionType.COM, usPortNumber, "", nTimeBetweenAttempts);
                                         // The cast keeps only the low byte of the port number. For
                                         // example, 300 becomes 44.
-                                        SetPortBaudrateEvent(ConnectionType.CONNECTION_TYPE_RS232, (byte)usPortNumber, nCOMBaudRate);
-                                        OpenConnectionEvent(ConnectionType.CONNECTION_TYPE_RS232, usPortNumber, "", false);
+                                        SetPortBaudrateEvent(ConnectionType.COM, (byte)usPortNumber, nCOMBaudRate);
+                                        OpenConnectionEvent(ConnectionType.COM, usPortNumber, "", false);
                                         break;
-                                    case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
-                                        SetPortDelayEvent(ConnectionType.CONNECTION_TYPE_IC_SOCKET, usPortNumber, "", nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.CONNECTION_TYPE_IC_SOCKET, usPortNumber, "", nTimeBetweenAttempts);
-                                        SetPortBaudrateEvent(ConnectionType.CONNECTION_TYPE_IC_SOCKET, (byte)usPortNumber, nMODEMBaudRate);
+                                    case ConnectionType.MODEM:
+                                        SetPortDelayEvent(ConnectionType.MODEM, usPortNumber, "", nDelay);
+                                        SetConnectionTimeoutEvent(ConnectionType.MODEM, usPortNumber, "", nTimeBetweenAttempts);
+                                        SetPortBaudrateEvent(ConnectionType.MODEM, (byte)usPortNumber, nMODEMBaudRate);
                                         SetModemPropertyEvent((byte)usPortNumber, sPhoneNumber, enModemDialMode, enModemVolume);
-                                        OpenConnectionEvent(ConnectionType.CONNECTION_TYPE_IC_SOCKET, usPortNumber, "", false);
+                                        OpenConnectionEvent(ConnectionType.MODEM, usPortNumber, "", false);
                                         break;
                                     
-                                    case ConnectionType.UNKNOWN:
+                                    case ConnectionType.None:
                                         goto default;
                                     default:
                                         break;
@@ -627,14 +627,14 @@ namespace PADevicesService
                             case 6://force to disconnect event
                                 switch (enConnectionType)
                                 {
-                                    case ConnectionType.CONNECTION_TYPE_NETWORK:
+                                    case ConnectionType.LAN:
                                         CloseConnectionEvent(enConnectionType, usPortNumber, sIP, bConnectAsClient);
                                         break;
-                                    case ConnectionType.CONNECTION_TYPE_RS232:
+                                    case ConnectionType.COM:
                                         goto default;
-                                    case ConnectionType.CONNECTION_TYPE_DIALUP_MODEM:
+                                    case ConnectionType.DialUpModem:
                                         goto default;
-                                    case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
+                                    case ConnectionType.MODEM:
                                         goto default;
                                     default:
                                         CloseConnectionEvent(enConnectionType, usPortNumber, "", false);
@@ -652,14 +652,14 @@ namespace PADevicesService
                     // The final close runs only on a normal exit, after the exit event.
                     switch (enConnectionType)
                     {
-                       case ConnectionType.CONNECTION_TYPE_NETWORK:
+                       case ConnectionType.LAN:
                             CloseConnectionEvent(enConnectionType, usPortNumber, sIP, bConnectAsClient);
                             break;
-                        case ConnectionType.CONNECTION_TYPE_RS232:
+                        case ConnectionType.COM:
                             goto default;
-                        case ConnectionType.CONNECTION_TYPE_DIALUP_MODEM:
+                        case ConnectionType.DialUpModem:
                             goto default;
-                        case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
+                        case ConnectionType.MODEM:
                             goto default;
                         default:
                             CloseConnectionEvent(enConnectionType, usPortNumber, "", false);
@@ -759,9 +759,9 @@ namespace PADevicesService
                     // report nothing and start no thread.
                     switch (cDeviceProperty.enDetectionType)
                     {
-                        case DetectionType.CONNECT_AND_MONITOR:
+                        case DetectionType.AUTO_DETECT:
                         //fall thru
-                        case DetectionType.CONNECT_ONLY:
+                        case DetectionType.MANUAL:
                             CDeviceConnectionManagementResponse response = new CDeviceConnectionManagementResponse();
                             response.sDeviceName = cDeviceProperty.sDeviceName;
                             response.sTag = cDeviceProperty.sTag;
@@ -803,7 +803,7 @@ namespace PADevicesService
                                     mscjc.nMODEMBaudRate = 4800;
                                     mscjc.nDelay = 50;
                                     break;
-                                case CommunicationProtocol.AUTOMATIC://fall thru
+                                case CommunicationProtocol.None://fall thru
                                     goto default;
                                 default:
                                     mscjc.nCOMBaudRate = COMBaudRate;
@@ -844,7 +844,7 @@ namespace PADevicesService
                             nCounter++;
 
                             break;
-                        case DetectionType.NO_ACTION:
+                        case DetectionType.DISABLE:
                             //do nothing
                             break;
                         case DetectionType.CALL_DOT_NET_REMOTING_COMPONENT:
@@ -934,16 +934,16 @@ namespace PADevicesService
         {
             switch (enConnectionType)
             {
-                case ConnectionType.CONNECTION_TYPE_NETWORK:
+                case ConnectionType.LAN:
                     soltaBex.CloseConnection(enConnectionType, usPortNumber, sIP, bConnectAsClient);
                     break;
-                case ConnectionType.CONNECTION_TYPE_RS232://fall thru
-                    goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                case ConnectionType.CONNECTION_TYPE_DIALUP_MODEM://fall thru
-                    goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                case ConnectionType.CONNECTION_TYPE_PCMCIA://fall thru
-                    goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
+                case ConnectionType.COM://fall thru
+                    goto case ConnectionType.MODEM;
+                case ConnectionType.DialUpModem://fall thru
+                    goto case ConnectionType.MODEM;
+                case ConnectionType.PCMCIA://fall thru
+                    goto case ConnectionType.MODEM;
+                case ConnectionType.MODEM:
                 default:
                     soltaBex.CloseConnection(enConnectionType, (byte)usPortNumber);
                     break;
@@ -958,16 +958,16 @@ namespace PADevicesService
         {
             switch (enConnectionType)
             {
-                case ConnectionType.CONNECTION_TYPE_NETWORK:
+                case ConnectionType.LAN:
                     {
                         soltaBex.OpenConnection(enConnectionType, usPortNumber, sIP, bConnectAsClient);
                     }
                     break;
-                case ConnectionType.CONNECTION_TYPE_RS232://fall thru
-                    goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                case ConnectionType.CONNECTION_TYPE_DIALUP_MODEM:
+                case ConnectionType.COM://fall thru
+                    goto case ConnectionType.MODEM;
+                case ConnectionType.DialUpModem:
                     break;
-                case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
+                case ConnectionType.MODEM:
                      soltaBex.OpenConnection(enConnectionType, (byte)usPortNumber);
                     break;
             }
@@ -982,7 +982,7 @@ namespace PADevicesService
             try
             {
                 object objectDeviceKey = usPortNumber.ToString().Trim();
-                if (enConnectionType == ConnectionType.CONNECTION_TYPE_NETWORK)
+                if (enConnectionType == ConnectionType.LAN)
                 {
                     objectDeviceKey = sIP.Trim();
                 }
@@ -1087,16 +1087,16 @@ namespace PADevicesService
                     {
                         switch(cDeviceProperty.enConnectionType)
                         {
-                            case ConnectionType.CONNECTION_TYPE_NETWORK:
+                            case ConnectionType.LAN:
                                 soltaBex.SendData(cDeviceProperty.enConnectionType, cDeviceProperty.usPortNumber, cDeviceProperty.sIP, byData);
                                 break;
-                            case ConnectionType.CONNECTION_TYPE_RS232://fall thru
-                                goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                            case ConnectionType.CONNECTION_TYPE_DIALUP_MODEM://fall thru
-                                goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                            case ConnectionType.CONNECTION_TYPE_PCMCIA://fall thru
-                                goto case ConnectionType.CONNECTION_TYPE_IC_SOCKET;
-                            case ConnectionType.CONNECTION_TYPE_IC_SOCKET:
+                            case ConnectionType.COM://fall thru
+                                goto case ConnectionType.MODEM;
+                            case ConnectionType.DialUpModem://fall thru
+                                goto case ConnectionType.MODEM;
+                            case ConnectionType.PCMCIA://fall thru
+                                goto case ConnectionType.MODEM;
+                            case ConnectionType.MODEM:
                             default:
                                 soltaBex.SendData(cDeviceProperty.enConnectionType, (byte)cDeviceProperty.usPortNumber, byData);
                                 break;
@@ -1218,9 +1218,9 @@ namespace PADevicesService
             CServiceCommon cserviceCommon = new CServiceCommon();
 
             object objectError = null;
-            if (cserviceCommon.CheckServiceOptionsFileExist(Application.StartupPath, ref objectError) == true)
+            if (cserviceCommon.CheckServiceOptionsFileExist(AppDomain.CurrentDomain.BaseDirectory, ref objectError) == true)
             {
-                if (cserviceCommon.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objectError) == false)
+                if (cserviceCommon.ReadServiceOptionsFile(AppDomain.CurrentDomain.BaseDirectory, _CServiceOptions, ref objectError) == false)
                 {
                     if (objectError.ToString().Trim().Length > 0)
                     {
@@ -1280,7 +1280,7 @@ namespace PADevicesService
                 string sMessage = "Exception Source: ";
                 switch (cReceivedDataObject.enConnectionType)
                 {
-                    case ConnectionType.CONNECTION_TYPE_NETWORK:
+                    case ConnectionType.LAN:
                         sMessage += cReceivedDataObject.enConnectionType.ToString() + ", " + cReceivedDataObject.sIP + ", " + cReceivedDataObject.usPortNumber.ToString() + "\n";
                         break;
                     default:
@@ -1293,7 +1293,7 @@ namespace PADevicesService
 
                 //Per device exception checking
                 object objectDeviceKey = cReceivedDataObject.usPortNumber.ToString().Trim();
-                if (cReceivedDataObject.enConnectionType == ConnectionType.CONNECTION_TYPE_NETWORK)
+                if (cReceivedDataObject.enConnectionType == ConnectionType.LAN)
                 {
                     objectDeviceKey = cReceivedDataObject.sIP.Trim();
                 }
@@ -1334,7 +1334,7 @@ namespace PADevicesService
             try
             {
                 object objectDeviceKey = cReceivedDataObject.usPortNumber.ToString().Trim();
-                if (cReceivedDataObject.enConnectionType == ConnectionType.CONNECTION_TYPE_NETWORK)
+                if (cReceivedDataObject.enConnectionType == ConnectionType.LAN)
                 {
                     objectDeviceKey = cReceivedDataObject.sIP.Trim();
                 }
@@ -1369,7 +1369,7 @@ namespace PADevicesService
             try
             {
                 object objectDeviceKey = cReceivedDataObject.usPortNumber.ToString().Trim();
-                if (cReceivedDataObject.enConnectionType == ConnectionType.CONNECTION_TYPE_NETWORK)
+                if (cReceivedDataObject.enConnectionType == ConnectionType.LAN)
                 {
                     string[] arrayIP = cReceivedDataObject.sIP.Trim().Split('.');
                     objectDeviceKey = arrayIP[0].PadLeft(3, '0') + "." + arrayIP[1].PadLeft(3, '0') + "." + arrayIP[2].PadLeft(3, '0') + "." + arrayIP[3].PadLeft(3, '0');

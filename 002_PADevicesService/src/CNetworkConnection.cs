@@ -416,9 +416,6 @@ public class CNetworkConnection
 			{
 				char[] _tag				= (char[])byTag.ToArray(typeof(char));
 				string sTag				= new string(_tag);
-				// begin retrieving the first chunk of data from the socket
-				csock.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
-
 				Guid gClientID			= Guid.NewGuid();
 				// The Connection constructor adds itself to htClients, keyed by "ip:port".
 				Connection con			= new Connection(this, csock, gClientID);
@@ -432,6 +429,10 @@ public class CNetworkConnection
 			
 				ResponseEvent(_CNetworkConnectionResponse);			
 				Application.DoEvents();
+
+				// begin retrieving the first chunk of data from the socket, once the client is
+				// registered and announced, so data sent right after the handshake is not lost
+				csock.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
 			}
 			else
 			{
@@ -572,11 +573,11 @@ public class CNetworkConnection
 		CServiceCommon _CServiceCommon	= new CServiceCommon();
 		object oErrorMessage			= null;
 
-		if(_CServiceCommon.CheckNetworkConnectionPropertyFileExist(Application.StartupPath, ref oErrorMessage) == true)
+		if(_CServiceCommon.CheckNetworkConnectionPropertyFileExist(AppDomain.CurrentDomain.BaseDirectory, ref oErrorMessage) == true)
 		{
 			// When reading fails with a message, the properties keep whatever was read before the
 			// failure.
-			if(_CServiceCommon.ReadNetworkConnectionPropertyFile(Application.StartupPath, _CNetworkConnectionProperties, ref oErrorMessage) == false)
+			if(_CServiceCommon.ReadNetworkConnectionPropertyFile(AppDomain.CurrentDomain.BaseDirectory, _CNetworkConnectionProperties, ref oErrorMessage) == false)
 			{
 				if (oErrorMessage.ToString().Trim().Length != 0)
 				{
@@ -678,9 +679,9 @@ public class CNetworkConnection
 	{
 		CServiceCommon _CServiceCommon	= new CServiceCommon();
 		object oErrorMessage			= null;
-		if(_CServiceCommon.CheckServiceOptionsFileExist(Application.StartupPath, ref oErrorMessage) == true)
+		if(_CServiceCommon.CheckServiceOptionsFileExist(AppDomain.CurrentDomain.BaseDirectory, ref oErrorMessage) == true)
 		{
-			if(_CServiceCommon.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref oErrorMessage) == false)
+			if(_CServiceCommon.ReadServiceOptionsFile(AppDomain.CurrentDomain.BaseDirectory, _CServiceOptions, ref oErrorMessage) == false)
 			{
 				if (oErrorMessage.ToString().Trim().Length != 0)
 				{

@@ -15,9 +15,9 @@ namespace PADevicesService
 	/// </summary>
 	public class srvMain : ServiceBase
 	{
-		private global::SoltaBex.CDeviceConnectionManagement cDeviceManager = null;
-		private global::SoltaBex.CCommunicationSelective cCommunicationSelective;
-		private global::SoltaBex.CApplicationCommunication cApplicationCommunication;
+		private CDeviceConnectionManagement cDeviceManager = null;
+		private CCommunicationSelective cCommunicationSelective;
+		private CApplicationCommunication cApplicationCommunication;
 		private CNetworkConnection cNetworkConnection;
 		private CNetworkConnection cVirtualDeviceConnection;
 		private CClientServerRemotingServer cClientServerRemotingServer;
