@@ -75,15 +75,15 @@ namespace PALAPDProtocol
                         num2 = (byte) (num2 ^ destinationArray[i + 1]);
                     }
                 }
-                // A matching checksum reports eFCSTypeDetection. Any mismatch reports
-                // eFCSTypeDetected.
+                // A matching checksum reports FCSDetectSucceccful. Any mismatch reports
+                // FCSDetectFailed.
                 if ((num == byData[byData.Length - 2]) && (num2 == byData[byData.Length - 1]))
                 {
-                    this.fcsOperationCompleteHandler(FCSType.eFCSTypeDetection, destinationArray);
+                    this.fcsOperationCompleteHandler(FCSType.FCSDetectSucceccful, destinationArray);
                 }
                 else
                 {
-                    this.fcsOperationCompleteHandler(FCSType.eFCSTypeDetected, destinationArray);
+                    this.fcsOperationCompleteHandler(FCSType.FCSDetectFailed, destinationArray);
                 }
             }
             // This pumps the Windows message queue on every call, even when no event was raised.
@@ -113,7 +113,7 @@ namespace PALAPDProtocol
                 }
                 mergeArray[mergeArray.Length - 2] = num;
                 mergeArray[mergeArray.Length - 1] = num2;
-                this.fcsOperationCompleteHandler(FCSType.eFCSTypeGeneration, mergeArray);
+                this.fcsOperationCompleteHandler(FCSType.FCSGenerateSucceccful, mergeArray);
             }
             Application.DoEvents();
         }

@@ -40,7 +40,7 @@ namespace PALAPDProtocol
 		/// Flags are checked separately, so one packet with several flags set issues several
 		/// data-link requests in this order.
 		/// </summary>
-		private void cNetworkLayer_PacketTransceiverEvent(CPalizAfzarPacket cPalizAfzarPacket)
+		private void cNetworkLayer_PacketTransceiverEvent(CCalviTroPacket cPalizAfzarPacket)
 		{
 			if(cPalizAfzarPacket.bSendPacketWithAcknowledge)
 			{
@@ -48,19 +48,19 @@ namespace PALAPDProtocol
 			}
 			if(cPalizAfzarPacket.bEstablishDataLayer)
 			{
-				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_ESTABLISH, PrimitiveType.Request,null);
+				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_CONNECT, PrimitiveType.Request,null);
 			}
 			if(cPalizAfzarPacket.bReleaseDataLayer)
 			{
-				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_RELEASE, PrimitiveType.Request,null);
+				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_DISCONNECT, PrimitiveType.Request,null);
 			}
 		}
 
-		public void SendPalizAfzarPacket(CPalizAfzarPacket cPalizAfzarPacket)
+		public void SendPalizAfzarPacket(CCalviTroPacket cPalizAfzarPacket)
 		{
 			cNetworkLayer.SendPalizAfzarPacket(cPalizAfzarPacket);
 		}
-		public void SendPalizAfzarStreamPacket(CPalizAfzarPacket cPalizAfzarPacket)
+		public void SendPalizAfzarStreamPacket(CCalviTroPacket cPalizAfzarPacket)
 		{
 			cNetworkLayer.SendPalizAfzarStreamPacket(cPalizAfzarPacket);
 		}
@@ -93,10 +93,10 @@ namespace PALAPDProtocol
 		{
 			switch(Name)
 			{
-				case PrimitiveName.DL_ESTABLISH:
+				case PrimitiveName.DL_CONNECT:
 					DataLinkLayerCurrentStateEvent(Name, Type, false,false,false);
 					break;
-				case PrimitiveName.DL_RELEASE:
+				case PrimitiveName.DL_DISCONNECT:
 					DataLinkLayerCurrentStateEvent(Name, Type ,false,false,false);
 					break;
 				case PrimitiveName.DL_DATA:
@@ -110,7 +110,7 @@ namespace PALAPDProtocol
 							break;
 					}
 					break;
-				case PrimitiveName.L1_DATA:
+				case PrimitiveName.PH_DATA:
 					switch(Type)
 					{
 						case PrimitiveType.Request:
@@ -243,27 +243,27 @@ namespace PALAPDProtocol
 		}
 		public void EstablishConnection()
 		{
-			CPalizAfzarPacket cPalizAfzarPacket =new CPalizAfzarPacket();
+			CCalviTroPacket cPalizAfzarPacket =new CCalviTroPacket();
 			cPalizAfzarPacket.bEstablishDataLayer = true;
 			PacketTransceiverEvent(cPalizAfzarPacket);
 			Application.DoEvents();
 		}
 		public void ReleaseConnection()
 		{
-			CPalizAfzarPacket cPalizAfzarPacket =new CPalizAfzarPacket();
+			CCalviTroPacket cPalizAfzarPacket =new CCalviTroPacket();
 			cPalizAfzarPacket.bReleaseDataLayer = true;
 			PacketTransceiverEvent(cPalizAfzarPacket);
 			Application.DoEvents();
 		}
-		private void CNetworkLayer_PacketTransceiverEvent(CPalizAfzarPacket cPalizAfzarPacket)
+		private void CNetworkLayer_PacketTransceiverEvent(CCalviTroPacket cPalizAfzarPacket)
 		{
 		}
-		public void SendPalizAfzarPacket(CPalizAfzarPacket cPalizAfzarPacket)
+		public void SendPalizAfzarPacket(CCalviTroPacket cPalizAfzarPacket)
 		{
 			cPalizAfzarPacket.bSendPacketWithAcknowledge = true;
 			PacketTransceiverEvent(cPalizAfzarPacket);
 		}
-		public void SendPalizAfzarStreamPacket(CPalizAfzarPacket cPalizAfzarPacket)
+		public void SendPalizAfzarStreamPacket(CCalviTroPacket cPalizAfzarPacket)
 		{
 			cPalizAfzarPacket.bSendPacketWithoutAcknowledge = true;
 			PacketTransceiverEvent(cPalizAfzarPacket);
@@ -274,14 +274,14 @@ namespace PALAPDProtocol
 		/// </summary>
 		public void L2ToL3FrameData(byte[] byData)
 		{
-			CPalizAfzarPacket cPalizAfzarPacket =new CPalizAfzarPacket();
+			CCalviTroPacket cPalizAfzarPacket =new CCalviTroPacket();
 			cPalizAfzarPacket.byPacket = new CARRAYLIST(byData);
 			PacketTransceiverDG(cPalizAfzarPacket);
 		}
 
 		public void L2ToL3StreamData(byte[] byData)
 		{
-			CPalizAfzarPacket cPalizAfzarPacket =new CPalizAfzarPacket();
+			CCalviTroPacket cPalizAfzarPacket =new CCalviTroPacket();
 			cPalizAfzarPacket.byPacket = new CARRAYLIST(byData);
 			PacketTransceiverDG(cPalizAfzarPacket);
 		}
