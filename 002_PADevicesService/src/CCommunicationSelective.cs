@@ -491,7 +491,7 @@ namespace PADevicesService
 
         /// <summary>
         /// The flags record which kind of event a response carries; Reset puts all of them back to
-        /// defaults, with no data and MPH_ACTIVATE/REQUEST.
+        /// defaults, with no data and MPH_ACTIVATE/Request.
         /// </summary>
         public class CCommunicationResponse
         {

@@ -507,8 +507,8 @@ namespace PADevicesService
                     {
                         bStateChanged = false;
 
-                        // Only DETECTING_AVAILABLE_PORT, the two RETRYING states and UNKNOWN
-                        // trigger a reconnect. A port in CLOSE or OUT_OF_COVERAGE is left as it
+                        // Only Failed, Timeout, RetryingDialUp and Unspecified
+                        // trigger a reconnect. A port in Disconnected or OutOfCoverage is left as it
                         // is, including after a forced disconnect.
                         switch(GetPortStateEvent(enConnectionType, usPortNumber, sIP))
                         {
@@ -541,7 +541,7 @@ namespace PADevicesService
                         {
                             // With a limit of 10, attempts 1 to 10 are made. After that, polling
                             // continues without reopening until the count is reset, either by
-                            // OPEN_FOR_COMMUNICATION or by the restart detection event.
+                            // Connected or by the restart detection event.
                             if(nRedetectAttempts > 0)
                             {
                                 if(nAttemptCount < nRedetectAttempts)
