@@ -416,9 +416,6 @@ public class CNetworkConnection
 			{
 				char[] _tag				= (char[])byTag.ToArray(typeof(char));
 				string sTag				= new string(_tag);
-				// begin retrieving the first chunk of data from the socket
-				csock.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
-
 				Guid gClientID			= Guid.NewGuid();
 				// The Connection constructor adds itself to htClients, keyed by "ip:port".
 				Connection con			= new Connection(this, csock, gClientID);
@@ -432,6 +429,10 @@ public class CNetworkConnection
 			
 				ResponseEvent(_CNetworkConnectionResponse);			
 				Application.DoEvents();
+
+				// begin retrieving the first chunk of data from the socket, once the client is
+				// registered and announced, so data sent right after the handshake is not lost
+				csock.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
 			}
 			else
 			{
