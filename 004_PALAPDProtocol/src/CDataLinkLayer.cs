@@ -977,13 +977,14 @@ namespace PALAPDProtocol
                     {
                         bRR = false;
                         // valid case
-                        if ((nN_R >= nV_A) && (nN_R <= nV_S))
+                        if (IsN_RValid(nN_R))
                         {
                             // stop if done with all let the timer continue, treat it like an ACK if no
                             // heart beat is required
-                            if (nN_R == nV_S)
+                            if (nN_R == nV_S % 128)
                             {
                                 nV_A = nN_R;
+                                nV_S = nN_R; // V(S) holds 128 right after N(S) 127 was sent
 
                                 StopT200();
                                 RestartT203();
@@ -991,12 +992,7 @@ namespace PALAPDProtocol
                             // ignore if nothing new was acknowledged
                             else if (nN_R == nV_A)
                             {
-                                // if counters did wrap around the 8/128 frames / released again
-                                // all pending frames are ackknowledges (up to 7/127 Frames
-                                if (nV_A >= 127)
-                                {
-                                    nV_A = 0;
-                                }
+                                // the wrap is counted in IsN_RValid: N(R) == V(A) acknowledges nothing
                             }
                             //restart the timer due to remote correspondent has acknowlegded transmitted packets
                             // - do not let the timer timeout as heartbeat once the remote side did not yet acknowlege
@@ -1032,7 +1028,7 @@ namespace PALAPDProtocol
                     {
                         bREJ = false;
                         // valid case
-                        if ((nN_R >= nV_A) && (nN_R <= nV_S))
+                        if (IsN_RValid(nN_R))
                         {
                             // resend if not done without changing the states
                             nV_A = nN_R;
@@ -1089,13 +1085,14 @@ namespace PALAPDProtocol
                             TxREJ(bCR, bP, bF, nV_R);
                         }
                         // valid case
-                        if ((nN_R >= nV_A) && (nN_R <= nV_S))
+                        if (IsN_RValid(nN_R))
                         {
                             // stop if done with all let the timer continue, treat it like an ACK if no
                             // heart beat is required
-                            if (nN_R == nV_S)
+                            if (nN_R == nV_S % 128)
                             {
                                 nV_A = nN_R;
+                                nV_S = nN_R; // V(S) holds 128 right after N(S) 127 was sent
 
                                 StopT200();
                                 RestartT203();
@@ -1103,12 +1100,7 @@ namespace PALAPDProtocol
                             // ignore if nothing new was acknowledged
                             else if (nN_R == nV_A)
                             {
-                                // if counters did wrap around the 8/128 frames / released again
-                                // all pending frames are ackknowledges (up to 7/127 Frames
-                                if (nV_A >= 127)
-                                {
-                                    nV_A = 0;
-                                }
+                                // the wrap is counted in IsN_RValid: N(R) == V(A) acknowledges nothing
                             }
                             //restart the timer due to remote correspondent has acknowlegded transmitted packets
                             // - do not let the timer timeout as heartbeat once the remote side did not yet acknowlege
@@ -1587,10 +1579,10 @@ namespace PALAPDProtocol
         {
             if (_T203Handle != null)
             {
-                _T203Handle.Unregister(_T203);
+                _T203Handle.Unregister(null);
             }
-            // Unregister(_T203) signals _T203 when the wait is removed. Resetting it here keeps
-            // the next StartT203 from firing immediately instead of after T203 milliseconds.
+            // Unregister(null) does not signal _T203; Unregister(_T203) would, and where that
+            // signal lands after the Reset (Mono) the next StartT203 fires at once.
             _T203.Reset();
         }
 
@@ -1662,11 +1654,12 @@ namespace PALAPDProtocol
         {
             if (_T200Handle != null)
             {
-                _T200Handle.Unregister(_T200);
+                _T200Handle.Unregister(null);
             }
-            // Unregister(_T200) signals _T200 once the wait is removed. The Reset clears that
-            // signal; otherwise the next registration would fire at once, with bTimedOut false,
-            // instead of waiting T200.
+            bT200Timeout = true; // not running any more: IsT200Running reads this flag
+            // Unregister(null) does not signal _T200; Unregister(_T200) would, and where that
+            // signal lands after the Reset (Mono) the next registration fires at once, with
+            // bTimedOut false, instead of waiting T200.
             _T200.Reset();
         }
 
@@ -1679,6 +1672,12 @@ namespace PALAPDProtocol
         /// T200 status request
         /// </summary>
         private bool IsT200Running() { return !bT200Timeout; }
+
+        /// <summary>
+        /// N(R) is valid from V(A) up to V(S), counted modulo 128 from V(A), so the check holds
+        /// across the wrap from 127 to 0 (V(S) may briefly hold 128).
+        /// </summary>
+        private bool IsN_RValid(int nN_Rt) { return (nN_Rt - nV_A + 128) % 128 <= (nV_S - nV_A + 128) % 128; }
 
         #endregion private Timer
 

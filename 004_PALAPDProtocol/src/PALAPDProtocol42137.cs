@@ -589,8 +589,9 @@ namespace PALAPDProtocol
 						if (bReceivedStartCharacter)
 						{
 							// A 0x7E right after the start byte, before any payload, is ignored,
-							// so repeated start bytes do not reset or pollute the frame.
-							if (nReceivedPacketLength == 0 && by == 0x7E)
+							// so repeated start bytes do not reset or pollute the frame; an
+							// escaped 0x7E is payload.
+							if (nReceivedPacketLength == 0 && by == 0x7E && !bIsTransparentData)
 							{
 
 							}
