@@ -23,7 +23,7 @@ namespace Tests
     public class DevicesServiceTests : IDisposable
     {
         /// <summary>Reaches the service's protected control methods as the service host would.</summary>
-        class Service : srvMain
+        internal class Service : srvMain
         {
             public void Start() { OnStart(new string[0]); }
             public void Pause() { OnPause(); }
@@ -87,7 +87,7 @@ namespace Tests
                 File.Delete(Path.Combine(folder, file));
         }
 
-        static ushort FreePort()
+        internal static ushort FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -127,7 +127,7 @@ namespace Tests
         }
 
         /// <summary>List entries as "id middle-bytes name": [id lo][id hi], skip bytes, [n], n UTF-16 chars.</summary>
-        static List<string> Entries(byte[] data, int skip)
+        internal static List<string> Entries(byte[] data, int skip)
         {
             var entries = new List<string>();
             for (int i = 0; i < data.Length; )
@@ -140,7 +140,7 @@ namespace Tests
             return entries;
         }
 
-        static byte[] Text(string s, int lengthBytes = 1)
+        internal static byte[] Text(string s, int lengthBytes = 1)
         {
             var bytes = new List<byte> { (byte)s.Length };
             if (lengthBytes == 2)

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Tests
+{
+    /// <summary>
+    /// A LAPD device behind a TCP socket, scripted like LapdPeer: it answers SABME and DISC with
+    /// UA(F) unless told to keep silent, I-frames and RR polls with RR(F), records the frames it
+    /// gets (without FCS) and sends its own I-frames.
+    /// </summary>
+    sealed class LapdDevice : IDisposable
+    {
+        readonly TcpClient tcp;
+        readonly List<byte[]> frames = new List<byte[]>();
+        public volatile bool bAnswerLink = true;
+        public volatile bool Closed;
+        int nV_R, nV_S;
+
+        public LapdDevice(TcpClient tcpValue)
+        {
+            tcp = tcpValue;
+            tcp.GetStream().ReadTimeout = Timeout.Infinite;
+            new Thread(Read) { IsBackground = true }.Start();
+        }
+
+        public List<byte[]> Frames { get { lock (frames) return frames.ToList(); } }
+
+        /// <summary>Sends a packet in the next I-frame (P set), acknowledging what was received.</summary>
+        public void SendPacket(params byte[] byPacket)
+        {
+            lock (frames)
+                Send(new byte[] { 0x01, (byte)(nV_S++ << 1), (byte)(nV_R << 1 | 1) }.Concat(byPacket).ToArray());
+        }
+
+        void Send(byte[] byFrame)
+        {
+            byte[] byWire = LapdPeer.Escape(byFrame.Concat(LapdPeer.FCS(byFrame)).ToArray());
+            tcp.GetStream().Write(byWire, 0, byWire.Length);
+        }
+
+        void Answer(byte[] byFrame)
+        {
+            lock (frames)
+            {
+                frames.Add(byFrame);
+                if (LapdPeer.IsSABME(byFrame) || LapdPeer.IsDISC(byFrame))
+                {
+                    if (bAnswerLink)
+                    {
+                        nV_R = nV_S = 0;
+                        Send(new byte[] { 0x01, 0x73 });
+                    }
+                }
+                else if (LapdPeer.IsIFrame(byFrame) || (byFrame.Length == 3 && byFrame[1] == 0x01 && (byFrame[2] & 0x01) == 0x01))
+                {
+                    if (LapdPeer.IsIFrame(byFrame) && byFrame[1] >> 1 == nV_R)
+                        nV_R = (nV_R + 1) % 128;
+                    Send(new byte[] { 0x03, 0x01, (byte)(nV_R << 1 | 1) });
+                }
+            }
+        }
+
+        void Read()
+        {
+            var frame = new List<byte>();
+            bool inFrame = false, escaped = false;
+            var buffer = new byte[1024];
+            try
+            {
+                int n;
+                while ((n = tcp.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    for (int i = 0; i < n; i++)
+                    {
+                        byte b = buffer[i];
+                        if (!inFrame)
+                            inFrame = b == 0x7E;
+                        else if (escaped)
+                        {
+                            frame.Add(b);
+                            escaped = false;
+                        }
+                        else if (b == 0x00)
+                            escaped = true;
+                        else if (b == 0x81)
+                        {
+                            if (frame.Count > 2)
+                                Answer(frame.Take(frame.Count - 2).ToArray());
+                            frame.Clear();
+                            inFrame = false;
+                        }
+                        else if (b == 0x7E)
+                            frame.Clear();
+                        else
+                            frame.Add(b);
+                    }
+                }
+            }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
+            Closed = true;
+        }
+
+        public void Dispose()
+        {
+            tcp.Close();
+        }
+    }
+}
