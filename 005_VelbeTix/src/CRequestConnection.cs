@@ -36,7 +36,7 @@ namespace VelbeTix
                 this.usServerPortNumber = 0;
                 this.usClientPortNumber = 0;
                 this.sClientIP = "";
-                this.enCurrentState = SoltaBex.CommunicationCurrentState.UnSpecified;
+                this.enCurrentState = SoltaBex.CommunicationCurrentState.Unspecified;
                 this.syncEvents = null;
                 this.cSocket = null;
             }
@@ -195,7 +195,7 @@ namespace VelbeTix
                                 }
                                 else if (enResponse == LocalNetworkResponse.Nack)
                                 {
-                                    this.enCurrentState = SoltaBex.CommunicationCurrentState.NotConnected;
+                                    this.enCurrentState = SoltaBex.CommunicationCurrentState.Failed;
                                     CurrentStateChanged();
                                 }
                                 else if (enResponse == LocalNetworkResponse.Timeout)
@@ -279,7 +279,7 @@ namespace VelbeTix
                                 }
                                 else if (enResponse == LocalNetworkResponse.Nack)
                                 {
-                                    this.enCurrentState = SoltaBex.CommunicationCurrentState.NotConnected;
+                                    this.enCurrentState = SoltaBex.CommunicationCurrentState.Failed;
                                     CurrentStateChanged();
                                 }
                                 else if (enResponse == LocalNetworkResponse.Timeout)
@@ -362,7 +362,7 @@ namespace VelbeTix
                 catch (SocketException)
                 {
                     // A failed connect removes the port's record here, so when Connect then
-                    // reports NotConnected no record matches and listeners are told Disconnected
+                    // reports Failed no record matches and listeners are told Disconnected
                     // instead.
                     DisconnectingCompleted(skLocalHandler);
                     this._eventNack.Set();

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ServiceProcess;
 using System.Threading;
-using CalroVia;
+using PADeviceServiceCommon;
 
 namespace VelbeTix
 {

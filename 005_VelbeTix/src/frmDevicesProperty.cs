@@ -417,25 +417,25 @@ namespace VelbeTix
                             // hidden value column still holds the enum.
                             switch (DeviceConnectionProperties.enSpeakerVolume)
                             {
-                                case SoltaBex.ModemVolume.VOLUME_OFF:
+                                case SoltaBex.ModemVolume.Off:
                                     RowOfData["SpeakerVolume"] = GettingRescouce.GetObject(trkSpeakerVolume.Name + "_Off").ToString().Trim();
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_LOW:
+                                case SoltaBex.ModemVolume.Low:
                                     RowOfData["SpeakerVolume"] = GettingRescouce.GetObject(trkSpeakerVolume.Name + "_Low").ToString().Trim();
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_MED:
+                                case SoltaBex.ModemVolume.Medium:
                                     RowOfData["SpeakerVolume"] = GettingRescouce.GetObject(trkSpeakerVolume.Name + "_Medium").ToString().Trim();
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_HIGH:
+                                case SoltaBex.ModemVolume.High:
                                     RowOfData["SpeakerVolume"] = GettingRescouce.GetObject(trkSpeakerVolume.Name + "_High").ToString().Trim();
                                     break;
                             }
                             switch (DeviceConnectionProperties.enDialMode)
                             {
-                                case SoltaBex.ModemDialMode.DIAL_MODE_PULSE:
+                                case SoltaBex.ModemDialMode.Pulse:
                                     RowOfData["DialMode"] = GettingRescouce.GetObject(cmbDialMode.Name + "_Pulse").ToString().Trim();
                                     break;
-                                case SoltaBex.ModemDialMode.DIAL_MODE_TONE:
+                                case SoltaBex.ModemDialMode.Tone:
                                     RowOfData["DialMode"] = GettingRescouce.GetObject(cmbDialMode.Name + "_Tone").ToString().Trim();
                                     break;
                             }
@@ -475,40 +475,40 @@ namespace VelbeTix
                     RowOfData["DeviceTypeValue"] = DeviceConnectionProperties.enDeviceType;
                     switch (DeviceConnectionProperties.enDeviceType)
                     {
-                        case SoltaBex.DeviceType.UNSPECIFIED:
+                        case SoltaBex.DeviceType.Unspecified:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_Unspecified").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.CALVITRO_DEVICES_PXSERIES:
+                        case SoltaBex.DeviceType.CalviTroDevices_PxSeries:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_CalviTroDevices_PxSeries").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.INOUTCONTROL:
+                        case SoltaBex.DeviceType.InOutControl:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_InOutControl").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.DISPLAY_BOARD_1_TO_3COLOR:
+                        case SoltaBex.DeviceType.DisplayBoard1to3Color:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_DisplayBoard1to3Color").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.JETON:
+                        case SoltaBex.DeviceType.Jeton:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_Jeton").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.PARKING:
+                        case SoltaBex.DeviceType.Parking:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_Parking").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.FULL_COLOR_DISPLAY_BOARD:
+                        case SoltaBex.DeviceType.FullColorDisplayBoard:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_FullColorDisplayBoard").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.EXC_SCB:
+                        case SoltaBex.DeviceType.ExchangeRateDisplayBoard:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_ExchangeRateDisplayBoard").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.QUEUE_SYSTEM:
+                        case SoltaBex.DeviceType.QueueSystem:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_QueueSystem").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.ELECTRONIC_PURSE:
+                        case SoltaBex.DeviceType.ElectronicPurse:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_ElectronicPurse").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.FUEL_AND_GASOLINE:
+                        case SoltaBex.DeviceType.FuelAndGasoline:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_FuelAndGasoline").ToString().Trim();
                             break;
-                        case SoltaBex.DeviceType.TIARA:
+                        case SoltaBex.DeviceType.Tiara:
                             RowOfData["DeviceType"] = GettingRescouce.GetObject(cmbDeviceType.Name + "_Tiara").ToString().Trim();
                             break;
                     }
@@ -889,8 +889,8 @@ namespace VelbeTix
                                 DeviceConnectionProperty.bConnectAsClient = false;
                                 break;
                             default:
-                                // Any index outside 0-2 stores UNDEFINE with no IP.
-                                DeviceConnectionProperty.enConnectionType = SoltaBex.ConnectionType.UNDEFINE;
+                                // Any index outside 0-2 stores None with no IP.
+                                DeviceConnectionProperty.enConnectionType = SoltaBex.ConnectionType.None;
                                 DeviceConnectionProperty.sIP = "";
                                 DeviceConnectionProperty.bConnectAsClient = false;
                                 break;
@@ -905,10 +905,10 @@ namespace VelbeTix
                         switch (cmbDialMode.SelectedIndex)
                         {
                             case 0:
-                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.DIAL_MODE_TONE;
+                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.Tone;
                                 break;
                             case 1: 
-                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.DIAL_MODE_PULSE;
+                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.Pulse;
                                 break;
                             default:
                                 break;
@@ -918,16 +918,16 @@ namespace VelbeTix
                         switch (trkSpeakerVolume.Value)
                         {
                             case 0 :
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_OFF;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Off;
                                 break;
                             case 1 :
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_LOW;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Low;
                                 break;
                             case 2:
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_MED;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Medium;
                                 break;
                             case 3 :
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_HIGH;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.High;
                                 break;
                             default:
                                 break;
@@ -960,40 +960,40 @@ namespace VelbeTix
                         switch (cmbDeviceType.SelectedIndex)
                         {
                             case 0:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.UNSPECIFIED;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                             case 1:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.CALVITRO_DEVICES_PXSERIES;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.CalviTroDevices_PxSeries;
                                 break;
                             case 2:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.INOUTCONTROL;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.InOutControl;
                                 break;
                             case 3:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.JETON;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Jeton;
                                 break;
                             case 4:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.PARKING;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Parking;
                                 break;
                             case 5:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.DISPLAY_BOARD_1_TO_3COLOR;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.DisplayBoard1to3Color;
                                 break;
                             case 6:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FULL_COLOR_DISPLAY_BOARD;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FullColorDisplayBoard;
                                 break;
                             case 7:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.EXC_SCB;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ExchangeRateDisplayBoard;
                                 break;
                             case 8:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.QUEUE_SYSTEM;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.QueueSystem;
                                 break;
                             case 9:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ELECTRONIC_PURSE;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ElectronicPurse;
                                 break;
                             case 10:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FUEL_AND_GASOLINE;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FuelAndGasoline;
                                 break;
                             case 11:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.TIARA;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Tiara;
                                 break;
                         }
                         switch (cmbCommunicationProtocol.SelectedIndex)
@@ -1091,25 +1091,25 @@ namespace VelbeTix
                             mtxPhoneNumber.Text = SelectedRow[0].Cells["PhoneNumber"].Value.ToString().Trim();
                             switch ((SoltaBex.ModemVolume)SelectedRow[0].Cells["SpeakerVolumeValue"].Value)
                             {
-                                case SoltaBex.ModemVolume.VOLUME_OFF:
+                                case SoltaBex.ModemVolume.Off:
                                     trkSpeakerVolume.Value = 0;
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_LOW:
+                                case SoltaBex.ModemVolume.Low:
                                     trkSpeakerVolume.Value = 1;
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_MED:
+                                case SoltaBex.ModemVolume.Medium:
                                     trkSpeakerVolume.Value = 2;
                                     break;
-                                case SoltaBex.ModemVolume.VOLUME_HIGH:
+                                case SoltaBex.ModemVolume.High:
                                     trkSpeakerVolume.Value = 3;
                                     break;
                             }
                             switch ((SoltaBex.ModemDialMode)SelectedRow[0].Cells["DialModeValue"].Value)
                             {
-                                case SoltaBex.ModemDialMode.DIAL_MODE_PULSE:
+                                case SoltaBex.ModemDialMode.Pulse:
                                     cmbDialMode.SelectedIndex = 1;
                                     break;
-                                case SoltaBex.ModemDialMode.DIAL_MODE_TONE:
+                                case SoltaBex.ModemDialMode.Tone:
                                     cmbDialMode.SelectedIndex = 0;
                                     break;
                             }
@@ -1145,40 +1145,40 @@ namespace VelbeTix
                     // connection type to LAN and locks it.
                     switch ((SoltaBex.DeviceType)SelectedRow[0].Cells["DeviceTypeValue"].Value)
                     {
-                        case SoltaBex.DeviceType.UNSPECIFIED:
+                        case SoltaBex.DeviceType.Unspecified:
                             cmbDeviceType.SelectedIndex = 0;
                             break;
-                        case SoltaBex.DeviceType.CALVITRO_DEVICES_PXSERIES:
+                        case SoltaBex.DeviceType.CalviTroDevices_PxSeries:
                             cmbDeviceType.SelectedIndex = 1;
                             break;
-                        case SoltaBex.DeviceType.INOUTCONTROL:
+                        case SoltaBex.DeviceType.InOutControl:
                             cmbDeviceType.SelectedIndex = 2;
                             break;
-                        case SoltaBex.DeviceType.JETON:
+                        case SoltaBex.DeviceType.Jeton:
                             cmbDeviceType.SelectedIndex = 3;
                             break;
-                        case SoltaBex.DeviceType.PARKING:
+                        case SoltaBex.DeviceType.Parking:
                             cmbDeviceType.SelectedIndex = 4;
                             break;
-                        case SoltaBex.DeviceType.DISPLAY_BOARD_1_TO_3COLOR:
+                        case SoltaBex.DeviceType.DisplayBoard1to3Color:
                             cmbDeviceType.SelectedIndex = 5;
                             break;
-                        case SoltaBex.DeviceType.FULL_COLOR_DISPLAY_BOARD:
+                        case SoltaBex.DeviceType.FullColorDisplayBoard:
                             cmbDeviceType.SelectedIndex = 6;
                             break;
-                        case SoltaBex.DeviceType.EXC_SCB:
+                        case SoltaBex.DeviceType.ExchangeRateDisplayBoard:
                             cmbDeviceType.SelectedIndex = 7;
                             break;
-                        case SoltaBex.DeviceType.QUEUE_SYSTEM:
+                        case SoltaBex.DeviceType.QueueSystem:
                             cmbDeviceType.SelectedIndex = 8;
                             break;
-                        case SoltaBex.DeviceType.ELECTRONIC_PURSE:
+                        case SoltaBex.DeviceType.ElectronicPurse:
                             cmbDeviceType.SelectedIndex = 9;
                             break;
-                        case SoltaBex.DeviceType.FUEL_AND_GASOLINE:
+                        case SoltaBex.DeviceType.FuelAndGasoline:
                             cmbDeviceType.SelectedIndex = 10;
                             break;
-                        case SoltaBex.DeviceType.TIARA:
+                        case SoltaBex.DeviceType.Tiara:
                             cmbDeviceType.SelectedIndex = 11;
                             break;
                     }
@@ -1467,7 +1467,7 @@ namespace VelbeTix
                                 DeviceConnectionProperty.bConnectAsClient = false;
                                 break;
                             default:
-                                DeviceConnectionProperty.enConnectionType = SoltaBex.ConnectionType.UNDEFINE;
+                                DeviceConnectionProperty.enConnectionType = SoltaBex.ConnectionType.None;
                                 DeviceConnectionProperty.sIP = "";
                                 DeviceConnectionProperty.bConnectAsClient = false;
                                 break;
@@ -1478,10 +1478,10 @@ namespace VelbeTix
                         switch (cmbDialMode.SelectedIndex)
                         {
                             case 0:
-                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.DIAL_MODE_TONE;
+                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.Tone;
                                 break;
                             case 1:
-                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.DIAL_MODE_PULSE;
+                                DeviceConnectionProperty.enDialMode = SoltaBex.ModemDialMode.Pulse;
                                 break;
                             default:
                                 break;
@@ -1489,16 +1489,16 @@ namespace VelbeTix
                         switch (trkSpeakerVolume.Value)
                         {
                             case 0:
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_OFF;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Off;
                                 break;
                             case 1:
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_LOW;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Low;
                                 break;
                             case 2:
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_MED;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.Medium;
                                 break;
                             case 3:
-                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.VOLUME_HIGH;
+                                DeviceConnectionProperty.enSpeakerVolume = SoltaBex.ModemVolume.High;
                                 break;
                             default:
                                 break;
@@ -1529,40 +1529,40 @@ namespace VelbeTix
                         switch (cmbDeviceType.SelectedIndex)
                         {
                             case 0:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.UNSPECIFIED;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                             case 1:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.CALVITRO_DEVICES_PXSERIES;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.CalviTroDevices_PxSeries;
                                 break;
                             case 2:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.INOUTCONTROL;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.InOutControl;
                                 break;
                             case 3:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.JETON;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Jeton;
                                 break;
                             case 4:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.PARKING;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Parking;
                                 break;
                             case 5:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.DISPLAY_BOARD_1_TO_3COLOR;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.DisplayBoard1to3Color;
                                 break;
                             case 6:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FULL_COLOR_DISPLAY_BOARD;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FullColorDisplayBoard;
                                 break;
                             case 7:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.EXC_SCB;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ExchangeRateDisplayBoard;
                                 break;
                             case 8:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.QUEUE_SYSTEM;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.QueueSystem;
                                 break;
                             case 9:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ELECTRONIC_PURSE;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.ElectronicPurse;
                                 break;
                             case 10:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FUEL_AND_GASOLINE;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.FuelAndGasoline;
                                 break;
                             case 11:
-                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.TIARA;
+                                DeviceConnectionProperty.enDeviceType = SoltaBex.DeviceType.Tiara;
                                 break;
                         }
                         switch (cmbCommunicationProtocol.SelectedIndex)
