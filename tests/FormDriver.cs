@@ -20,9 +20,14 @@ namespace Tests
         /// <summary>Calls the form's handler for the named control's click, e.g. "btnAdd" runs btnAdd_Click.</summary>
         public static void Click(object form, string control)
         {
+            Call(form, control + "_Click", null, EventArgs.Empty);
+        }
+
+        public static void Call(object form, string method, params object[] args)
+        {
             try
             {
-                form.GetType().GetMethod(control + "_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                form.GetType().GetMethod(method, Private).Invoke(form, args);
             }
             catch (TargetInvocationException exception)
             {
@@ -72,12 +77,12 @@ namespace Tests
             return this;
         }
 
-        /// <summary>The next shown form of type T is handed to the action.</summary>
-        public Modals Then<T>(Action<T> action) where T : Form
+        /// <summary>The next shown form of type T (for which when holds) is handed to the action.</summary>
+        public Modals Then<T>(Action<T> action, Func<T, bool> when = null) where T : Form
         {
             steps.Enqueue(form =>
             {
-                if (!(form is T) || !form.Visible)
+                if (!(form is T) || !form.Visible || (when != null && !when((T)form)))
                     return false;
                 action((T)form);
                 return true;
