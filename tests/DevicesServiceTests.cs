@@ -23,12 +23,13 @@ namespace Tests
     public class DevicesServiceTests : IDisposable
     {
         /// <summary>Reaches the service's protected control methods as the service host would.</summary>
-        class Service : srvMain
+        internal class Service : srvMain
         {
             public void Start() { OnStart(new string[0]); }
             public void Pause() { OnPause(); }
             public void Continue() { OnContinue(); }
             public void End() { OnStop(); }
+            public void Command(CustomServiceCommand command) { OnCustomCommand((int)command); }
 
             /// <summary>Does what a granted licence does: raises RegisterNewProduct for this product.</summary>
             public void Grant()
@@ -42,7 +43,7 @@ namespace Tests
         readonly string folder = Application.StartupPath;
         readonly ushort clientPort = FreePort(), devicePort = FreePort();
         readonly List<ServiceClient> clients = new List<ServiceClient>();
-        readonly Service service;
+        internal readonly Service service;
         bool stopped;
 
         public DevicesServiceTests()
@@ -96,7 +97,7 @@ namespace Tests
             return port;
         }
 
-        void StartLicensed()
+        internal void StartLicensed()
         {
             service.Start();
             service.Grant();
