@@ -50,7 +50,6 @@ namespace PADevicesService
 			}
 			if (channel != null)
 			{
-				channel.StopListening(null);
 				ChannelServices.UnregisterChannel(channel);
 				channel = null;
 			}
