@@ -48,8 +48,6 @@ namespace Tests
             void Report(string report) { lock (reports) reports.Add(report); }
 
             public List<string> Reports { get { lock (reports) return reports.ToList(); } }
-
-            public void Command(CustomServiceCommand command) { OnCustomCommand((int)command); }
         }
 
         static readonly string[] files = { "NetworkConnectionProperties.xml", "ServiceOptions.xml", "DeviceConnectionProperties.xml", "CamerasProperties.xml" };
