@@ -66,43 +66,11 @@ namespace Tests
 
         void Read()
         {
-            var frame = new List<byte>();
-            bool inFrame = false, escaped = false;
-            var buffer = new byte[1024];
-            try
+            ServiceClient.ReadFrames(tcp, frame =>
             {
-                int n;
-                while ((n = tcp.GetStream().Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    for (int i = 0; i < n; i++)
-                    {
-                        byte b = buffer[i];
-                        if (!inFrame)
-                            inFrame = b == 0x7E;
-                        else if (escaped)
-                        {
-                            frame.Add(b);
-                            escaped = false;
-                        }
-                        else if (b == 0x00)
-                            escaped = true;
-                        else if (b == 0x81)
-                        {
-                            if (frame.Count > 2)
-                                Answer(frame.Take(frame.Count - 2).ToArray());
-                            frame.Clear();
-                            inFrame = false;
-                        }
-                        else if (b == 0x7E)
-                            frame.Clear();
-                        else
-                            frame.Add(b);
-                    }
-                }
-            }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
-            catch (InvalidOperationException) { }
+                if (frame.Count > 2)
+                    Answer(frame.Take(frame.Count - 2).ToArray());
+            });
             Closed = true;
         }
 

@@ -69,6 +69,23 @@ namespace Tests
 
         void Read()
         {
+            ReadFrames(tcp, frame =>
+            {
+                lock (packets)
+                    packets.Add(new Packet
+                    {
+                        Rx = (ushort)(frame[0] | frame[1] << 8),
+                        Tx = (ushort)(frame[2] | frame[3] << 8),
+                        Code = frame[4],
+                        Data = frame.GetRange(5, frame.Count - 5).ToArray()
+                    });
+            });
+            Closed = true;
+        }
+
+        /// <summary>Hands on each 7E…81 frame (00 escapes removed) read from the socket until it closes.</summary>
+        internal static void ReadFrames(TcpClient tcp, Action<List<byte>> onFrame)
+        {
             var frame = new List<byte>();
             bool inFrame = false, escaped = false;
             var buffer = new byte[1024];
@@ -91,17 +108,12 @@ namespace Tests
                             escaped = true;
                         else if (b == 0x81)
                         {
-                            lock (packets)
-                                packets.Add(new Packet
-                                {
-                                    Rx = (ushort)(frame[0] | frame[1] << 8),
-                                    Tx = (ushort)(frame[2] | frame[3] << 8),
-                                    Code = frame[4],
-                                    Data = frame.GetRange(5, frame.Count - 5).ToArray()
-                                });
+                            onFrame(frame);
                             frame.Clear();
                             inFrame = false;
                         }
+                        else if (b == 0x7E)
+                            frame.Clear();
                         else
                             frame.Add(b);
                     }
@@ -109,7 +121,7 @@ namespace Tests
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
-            Closed = true;
+            catch (InvalidOperationException) { }
         }
 
         public void Dispose()
