@@ -2,7 +2,8 @@
 // ReceivedBytesThreshold, never raises DataReceived and cannot open a pty. Compiled into SoltaBex only
 // (SoltaBex.csproj, define SERIALPORT_STANDIN); declared in namespace SoltaBex, so it is picked before
 // `using System.IO.Ports;`. The port name is opened as a file, relative to the working directory as Mono
-// does (e.g. ./COM7 linked to a pty's slave), and DataReceived is raised from a reader thread.
+// does (e.g. ./COM7 linked to a pty's slave), set raw at the given speed, data bits, parity and stop bits,
+// and DataReceived is raised from a reader thread.
 #if SERIALPORT_STANDIN
 using System;
 using System.IO;
@@ -45,8 +46,18 @@ namespace SoltaBex
         private static extern IntPtr write(int nFd, byte[] byBuffer, IntPtr nCount);
         [DllImport("libc", SetLastError = true)]
         private static extern int poll(ref PollFd stFd, uint nFds, int nTimeout);
+        [DllImport("libc", SetLastError = true)]
+        private static extern int tcgetattr(int nFd, byte[] byTermios);
+        [DllImport("libc")]
+        private static extern void cfmakeraw(byte[] byTermios);
+        [DllImport("libc", SetLastError = true)]
+        private static extern int cfsetspeed(byte[] byTermios, uint nSpeed);
+        [DllImport("libc", SetLastError = true)]
+        private static extern int tcsetattr(int nFd, int nWhen, byte[] byTermios);
 
         private const int O_RDWR = 2, O_NOCTTY = 0x100;
+        // struct termios of glibc on x86_64 and aarch64: c_cflag at byte 8, and its bits.
+        private const uint CSIZE = 0x30, CSTOPB = 0x40, PARENB = 0x100, PARODD = 0x200, CMSPAR = 0x40000000;
 
         private int nFd = -1;
         private volatile bool bOpen;
@@ -87,6 +98,22 @@ namespace SoltaBex
             nFd = open(PortName, O_RDWR | O_NOCTTY);
             if (nFd < 0)
                 throw new IOException("Cannot open " + PortName + " (errno " + Marshal.GetLastWin32Error() + ").");
+            // Raw (no echo, no line editing, no translation) at the link's speed, data bits, parity and stop bits.
+            byte[] byTermios = new byte[256];
+            bool bSet = tcgetattr(nFd, byTermios) == 0;
+            cfmakeraw(byTermios);
+            uint nCflag = BitConverter.ToUInt32(byTermios, 8) & ~(CSIZE | CSTOPB | PARENB | PARODD | CMSPAR);
+            nCflag |= (uint)(DataBits - 5) << 4 | (StopBits == StopBits.One ? 0 : CSTOPB)
+                | (Parity == Parity.None ? 0 : PARENB) | (Parity == Parity.Odd || Parity == Parity.Mark ? PARODD : 0)
+                | (Parity == Parity.Mark || Parity == Parity.Space ? CMSPAR : 0);
+            Buffer.BlockCopy(BitConverter.GetBytes(nCflag), 0, byTermios, 8, 4);
+            if (!bSet || cfsetspeed(byTermios, (uint)BaudRate) != 0 || tcsetattr(nFd, 0, byTermios) != 0)
+            {
+                int nError = Marshal.GetLastWin32Error();
+                close(nFd);
+                nFd = -1;
+                throw new IOException("Cannot set up " + PortName + " (errno " + nError + ").");
+            }
             bOpen = true;
             tReader = new Thread(ReadLoop);
             tReader.IsBackground = true;

@@ -44,9 +44,10 @@ namespace Tests
                 var control = NewControl();
                 control.OpenConnection(ConnectionType.COM, ComPort);
                 AssertStates(CommunicationCurrentState.Connecting, CommunicationCurrentState.Connected);
-                control.SendData(ConnectionType.COM, ComPort, Encoding.ASCII.GetBytes("ping"));
-                Assert.True(Wait.Until(() => device.Received == "ping"), device.Received);
-                AssertReceived("ping");
+                // Line ends and an unterminated tail pass unchanged, though nobody but the link set the pty raw.
+                control.SendData(ConnectionType.COM, ComPort, Encoding.ASCII.GetBytes("ping\r\npong"));
+                Assert.True(Wait.Until(() => device.Received == "ping\r\npong"), device.Received);
+                AssertReceived("ping\r\npong");
                 control.CloseConnection(ConnectionType.COM, ComPort);
                 AssertStates(CommunicationCurrentState.Connecting, CommunicationCurrentState.Connected,
                              CommunicationCurrentState.Disconnecting, CommunicationCurrentState.Disconnected);
@@ -109,7 +110,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// A device on a pty whose raw slave is linked as ./COMn. It returns every byte it gets; as a
+        /// A device on a pty whose slave, left as the pty makes it, is linked as ./COMn. It returns every byte it gets; as a
         /// modem it first answers AT command lines in numeric mode ("0" CR = OK, the dial with
         /// sDialReply), and answers nothing when sDialReply is null.
         /// </summary>
@@ -124,9 +125,6 @@ namespace Tests
             [DllImport("libc")] static extern IntPtr read(int nFd, byte[] byBuffer, IntPtr nCount);
             [DllImport("libc")] static extern IntPtr write(int nFd, byte[] byBuffer, IntPtr nCount);
             [DllImport("libc")] static extern int poll(ref PollFd stFd, uint nFds, int nTimeout);
-            [DllImport("libc")] static extern int tcgetattr(int nFd, byte[] byTermios);
-            [DllImport("libc")] static extern int tcsetattr(int nFd, int nWhen, byte[] byTermios);
-            [DllImport("libc")] static extern void cfmakeraw(byte[] byTermios);
             [DllImport("libc")] static extern int symlink(string sTarget, string sLink);
             [DllImport("libc")] static extern int unlink(string sPath);
 
@@ -154,10 +152,7 @@ namespace Tests
                 string sSlave = Marshal.PtrToStringAnsi(ptsname(nMaster));
                 // Held open, so the master does not read EIO while the port is closed.
                 nSlave = open(sSlave, O_RDWR | O_NOCTTY);
-                var byTermios = new byte[256];
-                Assert.True(nSlave >= 0 && tcgetattr(nSlave, byTermios) == 0, "no pty slave");
-                cfmakeraw(byTermios);
-                tcsetattr(nSlave, 0, byTermios);
+                Assert.True(nSlave >= 0, "no pty slave");
                 sLink = Path.Combine(Environment.CurrentDirectory, "COM" + byPort);
                 unlink(sLink);
                 Assert.Equal(0, symlink(sSlave, sLink));
