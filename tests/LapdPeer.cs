@@ -41,6 +41,7 @@ namespace Tests
         public List<Tuple<long, byte[], byte[]>> Wires { get { lock (lstWire) return lstWire.ToList(); } }
         public List<byte[]> Frames { get { return Wires.Select(t => t.Item3).ToList(); } }
         public List<byte[]> Packets { get { lock (lstPackets) return lstPackets.ToList(); } }
+        public List<Tuple<PrimitiveName, PrimitiveType, bool>> States { get { lock (lstStates) return lstStates.ToList(); } }
 
         public bool HasState(PrimitiveName enName, PrimitiveType enType, bool bFCSDetectionFailed = false)
         {

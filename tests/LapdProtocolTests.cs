@@ -178,5 +178,39 @@ namespace Tests
                 Assert.True(lstTimes[1] - lstTimes[0] < 2500, "resent after " + (lstTimes[1] - lstTimes[0]) + " ms");
             }
         }
+
+        [Fact]
+        public void T200Retries_StayWithinN200_AndARecoveredLinkStaysQuietUntilT203()
+        {
+            using (LapdPeer cPeer = new LapdPeer())
+            {
+                Assert.True(cPeer.Open());
+                // The first of two I-frames is lost (as with a bad FCS); T200 resends it and the peer acknowledges both.
+                cPeer.bAnswerIFrames = false;
+                CCalviTroPacket cPacket = new CCalviTroPacket();
+                cPacket.byPacket = new CARRAYLIST(new byte[] { 0x10 });
+                cPeer.cProtocol.SendPalizAfzarPacket(cPacket);
+                cPeer.cProtocol.SendPalizAfzarPacket(cPacket);
+                Assert.True(Wait.Until(() => cPeer.Frames.Count(LapdPeer.IsIFrame) == 1));
+                System.Threading.Thread.Sleep(500); // the peer has passed it over; T200 resends it 1 s after it was sent
+                cPeer.bAnswerIFrames = true;
+                // SABME, I, I again, I: the next frame is T203's RR poll, 3 s after the last acknowledgement.
+                Assert.True(Wait.Until(() => cPeer.Wires.Count >= 5));
+                List<System.Tuple<long, byte[], byte[]>> lstWires = cPeer.Wires;
+                Assert.Equal(new byte[] { 0x01, 0x01, 0x01 }, lstWires[4].Item3);
+                Assert.InRange(lstWires[4].Item1 - lstWires[3].Item1, 2900, 4000);
+
+                // The peer goes silent: the I-frame goes out at 0, 1, 2 and 3 s, then the SABMEs, then the link is down.
+                cPeer.bAnswerIFrames = false;
+                cPeer.cProtocol.SendPalizAfzarPacket(cPacket);
+                Assert.True(Wait.Until(() => cPeer.Wires.Count >= 6));
+                cPeer.bAnswerLink = false;
+                Assert.True(Wait.Until(() => cPeer.HasState(PrimitiveName.DL_DISCONNECT, PrimitiveType.Indication), 10000));
+                lstWires = cPeer.Wires.Skip(5).ToList();
+                Assert.Equal("IIIISSSS", string.Concat(lstWires.Select(w => LapdPeer.IsIFrame(w.Item3) ? "I" : LapdPeer.IsSABME(w.Item3) ? "S" : "?")));
+                for (int i = 1; i < 4; i++) Assert.InRange(lstWires[i].Item1 - lstWires[0].Item1, 1000 * i - 100, 1000 * i + 400);
+                Assert.Single(cPeer.States, s => s.Item1 == PrimitiveName.DL_DISCONNECT);
+            }
+        }
     }
 }

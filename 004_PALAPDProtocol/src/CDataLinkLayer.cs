@@ -912,11 +912,11 @@ namespace PALAPDProtocol
                         }
 
                         // If T200 is not already counting, it is started to supervise the frame
-                        // just sent, and the keep-alive T203 is restarted with it.
+                        // just sent, and the keep-alive T203 is stopped until the acknowledgement.
                         if (IsT200Running() == false)
                         {
                             StartT200();
-                            RestartT203();
+                            StopT203();
                         }
 
                         // change state
@@ -1639,11 +1639,11 @@ namespace PALAPDProtocol
         /// </summary>
         private void StartT200()
         {
+            StopT200();
             bT200Timeout = false;
             // executeOnlyOnce is true and _T200 is never set here. The callback therefore fires
-            // once, after T200 milliseconds (1000 ms = 1 s), with bTimedOut true. A new
-            // registration replaces _T200Handle, so StartT200 needs a preceding Stop to retire the
-            // previous one.
+            // once, after T200 milliseconds (1000 ms = 1 s), with bTimedOut true. The previous
+            // registration is retired first, so _T200Handle holds the only running one.
             this._T200Handle = ThreadPool.RegisterWaitForSingleObject(_T200, _T200_Function, null, T200, true);
         }
 
