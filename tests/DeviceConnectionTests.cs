@@ -183,6 +183,23 @@ namespace Tests
         }
 
         [Fact]
+        public void DroppedDeviceIsReportedDownAndAPacketForItIsHarmless()
+        {
+            Start(ListenerPort, true, CommunicationProtocol.TransparentTypeA);
+            var device = Accept();
+            var client = Client("1024 C8-00-01 DEV1");
+
+            device.Client.LingerState = new LingerOption(true, 0);
+            device.Close();
+            Assert.True(Wait.Until(() => service.Reports.Contains("Disconnected")), string.Join(",", service.Reports));
+            Assert.Equal(new[] { "Disconnecting", "Disconnected" }, service.Reports.SkipWhile(r => r != "Connected").Skip(1));
+
+            client.Send(1024, 65535, 0xAA);
+            client.Send(0, 1021);
+            Assert.NotNull(client.Take(p => p.Tx == 1021));
+        }
+
+        [Fact]
         public void LapdDeviceGetsItsLinkAndCarriesPacketsBothWays()
         {
             Start(ListenerPort, true, CommunicationProtocol.CustomizedLAP_D);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -13,12 +14,13 @@ namespace Tests
     {
         readonly List<CommunicationCurrentState> states = new List<CommunicationCurrentState>();
         readonly List<byte> received = new List<byte>();
+        readonly List<ushort> dataPorts = new List<ushort>();
 
         global::SoltaBex.SoltaBex NewControl()
         {
             var control = new global::SoltaBex.SoltaBex();
             control.ChannelStateChanged += d => { lock (states) states.Add(d.enCurrentState); };
-            control.DataReceivedEvent += d => { lock (received) received.AddRange(d.byData); };
+            control.DataReceivedEvent += d => { lock (received) { received.AddRange(d.byData); dataPorts.Add(d.usPortNumber); } };
             return control;
         }
 
@@ -84,9 +86,34 @@ namespace Tests
             Assert.Equal("hello", Encoding.ASCII.GetString(ReadExactly(peer.GetStream(), 5)));
             peer.GetStream().Write(Encoding.ASCII.GetBytes("back"), 0, 4);
             AssertReceived("back");
+            lock (received) Assert.All(dataPorts, p => Assert.Equal(port, p));
             control.CloseConnection(ConnectionType.LAN, port, "", false);
             Assert.True(Wait.Until(() => { lock (states) return states.Contains(CommunicationCurrentState.Disconnected); }));
             peer.Close();
+        }
+
+        [Fact]
+        public void PeerThatClosesOrResetsIsReported()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            var control = NewControl();
+            foreach (bool reset in new[] { false, true })
+            {
+                var accept = listener.AcceptTcpClientAsync();
+                control.OpenConnection(ConnectionType.LAN, port, "127.0.0.1", true);
+                var peer = accept.Result;
+                if (reset)
+                    peer.Client.LingerState = new LingerOption(true, 0);
+                peer.Close();
+                Assert.True(Wait.Until(() => { lock (states) return states.Count(s => s == CommunicationCurrentState.Disconnected) == (reset ? 2 : 1); }), string.Join(",", states));
+            }
+            listener.Stop();
+            var cycle = new[] { CommunicationCurrentState.Connecting, CommunicationCurrentState.Connected,
+                                CommunicationCurrentState.Disconnecting, CommunicationCurrentState.Disconnected };
+            lock (states)
+                Assert.Equal(cycle.Concat(cycle), states);
         }
 
         [Fact]

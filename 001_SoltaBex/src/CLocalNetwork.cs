@@ -350,6 +350,10 @@ namespace SoltaBex
     {
       StateObject cStateObject = new StateObject();
       cStateObject.WorkSocket = cSocketValue;
+      // The link's own port and IP, read once here: on Mono RemoteEndPoint asks the system each time
+      // and throws once the link is shut down or reset
+      cStateObject.usPortNumber = usPortNumber;
+      cStateObject.sIP = ((IPEndPoint)cSocketValue.RemoteEndPoint).Address.ToString().Trim();
 
       cSocketValue.BeginReceive(cStateObject.byBuffer, 0, StateObject.BufferSize, SocketFlags.None,
                                 new AsyncCallback(ReadCallback), cStateObject);
@@ -552,6 +556,10 @@ namespace SoltaBex
 
           // Complete sending the data to the remote device.
           cSocket.EndSend(_IAsyncResult);
+        }
+        catch ( SocketException )
+        {
+          /* Ignore catched error: the receive loop reports the lost link */
         }
         catch ( ObjectDisposedException )
         {
@@ -981,6 +989,8 @@ namespace SoltaBex
     private class StateObject
     {
       public Socket WorkSocket;
+      public ushort usPortNumber;
+      public string sIP;
       /// <summary>
       /// Each read takes at most 1024 bytes, so a 2500-byte message reaches DataReceivedEvent in at
       /// least three parts (1024, 1024, 452). TCP may split it further.
@@ -1000,13 +1010,10 @@ namespace SoltaBex
       {
         cStateObject = (StateObject)_IAsyncResult.AsyncState;
 
-        // The address and port come from the socket's RemoteEndPoint, not from values stored when
-        // the link was made.
-        string sIP =
-          ((IPEndPoint)cStateObject.WorkSocket.RemoteEndPoint).Address.ToString().Trim();
+        // The address and port are the ones stored when the link was made.
+        string sIP = cStateObject.sIP;
 
-        ushort usPortNumber =
-          (ushort)((IPEndPoint)cStateObject.WorkSocket.RemoteEndPoint).Port;
+        ushort usPortNumber = cStateObject.usPortNumber;
 
         bool bConnectAsClient = false;
 
@@ -1015,8 +1022,8 @@ namespace SoltaBex
         switch ( cSocketError )
         {
           case SocketError.Success:
-            // A zero-byte read with Success posts no further receive, so the receive loop for this
-            // socket ends without any state change being reported.
+            // A zero-byte read with Success (the peer closed) ends the receive loop and starts a
+            // Disconnect, as a socket error does.
             if ( nRead > (int)0 )
             {
               // Param
@@ -1041,10 +1048,13 @@ namespace SoltaBex
                                                     new AsyncCallback(ReadCallback), cStateObject);
               }
             }
+            else
+            {
+              Disconnect(usPortNumber, sIP, bConnectAsClient);
+            }
             break;
 
-          // Any socket error on receive starts a Disconnect for the port taken from
-          // RemoteEndPoint.
+          // Any socket error on receive starts a Disconnect for the link's port.
           default:
             Disconnect(usPortNumber, sIP, bConnectAsClient);
             break;

@@ -1336,7 +1336,9 @@ namespace PADevicesService
                 object objectDeviceKey = cReceivedDataObject.usPortNumber.ToString().Trim();
                 if (cReceivedDataObject.enConnectionType == ConnectionType.LAN)
                 {
-                    objectDeviceKey = cReceivedDataObject.sIP.Trim();
+                    // A lost link is reported with the remote address as SoltaBex reads it, unpadded
+                    string[] arrayIP = cReceivedDataObject.sIP.Trim().Split('.');
+                    objectDeviceKey = arrayIP[0].PadLeft(3, '0') + "." + arrayIP[1].PadLeft(3, '0') + "." + arrayIP[2].PadLeft(3, '0') + "." + arrayIP[3].PadLeft(3, '0');
                 }
 
                 object objectCurrentDeviceValue = null;
