@@ -13,12 +13,13 @@ using ServiceController = AgentService.ServiceController;
 namespace Tests
 {
     /// <summary>
-    /// The agent service driven through srvMain as the service host drives it; the stand-in
-    /// ServiceController plays the service control manager's part for the devices service.
+    /// The agent service driven through srvMain as the service host drives it; the devices service
+    /// is seen through its mono-service lock file and started as the README starts it.
     /// </summary>
     public class AgentServiceTests : IDisposable
     {
         const string sDevicesService = "Minolin Talbetec Devices Service";
+        const string sLockFile = "/tmp/PADevicesService.lock";
         readonly string sSettingsFile = Path.Combine(Application.StartupPath, "AgentServiceProperties.xml");
         readonly Host host = new Host();
 
@@ -29,6 +30,12 @@ namespace Tests
             public void CustomCommand(int nCommand) { OnCustomCommand(nCommand); }
         }
 
+        public AgentServiceTests()
+        {
+            // The program folder needs the mono-service link the README's start command runs.
+            Process.Start("ln", "-sf /usr/lib/mono/4.5/mono-service.exe " + AppDomain.CurrentDomain.BaseDirectory).WaitForExit();
+        }
+
         void WriteSettings(int nTimeInterval, EventLogEntryType enMessageLevel = EventLogEntryType.Error)
         {
             var cProperties = new CAgentServiceProperties { nTimeInterval = nTimeInterval, enMessageLevel = enMessageLevel };
@@ -36,9 +43,30 @@ namespace Tests
                 new XmlSerializer(typeof(CAgentServiceProperties)).Serialize(stream, cProperties);
         }
 
+        /// <summary>Writes the devices service's lock file naming a process started here, still running or ended.</summary>
+        static void WriteLock(bool bLive)
+        {
+            using (var process = Process.Start(new ProcessStartInfo("sleep", bLive ? "60" : "0") { UseShellExecute = false }))
+            {
+                if (!bLive)
+                    process.WaitForExit();
+                File.WriteAllText(sLockFile, process.Id + "\n");
+            }
+        }
+
         static ServiceControllerStatus Status()
         {
             return new ServiceController(sDevicesService).Status;
+        }
+
+        /// <summary>Kills the process the lock file names, by its process ID.</summary>
+        static void KillLocked()
+        {
+            using (var process = Process.GetProcessById(int.Parse(File.ReadAllLines(sLockFile)[0])))
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
         }
 
         public void Dispose()
@@ -46,41 +74,38 @@ namespace Tests
             host.StopService();
             host.Dispose();
             File.Delete(sSettingsFile);
+            if (Status() == ServiceControllerStatus.Running)
+                KillLocked();
+            File.Delete(sLockFile);
         }
 
         [Fact]
         public void StoppedDevicesServiceIsStartedAgainWithinTheInterval()
         {
-            WriteSettings(200);
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Running);
+            WriteSettings(500);
+            WriteLock(false);
             host.StartService();
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
-            Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 1000));
+            Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 5000));
         }
 
         [Fact]
         public void RunningDevicesServiceIsLeftAlone()
         {
             WriteSettings(100);
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Running);
-            int nStarts = ServiceController.GetStartCount(sDevicesService);
+            WriteLock(true);
+            string sLock = File.ReadAllText(sLockFile);
             host.StartService();
             Thread.Sleep(600);
-            Assert.Equal(nStarts, ServiceController.GetStartCount(sDevicesService));
-            // The checks did run all along: a stop is caught at the next one.
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
-            Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 1000));
-            Assert.Equal(nStarts + 1, ServiceController.GetStartCount(sDevicesService));
+            Assert.Equal(sLock, File.ReadAllText(sLockFile));
         }
 
         [Fact]
         public void StopStopsTheChecks()
         {
             WriteSettings(100);
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Running);
+            WriteLock(false);
             host.StartService();
             host.StopService();
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
             Thread.Sleep(500);
             Assert.Equal(ServiceControllerStatus.Stopped, Status());
         }
@@ -91,13 +116,13 @@ namespace Tests
         public void ChangedIntervalTakesEffectOnCommand(int nCommand)
         {
             WriteSettings(60000);
-            ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
+            WriteLock(false);
             host.StartService();
             Thread.Sleep(300);
             Assert.Equal(ServiceControllerStatus.Stopped, Status());
-            WriteSettings(100);
+            WriteSettings(500);
             host.CustomCommand(nCommand);
-            Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 1000));
+            Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 5000));
         }
 
         [Fact]
@@ -110,19 +135,19 @@ namespace Tests
                 string.Concat(Directory.GetFiles(sLogDir, "*.log", SearchOption.AllDirectories).Select(File.ReadAllText));
             try
             {
-                WriteSettings(100, EventLogEntryType.Error);
-                ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
+                WriteSettings(500, EventLogEntryType.Error);
+                WriteLock(false);
                 host.StartService();
-                Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 1000));
+                Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 5000));
                 Thread.Sleep(200);
                 Assert.Equal("", readLog());
 
-                WriteSettings(100, EventLogEntryType.Warning);
+                WriteSettings(500, EventLogEntryType.Warning);
                 host.CustomCommand(130); // MessageLevelChanged
-                ServiceController.SetStatus(sDevicesService, ServiceControllerStatus.Stopped);
+                KillLocked();
                 Assert.True(Wait.Until(() => readLog().Contains("is stopped; starting it."), 2000));
-                Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 1000));
-                Thread.Sleep(200);
+                Assert.True(Wait.Until(() => Status() == ServiceControllerStatus.Running, 5000));
+                Thread.Sleep(600);
                 Assert.DoesNotContain("is running again", readLog());
             }
             finally

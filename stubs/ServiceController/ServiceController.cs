@@ -1,10 +1,12 @@
 // Stand-in for System.ServiceProcess.ServiceController and the Windows service control manager
 // behind it, which Mono does not implement (NotImplementedException). Compiled into ZallaNex only
 // where ServiceController is not implemented; declared in namespace AgentService, so the agent uses
-// it in its place. It keeps each named service's status; SetStatus is what the control manager
-// would report (a test sets it), and Start marks a stopped service Running.
+// it in its place. Here a service runs under mono-service as the README starts it: it is Running
+// while its lock file names a live process, and Start runs that start command.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.ServiceProcess;
 using System.Threading;
 
@@ -12,8 +14,8 @@ namespace AgentService
 {
     public class ServiceController : IDisposable
     {
-        private static readonly Dictionary<string, ServiceControllerStatus> dictStatus = new Dictionary<string, ServiceControllerStatus>();
-        private static readonly Dictionary<string, int> dictStartCount = new Dictionary<string, int>();
+        // What Windows setup registers: 002's ProjectInstaller installs PADevicesService.exe under this name.
+        private static readonly Dictionary<string, string> dictProgram = new Dictionary<string, string> { { "Minolin Talbetec Devices Service", "PADevicesService" } };
 
         private readonly string sServiceName;
 
@@ -22,49 +24,60 @@ namespace AgentService
             sServiceName = sName;
         }
 
-        public static void SetStatus(string sName, ServiceControllerStatus enStatus)
+        private string Program()
         {
-            lock (dictStatus) dictStatus[sName] = enStatus;
+            string sProgram;
+            if (!dictProgram.TryGetValue(sServiceName, out sProgram))
+            {
+                throw new InvalidOperationException("Service " + sServiceName + " was not found on computer '.'.");
+            }
+            return sProgram;
         }
 
-        /// <summary>
-        /// How many times Start was called for the service.
-        /// </summary>
-        public static int GetStartCount(string sName)
+        private string LockFile()
         {
-            int nCount;
-            lock (dictStatus) return dictStartCount.TryGetValue(sName, out nCount) ? nCount : 0;
+            return "/tmp/" + Program() + ".lock";
         }
 
         public ServiceControllerStatus Status
         {
             get
             {
-                ServiceControllerStatus enStatus;
-                lock (dictStatus)
+                int nProcessId;
+                try
                 {
-                    if (!dictStatus.TryGetValue(sServiceName, out enStatus))
+                    if (int.TryParse(File.ReadAllLines(LockFile())[0], out nProcessId))
                     {
-                        throw new InvalidOperationException("Service " + sServiceName + " was not found on computer '.'.");
+                        using (Process process = Process.GetProcessById(nProcessId))
+                        {
+                            if (!process.HasExited)
+                            {
+                                return ServiceControllerStatus.Running;
+                            }
+                        }
                     }
                 }
-                return enStatus;
+                catch (IOException) { }
+                catch (IndexOutOfRangeException) { }
+                catch (ArgumentException) { }
+                return ServiceControllerStatus.Stopped;
             }
         }
 
+        /// <summary>
+        /// Runs the README's start command in the program folder (the agent's own, as the parts are
+        /// installed together): mono-service through the link there, the lock file, the folder as -d:.
+        /// </summary>
         public void Start()
         {
-            lock (dictStatus)
+            if (Status != ServiceControllerStatus.Stopped)
             {
-                int nCount;
-                dictStartCount.TryGetValue(sServiceName, out nCount);
-                dictStartCount[sServiceName] = nCount + 1;
-                if (Status != ServiceControllerStatus.Stopped)
-                {
-                    throw new InvalidOperationException("An instance of the service " + sServiceName + " is already running.");
-                }
-                dictStatus[sServiceName] = ServiceControllerStatus.Running;
+                throw new InvalidOperationException("An instance of the service " + sServiceName + " is already running.");
             }
+            // mono-service creates the lock file exclusively, so one left by a process that ended unstopped goes first.
+            File.Delete(LockFile());
+            string sFolder = AppDomain.CurrentDomain.BaseDirectory;
+            Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(sFolder, "mono-service.exe") + "\" -d:\"" + sFolder + "\" -l:\"" + LockFile() + "\" \"" + Path.Combine(sFolder, Program() + ".exe") + "\"") { UseShellExecute = false }).Dispose();
         }
 
         public void WaitForStatus(ServiceControllerStatus enDesiredStatus, TimeSpan timeout)
