@@ -66,7 +66,7 @@ namespace AgentService
 
         /// <summary>
         /// Runs the README's start command in the program folder (the agent's own, as the parts are
-        /// installed together): mono-service through the link there, the lock file, the folder as -d:.
+        /// installed together): under xvfb-run, mono-service through the link there, the lock file, the folder as -d:.
         /// </summary>
         public void Start()
         {
@@ -77,7 +77,7 @@ namespace AgentService
             // mono-service creates the lock file exclusively, so one left by a process that ended unstopped goes first.
             File.Delete(LockFile());
             string sFolder = AppDomain.CurrentDomain.BaseDirectory;
-            Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(sFolder, "mono-service.exe") + "\" -d:\"" + sFolder + "\" -l:\"" + LockFile() + "\" \"" + Path.Combine(sFolder, Program() + ".exe") + "\"") { UseShellExecute = false }).Dispose();
+            Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + Path.Combine(sFolder, "mono-service.exe") + "\" -d:\"" + sFolder + "\" -l:\"" + LockFile() + "\" \"" + Path.Combine(sFolder, Program() + ".exe") + "\"") { UseShellExecute = false }).Dispose();
         }
 
         public void WaitForStatus(ServiceControllerStatus enDesiredStatus, TimeSpan timeout)
