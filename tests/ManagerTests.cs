@@ -168,24 +168,34 @@ namespace Tests
         }
 
         [Fact]
-        public void MainWindowSubscribesOnceAndShowsTheServiceMonitoringText()
+        public void MainWindowShowsTheServiceMonitoringTextOnceAlsoAfterTheServiceRestarts()
         {
             var properties = new Hashtable { ["name"] = "ManagerTestsService", ["portName"] = "CDeviceServiceClientServerRemotingServer_PortName" };
-            var channel = new IpcServerChannel(properties, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
-            ChannelServices.RegisterChannel(channel, false);
-            var service = new CClientServerRemoteService();
-            RemotingServices.Marshal(service, "CClientServerRemoteService");
+            IpcServerChannel channel = null;
+            CClientServerRemoteService service = null;
             try
             {
                 var main = new frmMain();
                 main.Show();
-                Assert.True(Wait.Until(() => Get<bool>(main, "bSubscribed")), "not subscribed");
-                Wait.Until(() => false, 500);
-                service.RaiseHostToClient(new object[] { "Device Gate1 connected" }, EHostToClientDelegateType.Event_DeviceServiceMonitoring);
                 var text = Get<TextBox>(main, "txtMonitoring");
-                Assert.True(Wait.Until(() => text.Text.Length > 0), "no text");
+                foreach (string message in new[] { "Device Gate1 connected", "Device Gate1 disconnected" })
+                {
+                    if (service != null)
+                    {
+                        // The service restarts: its object goes with its channel, then a new one is published.
+                        RemotingServices.Disconnect(service);
+                        ChannelServices.UnregisterChannel(channel);
+                        Assert.True(Wait.Until(() => !Get<bool>(main, "bSubscribed")), "service stop not noticed");
+                    }
+                    ChannelServices.RegisterChannel(channel = new IpcServerChannel(properties, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full }), false);
+                    RemotingServices.Marshal(service = new CClientServerRemoteService(), "CClientServerRemoteService");
+                    Assert.True(Wait.Until(() => Get<bool>(main, "bSubscribed")), "not subscribed");
+                    Wait.Until(() => false, 500);
+                    service.RaiseHostToClient(new object[] { message }, EHostToClientDelegateType.Event_DeviceServiceMonitoring);
+                    Assert.True(Wait.Until(() => text.Text.EndsWith(message + Environment.NewLine)), "no text");
+                }
                 Wait.Until(() => false, 300);
-                Assert.Equal("Device Gate1 connected" + Environment.NewLine, text.Text);
+                Assert.Equal("Device Gate1 connected" + Environment.NewLine + "Device Gate1 disconnected" + Environment.NewLine, text.Text);
                 main.Close();
             }
             finally

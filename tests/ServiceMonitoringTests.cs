@@ -29,7 +29,7 @@ namespace Tests
                 lock (texts)
                     texts.Add(enType + ": " + args[0]);
             };
-            // Raised every 100 ms once connected; the sink is subscribed once, as the manager's window does.
+            // Raised every 100 ms once connected; the sink is subscribed once, as the manager's window does to each service object.
             client.ConnectionEstablishedEvent += (sender, e) =>
             {
                 if (subscribed)

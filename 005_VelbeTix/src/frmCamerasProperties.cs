@@ -48,10 +48,7 @@ namespace VelbeTix
                 this.RightToLeft = RightToLeft.Yes;
 
             this.UpdateLayoutResource();
-            // The table must be built and bound before UpdateDataView fills it. SetFieldsToDefault
-            // runs last and also applies the proxy read-only state.
-            this.UpdateDataViewStructure();
-            this.UpdateDataView();
+            // SetFieldsToDefault also applies the proxy read-only state.
             this.SetFieldsToDefault();
         }
         #endregion
@@ -59,6 +56,10 @@ namespace VelbeTix
         #region Event Handlers
         private void frmCamerasProperties_Load(object sender, EventArgs e)
         {
+            // Mono's grid regenerates its columns when its handle is created, so the table is built
+            // and bound here, before UpdateDataView fills it.
+            this.UpdateDataViewStructure();
+            this.UpdateDataView();
             // This keeps the URL row, proxy address and bypass list left-to-right even when the
             // form is mirrored for a right-to-left culture.
             flowLayoutPanel9.RightToLeft = RightToLeft.No;
@@ -980,6 +981,11 @@ namespace VelbeTix
             // The table must be bound before the Columns lookups below, since the grid creates its
             // columns from the bound table.
             grdCameraProperty.DataSource = dtCameraConnection;
+            // Mono makes a text column for the image, so the snapshot column is an image column.
+            grdCameraProperty.Columns.Remove(dcCaptureImage.ColumnName);
+            DataGridViewImageColumn colCaptureImage = new DataGridViewImageColumn();
+            colCaptureImage.Name = colCaptureImage.DataPropertyName = dcCaptureImage.ColumnName;
+            grdCameraProperty.Columns.Insert(1, colCaptureImage);
 
             // These columns stay hidden but are still read by btnEdit_Click to refill the fields.
             grdCameraProperty.Columns[dcUseIPAddress.ColumnName].Visible = false;

@@ -111,20 +111,20 @@ namespace VelbeTix
                 this.RightToLeft = RightToLeft.Yes;
             }
 
-            // The order matters. Captions come first, then the table and combo items, then the
-            // rows that use those items' resource keys. Defaults come last, because they set
-            // SelectedIndex on combos that must already hold items.
+            // The order matters. Captions come first, then (in Load) the table and combo items,
+            // then the rows that use those items' resource keys. Defaults come last, because they
+            // set SelectedIndex on combos that must already hold items.
             UpdateLayoutResource();
+        }
+
+        private void frmDevicesProperty_Load(object sender, EventArgs e)
+        {
+            // Mono's grid regenerates its columns when its handle is created, so they are set up here.
             UpdateDataViewStructure();
             UpdateDataView();
             // This must run after the combos are filled. Setting SelectedIndex on an empty combo
             // throws.
             SetFieldsToDefault();
-        }
-
-        private void frmDevicesProperty_Load(object sender, EventArgs e)
-        {
-
         }
 
         #region Update the Form Controls

@@ -1,4 +1,5 @@
 using System;
+using System.ServiceProcess;
 using System.Windows.Forms;
 using PADeviceServiceCommon;
 
@@ -19,7 +20,7 @@ namespace VelbeTix
 
         private CClientServerRemotingClient cClientServerRemotingClient;
         /// <summary>
-        /// Lives here and is called back by the service; it is subscribed to the service once.
+        /// Lives here and is called back by the service; it is subscribed to each service object once.
         /// </summary>
         private CHostToClientEventSink cHostToClientEventSink;
         private volatile bool bSubscribed = false;
@@ -86,6 +87,7 @@ namespace VelbeTix
         {
             // Stops the connection's monitor thread.
             cClientServerRemotingClient.ReleaseConnection();
+            ExecuteDevicesServiceCommand(CustomServiceCommand.StopServiceStatusMonitoring);
         }
 
         private void btnDevices_Click(object sender, EventArgs e)
@@ -110,20 +112,44 @@ namespace VelbeTix
 
         /// <summary>
         /// Raised on the monitor thread about every 100 ms once the proxy is fetched. The sink is
-        /// subscribed only until one subscription succeeds; one that fails (no service running)
-        /// is tried again on the next event.
+        /// subscribed until one subscription succeeds, and the service is then asked to start
+        /// monitoring; one that fails (no service running) is tried again on the next event.
+        /// While subscribed, a remote call on the proxy throws once the service is down (e.g.
+        /// restarted by the agent), so its next service object is subscribed in turn.
         /// </summary>
         private void cClientServerRemotingClient_ConnectionEstablishedEvent(object sender, EventArgs e)
         {
             CClientServerRemoteService cRemoteService = cClientServerRemotingClient.RemoteService;
-            if (bSubscribed || cRemoteService == null)
+            if (cRemoteService == null)
             {
                 return;
             }
             try
             {
+                if (bSubscribed)
+                {
+                    cRemoteService.GetLifetimeService();
+                    return;
+                }
                 cRemoteService.HostToClientEvent += new HostToClientDelegate(cHostToClientEventSink.HostToClient);
                 bSubscribed = true;
+                ExecuteDevicesServiceCommand(CustomServiceCommand.StartServiceStatusMonitoring);
+            }
+            catch
+            {
+                bSubscribed = false;
+            }
+        }
+
+        /// <summary>
+        /// Sends a custom command to the devices service. Where that fails (no such service; Mono,
+        /// which does not implement ExecuteCommand) it is ignored.
+        /// </summary>
+        private void ExecuteDevicesServiceCommand(CustomServiceCommand enCommand)
+        {
+            try
+            {
+                new ServiceController("Minolin Talbetec Devices Service").ExecuteCommand((int)enCommand);
             }
             catch
             {

@@ -233,7 +233,6 @@ namespace VelbeTix
             // 
             this.nudID.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.nudID.AutoSize = true;
             this.nudID.Location = new System.Drawing.Point(27, 3);
             this.nudID.Maximum = new decimal(new int[] {
             65532,
@@ -246,7 +245,7 @@ namespace VelbeTix
             0,
             0});
             this.nudID.Name = "nudID";
-            this.nudID.Size = new System.Drawing.Size(53, 20);
+            this.nudID.Size = new System.Drawing.Size(60, 20);
             this.nudID.TabIndex = 1;
             this.nudID.Value = new decimal(new int[] {
             1024,
