@@ -265,6 +265,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ClientsThatLeaveTogetherAreAllReported()
+        {
+            StartLicensed();
+            var a = Client("APP-A");
+            var left = new List<ushort>();
+
+            for (int round = 0; round < 10; round++)
+            {
+                var pair = new[] { Connect(clientPort, "APP-B"), Connect(clientPort, "APP-C") };
+                left.AddRange(pair.Select(AskId));
+                System.Threading.Tasks.Parallel.ForEach(pair, client => client.Dispose());
+            }
+
+            foreach (ushort id in left)
+                Assert.NotNull(a.Take(p => p.Tx == 511 && (p.Data[0] | p.Data[1] << 8) == id));
+        }
+
+        [Fact]
         public void StartsBehindTheLicencePausesContinuesAndStops()
         {
             service.Start();

@@ -124,7 +124,19 @@ public class CNetworkConnection
 		private void CNetworkConnection_ReceiveTransparencyDG(byte[] byData)
 		{
 			// Escaped output from the transparency layer is written to the socket asynchronously.
-			_Socket.BeginSend(byData, 0, byData.Length, SocketFlags.None, new AsyncCallback(SendCallback), _Socket);
+			// A client that has just gone is not written to; its own read reports the close.
+			try
+			{
+				_Socket.BeginSend(byData, 0, byData.Length, SocketFlags.None, new AsyncCallback(SendCallback), _Socket);
+			}
+			catch(SocketException)
+			{
+
+			}
+			catch(ObjectDisposedException)
+			{
+
+			}
         }
 
         private void _CTransparency_FrameTransceiverEvent(CNetworkSendReceivedData cNetworkSendReceivedData)
@@ -155,6 +167,10 @@ public class CNetworkConnection
             {
                 Socket sock		= (Socket)_IAsyncResult.AsyncState;
                 sock.EndSend(_IAsyncResult);
+            }
+            catch(SocketException)
+            {
+
             }
             catch(ObjectDisposedException)
             {
@@ -420,11 +436,15 @@ public class CNetworkConnection
 				// The Connection constructor adds itself to htClients, keyed by "ip:port".
 				Connection con			= new Connection(this, csock, gClientID);
 				con.ResponseEvent		+= new ResponseEventDelegate(con_ResponseEvent);
+				// Kept for the reads: on Mono RemoteEndPoint asks the system each time and throws
+				// once the client has reset.
+				state.sClientIP			= con.sClientIP;
+				state.nClientPort		= con.nClientPort;
 			
 				CNetworkConnectionResponse _CNetworkConnectionResponse	= new CNetworkConnectionResponse();
 				_CNetworkConnectionResponse.bNewConnectionAccepted		= true;
-				_CNetworkConnectionResponse.sIP							= ((System.Net.IPEndPoint)csock.RemoteEndPoint).Address.ToString().Trim();
-				_CNetworkConnectionResponse.nPort						= ((System.Net.IPEndPoint)csock.RemoteEndPoint).Port;
+				_CNetworkConnectionResponse.sIP							= state.sClientIP;
+				_CNetworkConnectionResponse.nPort						= state.nClientPort;
 				_CNetworkConnectionResponse.sTag						= sTag;
 			
 				ResponseEvent(_CNetworkConnectionResponse);			
@@ -517,8 +537,8 @@ public class CNetworkConnection
 			}
 		
 			StateObject state			= (StateObject)_IAsyncResult.AsyncState;
-			string sClientIP			= ((System.Net.IPEndPoint)state.WorkSocket.RemoteEndPoint).Address.ToString().Trim();
-			int nClientPort				= ((System.Net.IPEndPoint)state.WorkSocket.RemoteEndPoint).Port;
+			string sClientIP			= state.sClientIP;
+			int nClientPort				= state.nClientPort;
 
 			SocketError se				= SocketError.AccessDenied;
 			// se starts as a non-success value; EndReceive overwrites it with the real result.

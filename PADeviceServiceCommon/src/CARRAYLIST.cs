@@ -75,7 +75,8 @@ namespace PADeviceServiceCommon
     }
 
     /// <summary>
-    /// A thread-safe hash table; Value looks a key up without throwing.
+    /// A thread-safe hash table; Value looks a key up without throwing, and foreach walks a copy
+    /// taken under the lock, so entries added or removed meanwhile do not break it.
     /// </summary>
     public class CHASHTABLE : System.Collections.Hashtable
     {
@@ -96,6 +97,11 @@ namespace PADeviceServiceCommon
         public override void Clear()
         {
             lock (SyncRoot) base.Clear();
+        }
+
+        public override System.Collections.IDictionaryEnumerator GetEnumerator()
+        {
+            lock (SyncRoot) return ((System.Collections.Hashtable)base.Clone()).GetEnumerator();
         }
 
         public bool Value(object oKey, ref object oValue)
