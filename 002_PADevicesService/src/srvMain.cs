@@ -374,6 +374,7 @@ namespace PADevicesService
 		{
 			this.AutoLog = false;
 			this.CanPauseAndContinue = true;
+			this.CanShutdown = true;
 			this.ServiceName = "srvMain";
 		}
 	}

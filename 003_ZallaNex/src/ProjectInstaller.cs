@@ -27,14 +27,15 @@ namespace ZallaNex{
                 Application.DoEvents();
                 sc1.Start();
                 Application.DoEvents();
-                // Waits with no timeout, so setup blocks until the service reports Running.
-                sc1.WaitForStatus(ServiceControllerStatus.Running);
+                // Waits up to 30 s for the service to report Running; a start that fails is reported below.
+                sc1.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 Application.DoEvents();
-            }catch (System.InvalidOperationException){
+            }catch (System.Exception exception) when (exception is System.InvalidOperationException || exception is System.ServiceProcess.TimeoutException){
                 Application.DoEvents();
                 MessageBox.Show("Error, 'Minolin Talbetec Devices Service Agent' can not start automatically. Please start the Service manually.", "Starting Minolin Talbetec Devices Service Agent", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Application.DoEvents();
             }
+            sc1.Close();
         }
 
         protected override void OnBeforeUninstall(IDictionary savedState)
@@ -49,14 +50,15 @@ namespace ZallaNex{
                     Application.DoEvents();
                     ServiceSc1.Stop();
                     Application.DoEvents();
-                    ServiceSc1.WaitForStatus(ServiceControllerStatus.Stopped);
+                    ServiceSc1.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     Application.DoEvents();
-                }catch (System.InvalidOperationException){
+                }catch (System.Exception exception) when (exception is System.InvalidOperationException || exception is System.ServiceProcess.TimeoutException){
                     Application.DoEvents();
                     MessageBox.Show("Error, 'Minolin Talbetec Devices Service Agent' can not stop automatically. Please stop the Service manually.", "Stopping Minolin Talbetec Devices Service Agent", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Application.DoEvents();
                 }
             }
+            ServiceSc1.Close();
         }
 
         protected override void Dispose(bool disposing)

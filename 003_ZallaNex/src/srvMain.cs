@@ -25,6 +25,7 @@ namespace ZallaNex
             // srvMain
             // 
             this.AutoLog = false;
+            this.CanShutdown = true;
             this.ServiceName = "srvMain";
         }
 
