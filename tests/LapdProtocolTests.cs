@@ -212,5 +212,63 @@ namespace Tests
                 Assert.Single(cPeer.States, s => s.Item1 == PrimitiveName.DL_DISCONNECT);
             }
         }
+
+        [Fact]
+        public void StreamPacket_GoesOutWithFCS_WithoutLinkHeader()
+        {
+            using (LapdPeer cPeer = new LapdPeer())
+            {
+                CCalviTroPacket cPacket = new CCalviTroPacket();
+                cPacket.byPacket = new CARRAYLIST(new byte[] { 0x10, 0x20, 0x30 });
+                cPeer.cProtocol.SendPalizAfzarStreamPacket(cPacket);
+                Assert.True(Wait.Until(() => cPeer.Wires.Any(w => w.Item2.SequenceEqual(new byte[] { 0x7E, 0x10, 0x20, 0x30, 0x20, 0x20, 0x81 }))));
+            }
+        }
+
+        [Fact]
+        public void TruncatedIFrame_IsDropped()
+        {
+            using (LapdPeer cPeer = new LapdPeer())
+            {
+                Assert.True(cPeer.Open());
+                // Address and an I control byte without N(R), then a whole I-frame N(S)=0.
+                cPeer.Inject(new byte[] { 0x01, 0x00 });
+                cPeer.Inject(new byte[] { 0x01, 0x00, 0x01, 0xAA });
+                Assert.True(Wait.Until(() => cPeer.Packets.Count > 0));
+                System.Threading.Thread.Sleep(300);
+                Assert.Equal(new[] { new byte[] { 0xAA } }, cPeer.Packets);
+            }
+        }
+
+        [Fact]
+        public void TransmitThread_StoppedWhileSending_EndsAfterARestart()
+        {
+            CTransparency cTransparency = null;
+            List<byte[]> lstWire = new List<byte[]>();
+            System.Threading.ManualResetEvent evSending = new System.Threading.ManualResetEvent(false);
+            System.Threading.ManualResetEvent evGo = new System.Threading.ManualResetEvent(false);
+            cTransparency = new CTransparency(by => { evSending.Set(); evGo.WaitOne(); lock (lstWire) lstWire.Add(by); });
+            cTransparency.StartTransmitingFrame();
+            try
+            {
+                cTransparency.SendFrame(new byte[] { 0x01 });
+                Assert.True(evSending.WaitOne(5000));
+                // Stopped and started again while the first thread is still sending.
+                cTransparency.StopTransmitingFrame();
+                cTransparency.StartTransmitingFrame();
+                evGo.Set();
+                Assert.True(Wait.Until(() => { lock (lstWire) return lstWire.Count == 1; }));
+                cTransparency.StopTransmitingFrame();
+                System.Threading.Thread.Sleep(300);
+                // Both threads have ended: nothing sends this frame.
+                cTransparency.SendFrame(new byte[] { 0x02 });
+                System.Threading.Thread.Sleep(500);
+                lock (lstWire) Assert.Single(lstWire);
+            }
+            finally
+            {
+                cTransparency.StopTransmitingFrame();
+            }
+        }
     }
 }

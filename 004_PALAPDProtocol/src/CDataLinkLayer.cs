@@ -624,9 +624,12 @@ namespace PALAPDProtocol
             }
             #endregion "Frame processing"
 
-            // The event is queued even when bDataConsistent is false. Flags already set before the
-            // failing check, such as bCR, are passed on, and the remaining flags keep their false
-            // or 0 defaults.
+            // A frame that failed a check (too short, EA bit missing, unknown control byte) is
+            // dropped, so no half-parsed flags reach the state machine.
+            if (bDataConsistent == false)
+            {
+                return;
+            }
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
             stDataLinkLayerEvent.enPrimitiveName = 0;
@@ -1695,8 +1698,8 @@ namespace PALAPDProtocol
                 // The event source name is fixed. Any failure, including a missing source or
                 // missing write rights, is swallowed so that logging never throws into protocol
                 // code.
-                System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer");
-                elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Error);
+                using (System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer"))
+                    elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Error);
             }
             catch
             { // may not be possible to write log file entrance, if write permission is prohibited
@@ -1712,8 +1715,8 @@ namespace PALAPDProtocol
         {
             try
             {
-                System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer");
-                elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Warning);
+                using (System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer"))
+                    elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Warning);
             }
             catch
             { // may not be possible to write log file entrance, if write permission is prohibited
@@ -1730,8 +1733,8 @@ namespace PALAPDProtocol
         {
             try
             {
-                System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer");
-                elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Information);
+                using (System.Diagnostics.EventLog elMediaChannel = new System.Diagnostics.EventLog("Application", ".", "PAProtocol.CDataLinkLayer"))
+                    elMediaChannel.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Information);
             }
             catch
             {

@@ -46,6 +46,12 @@ namespace PALAPDProtocol
 			{
 				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_DATA, PrimitiveType.Request,(byte[])cPalizAfzarPacket.byPacket.ReadAllToByte());
 			}
+			if(cPalizAfzarPacket.bSendPacketWithoutAcknowledge)
+			{
+				// A stream packet passes the data link layer by, as its PH_DATA requests do: it
+				// goes out with its FCS alone, with no link header, sequence or acknowledgement.
+				cFCSGenerationDetection.GenerateFCS((byte[])cPalizAfzarPacket.byPacket.ReadAllToByte());
+			}
 			if(cPalizAfzarPacket.bEstablishDataLayer)
 			{
 				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_CONNECT, PrimitiveType.Request,null);
@@ -192,9 +198,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol");
+				using (EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol"))
                                 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error);
 			}
 			catch
 			{
@@ -204,9 +210,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol");
+				using (EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol"))
                                 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning);
 			}
 			catch
 			{
@@ -216,9 +222,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol");
+				using (EventLog myLog = new EventLog("Application", ".", "PALAPDProtocol"))
 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information);
 			}
 			catch
 			{
@@ -345,11 +351,13 @@ namespace PALAPDProtocol
 		}
 		/// <summary>
 		/// Only signals the thread, which leaves after its current pass. It does not wait for the
-		/// thread to finish.
+		/// thread to finish. The thread keeps the signalled events; a later start gets new ones, so
+		/// it can neither clear this signal nor take it.
 		/// </summary>
 		public void StopTransmitingFrame()
 		{
 			syncEventsSend.ExitThreadEvent.Set();
+			syncEventsSend=new CSyncEvents();
 		}
 		#endregion		
 		private void Sendjc_SendReceiveCompleteDG(CSendReceiveResponseClass cSendReceiveResponseClass)
@@ -382,7 +390,9 @@ namespace PALAPDProtocol
 		}
 		public void StopReceivingFrame()
 		{
+			// As StopTransmitingFrame: the stopping thread keeps the signalled events.
 			syncEventsReceive.ExitThreadEvent.Set();
+			syncEventsReceive=new CSyncEvents();
 		}
 		#endregion
 
@@ -713,9 +723,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency");
+				using (EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency"))
                                 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error);
 			}
 			catch
 			{
@@ -726,9 +736,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency");
+				using (EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency"))
                                 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning);
 			}
 			catch
 			{
@@ -739,9 +749,9 @@ namespace PALAPDProtocol
 		{
 			try
 			{            
-				EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency");
+				using (EventLog myLog = new EventLog("Application", ".", "PAProtocol.CTransparency"))
 
-				myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information);
+					myLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information);
 			}
 			catch
 			{
