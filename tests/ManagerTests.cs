@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -203,6 +205,42 @@ namespace Tests
                 RemotingServices.Disconnect(service);
                 ChannelServices.UnregisterChannel(channel);
             }
+        }
+
+        [Fact]
+        public void OptionsApplyRefusesAPortOutsideAUshort()
+        {
+            var form = new frmOptions();
+            form.Show();
+            modals.Answer(DialogResult.OK).Answer(DialogResult.OK);
+            Get<MaskedTextBox>(form, "mtxClientsConnectionPortNumber").Text = "70000";
+            Click(form, "btnApply");
+            Get<MaskedTextBox>(form, "mtxClientsConnectionPortNumber").Text = "6000";
+            Get<MaskedTextBox>(form, "mtxVirtualDevicesConnectionPortNumber").Text = "";
+            Click(form, "btnApply");
+
+            Assert.Equal(new[] { "Invalid port number.", "Invalid port number." }, modals.Messages);
+            Assert.NotEqual(6000, Get<CNetworkConnectionProperties>(form, "_CNetworkConnectionProperties").usServerPortForClient);
+        }
+
+        [Fact]
+        public void RequestedConnectionReportsItsDataWithTheRequestedPort()
+        {
+            var listener = new TcpListener(IPAddress.Any, 0);
+            listener.Start();
+            ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            var connection = new CRequestConnection();
+            var ports = new System.Collections.Generic.List<ushort>();
+            connection.DataReceivedEvent += (usPortNumber, sIP, byData) => { lock (ports) ports.Add(usPortNumber); };
+            connection.NetworkConnectionRequest(port, "127.0.0.1");
+            using (TcpClient device = listener.AcceptTcpClient())
+            {
+                device.GetStream().Write(new byte[] { 0x41 }, 0, 1);
+                Assert.True(Wait.Until(() => { lock (ports) return ports.Count > 0; }));
+                connection.Disconnect(port, "127.0.0.1");
+            }
+            listener.Stop();
+            Assert.Equal(new[] { port }, ports);
         }
     }
 }

@@ -32,6 +32,7 @@ namespace VelbeTix
 		private PADeviceServiceCommon.CClientServerRemoteService cClientServerRemoteService;
 		private CParameters cParameters;
 		private IpcChannel channel;
+		private Thread tMonitorConnection;
 
 		public CClientServerRemotingClient()
 		{
@@ -48,7 +49,7 @@ namespace VelbeTix
 
 		public void EstablishConnection()
 		{
-			Thread tMonitorConnection =
+			tMonitorConnection =
 				new Thread(MonitorConnection);
 			cParameters._exitThreadEvent.Reset();
 			Application.DoEvents();
@@ -60,6 +61,9 @@ namespace VelbeTix
 		{
 			cParameters._exitThreadEvent.Set();
 			Application.DoEvents();
+			// Once the monitor thread has ended it cannot register the channel again.
+			if (tMonitorConnection != null)
+				tMonitorConnection.Join();
 			if (channel != null)
 			{
 				ChannelServices.UnregisterChannel(channel);
@@ -107,15 +111,17 @@ namespace VelbeTix
 						{
 							if (channel == null)
 							{
+								// The service calls back only with plain values (the monitoring text), so
+								// the channel deserializes no more than the low filter level allows.
 								BinaryServerFormatterSinkProvider serverProvider =
 									new BinaryServerFormatterSinkProvider();
-								serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+								serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 								BinaryClientFormatterSinkProvider clientProvider =
 									new BinaryClientFormatterSinkProvider();
 
 								IDictionary props = new Hashtable();
 								props["name"] = "CDeviceServiceClientServerRemotingClient_Name";
-								props["typeFilterLevel"] = TypeFilterLevel.Full;
+								props["typeFilterLevel"] = TypeFilterLevel.Low;
 								props["exclusiveAddressUse"] = false;
 								props["authorizedGroup"] = "Everyone";
 								props["portName"] = "CDeviceServiceClientServerRemotingClient_PortName";

@@ -363,8 +363,9 @@ namespace VelbeTix
                 {
                     // A failed connect removes the port's record here, so when Connect then
                     // reports Failed no record matches and listeners are told Disconnected
-                    // instead.
+                    // instead. The record holds no socket yet, so this one is closed here.
                     DisconnectingCompleted(skLocalHandler);
+                    skLocalHandler.Close();
                     this._eventNack.Set();
                 }
             }
@@ -707,11 +708,10 @@ namespace VelbeTix
                 // and without any report.
                 if (cSocket.Connected)
                 {
-                    // DataReceivedEvent gets this local socket port as its port number, not the
-                    // record key.
                     usServerPortNumber = (ushort)((IPEndPoint)cSocket.LocalEndPoint).Port;
                     // RemoteEndPoint.Port is the port Connect dialed, so it matches the record
-                    // key. For example, a link opened to port 5000 is looked up here as 5000.
+                    // key. For example, a link opened to port 5000 is looked up here as 5000, and
+                    // DataReceivedEvent reports it as ChannelStateChanged does.
                     usClientPortNumber = (ushort)((IPEndPoint)cSocket.RemoteEndPoint).Port;
                     sClientIP = ((IPEndPoint)cSocket.RemoteEndPoint).Address.ToString().Trim();
 
@@ -725,7 +725,7 @@ namespace VelbeTix
                         byte[] byBuffer = new byte[nBytesRead];
                         Array.Copy(cStateObject.byBuffer, byBuffer, nBytesRead);
 
-                        this.DataReceivedEvent(usServerPortNumber, sClientIP, byBuffer);
+                        this.DataReceivedEvent(usClientPortNumber, sClientIP, byBuffer);
                         cSocket.BeginReceive(cStateObject.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(this.ReadCallback), cStateObject);
                     }
                     else

@@ -6,8 +6,8 @@ using PADeviceServiceCommon;
 namespace VelbeTix
 {
     /// <summary>
-    /// As raised by CRequestConnection, this port is the local socket port, while the state-change
-    /// delegate's port is the device port used as the record key.
+    /// As raised by CRequestConnection, this port is the device port used as the record key, as in
+    /// the state-change delegate.
     /// </summary>
     public delegate void NetworkConnectionDataReceivedEventDelegate(ushort usPortNumber, string sIP, byte[] byData);
     public delegate void NetworkConnectionChannelStateChangedEventDelegate(ushort usPortNumber, string sIP, SoltaBex.CommunicationCurrentState enNewState);

@@ -329,9 +329,9 @@ namespace VelbeTix
             string sTemp;
             string[] aTemp;
 
-            // Addresses are checked in order: clients, virtual devices, devices. Once one fails
-            // the rest are skipped, so at most one message is shown. Manual addresses are checked
-            // even when automatic detection is on.
+            // Addresses and ports are checked in order: clients, virtual devices, devices. Once
+            // one fails the rest are skipped, so at most one message is shown. Manual addresses
+            // are checked even when automatic detection is on.
             if (bIsValid == true)
             {
                 sTemp = this.mtxClientsConnectionIPAddress.Text.Trim();
@@ -348,6 +348,17 @@ namespace VelbeTix
                         this.mtxClientsConnectionIPAddress.Focus();
                         break;
                     }
+                }
+            }
+
+            if (bIsValid == true)
+            {
+                try { ushort.Parse(this.mtxClientsConnectionPortNumber.Text.Trim()); }
+                catch
+                {
+                    MessageBox.Show(objResourceManager.GetObject("message_invalid_port_number").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    bIsValid = false;
+                    this.mtxClientsConnectionPortNumber.Focus();
                 }
             }
 
@@ -369,6 +380,17 @@ namespace VelbeTix
                         this.mtxVirtualDevicesConnectionIPAddress.Focus();
                         break;
                     }
+                }
+            }
+
+            if (bIsValid == true)
+            {
+                try { ushort.Parse(this.mtxVirtualDevicesConnectionPortNumber.Text.Trim()); }
+                catch
+                {
+                    MessageBox.Show(objResourceManager.GetObject("message_invalid_port_number").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    bIsValid = false;
+                    this.mtxVirtualDevicesConnectionPortNumber.Focus();
                 }
             }
 
@@ -396,7 +418,7 @@ namespace VelbeTix
             #endregion
 
 
-            // Nothing is stored or written unless all three addresses parsed.
+            // Nothing is stored or written unless all three addresses and both ports parsed.
             if (bIsValid == true)
             {
                 this._CServiceOptions.bLogErrors = this.chkLogErrors.Checked;
@@ -415,7 +437,8 @@ namespace VelbeTix
                 // write-backs.
                 this.mtxDevicesConnectionIPAddress.Text = this._CServiceOptions.sServerIP;
 
-                // The mask allows up to five digits, while a ushort holds 0 to 65535.
+                // The mask allows up to five digits, while a ushort holds 0 to 65535; both ports
+                // were checked above.
                 this._CNetworkConnectionProperties.usServerPortForClient = ushort.Parse(this.mtxClientsConnectionPortNumber.Text.Trim());
 
                 this._CNetworkConnectionProperties.bAutomaticIPAddressDetectionForClient = this.chkAutomaticIPAddressDetectionClients.Checked;
@@ -441,10 +464,13 @@ namespace VelbeTix
                 PADeviceServiceCommon.CServiceCommon objServiceCommon = new PADeviceServiceCommon.CServiceCommon();
                 object objResult = null;
 
+                bool bWritten = true;
+
                 // A failed write shows its message only when the returned text is non-empty, and
                 // it does not stop the second file from being written.
                 if (objServiceCommon.WriteServiceOptionsFile(Application.StartupPath, this._CServiceOptions, ref objResult) == false)
                 {
+                    bWritten = false;
                     if (objResult.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(objResult.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -453,11 +479,16 @@ namespace VelbeTix
 
                 if (objServiceCommon.WriteNetworkConnectionPropertyFile(Application.StartupPath, this._CNetworkConnectionProperties, ref objResult) == false)
                 {
+                    bWritten = false;
                     if (objResult.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(objResult.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
+
+                // After a failed write the edits stay unapplied.
+                if (bWritten == false)
+                    return;
 
                 // Close now returns OK, so the caller learns that settings were saved during this
                 // session. This is set for log-only changes as well as network ones.
@@ -484,6 +515,7 @@ namespace VelbeTix
             {
                 this.mtxClientsConnectionIPAddress.Text = frm.SelectedIPAddress;
             }
+            frm.Dispose();
         }
 
         #endregion
@@ -497,6 +529,7 @@ namespace VelbeTix
             {
                 this.mtxDevicesConnectionIPAddress.Text = frm.SelectedIPAddress;
             }
+            frm.Dispose();
         }
 
         #endregion
@@ -510,6 +543,7 @@ namespace VelbeTix
             {
                 this.mtxVirtualDevicesConnectionIPAddress.Text = frm.SelectedIPAddress;
             }
+            frm.Dispose();
         }
 
         #endregion
