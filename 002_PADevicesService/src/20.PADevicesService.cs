@@ -5169,9 +5169,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer");
-
-                    eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 100);
+                    using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer"))
+                    {
+                        eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 100);
+                    }
                 }
                 catch { }
             }
@@ -5195,9 +5196,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer");
-
-                    eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer"))
+                    {
+                        eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    }
                 }
                 catch { }
             }
@@ -5217,9 +5219,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer");
-
-                    eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer"))
+                    {
+                        eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    }
                 }
                 catch { }
             }
@@ -5239,9 +5242,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer");
-
-                    eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService.ApplicationLayer"))
+                    {
+                        eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    }
                 }
                 catch { }
             }
@@ -5296,9 +5300,10 @@ namespace PADevicesService
 
                         try
                         {
-                            EventLog eventLog = new EventLog("Application", ".", "PADevicesService");
-
-                            eventLog.WriteEntry(objRet.ToString().Trim(), EventLogEntryType.Error, 1);
+                            using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService"))
+                            {
+                                eventLog.WriteEntry(objRet.ToString().Trim(), EventLogEntryType.Error, 1);
+                            }
                         }
                         catch { }
                     }
@@ -5314,9 +5319,10 @@ namespace PADevicesService
 
                     try
                     {
-                        EventLog eventLog = new EventLog("Application", ".", "PADevicesService");
-
-                        eventLog.WriteEntry(objRet.ToString().Trim(), EventLogEntryType.Error, 1);
+                        using (EventLog eventLog = new EventLog("Application", ".", "PADevicesService"))
+                        {
+                            eventLog.WriteEntry(objRet.ToString().Trim(), EventLogEntryType.Error, 1);
+                        }
                     }
                     catch { }
                 }

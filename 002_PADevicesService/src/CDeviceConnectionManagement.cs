@@ -492,8 +492,8 @@ namespace PADevicesService
 
             /// <summary>
             /// Loops until the exit event fires, then closes the connection once more on the way
-            /// out. Any exception ends the thread silently through the empty catch, with no log and
-            /// no close.
+            /// out. An exception from probing, opening or closing the port is logged and the loop goes
+            /// on; one from the final close ends the thread silently through the empty catch.
             /// </summary>
             public void MonitorConnection()
             {
@@ -505,103 +505,111 @@ namespace PADevicesService
                     
                     do
                     {
-                        bStateChanged = false;
-
-                        // Only Failed, Timeout, RetryingDialUp and Unspecified
-                        // trigger a reconnect. A port in Disconnected or OutOfCoverage is left as it
-                        // is, including after a forced disconnect.
-                        switch(GetPortStateEvent(enConnectionType, usPortNumber, sIP))
+                        try
                         {
-                            case CommunicationCurrentState.Connected:
-                                // A successful open resets the budget, so the limit applies to
-                                // consecutive failures only.
-                                nAttemptCount = 0;
-                                break;
-                            case CommunicationCurrentState.Failed:
-                                bStateChanged = true;
-                                break;
-                            case CommunicationCurrentState.RetryingDialUp:
-                                bStateChanged = true;
-                                break;
-                            case CommunicationCurrentState.Timeout:
-                                bStateChanged = true;
-                                break;
-                            case CommunicationCurrentState.Disconnected:
-                                break;
-                            case CommunicationCurrentState.Unspecified:
-                                bStateChanged = true;
-                                break;
-                            case CommunicationCurrentState.OutOfCoverage:
-                                break;
-                            default:
-                                break;
-                        }
+                            bStateChanged = false;
 
-                        if(bStateChanged == true)
-                        {
-                            // With a limit of 10, attempts 1 to 10 are made. After that, polling
-                            // continues without reopening until the count is reset, either by
-                            // Connected or by the restart detection event.
-                            if(nRedetectAttempts > 0)
+                            // Only Failed, Timeout, RetryingDialUp and Unspecified
+                            // trigger a reconnect. A port in Disconnected or OutOfCoverage is left as it
+                            // is, including after a forced disconnect.
+                            switch(GetPortStateEvent(enConnectionType, usPortNumber, sIP))
                             {
-                                if(nAttemptCount < nRedetectAttempts)
+                                case CommunicationCurrentState.Connected:
+                                    // A successful open resets the budget, so the limit applies to
+                                    // consecutive failures only.
+                                    nAttemptCount = 0;
+                                    break;
+                                case CommunicationCurrentState.Failed:
+                                    bStateChanged = true;
+                                    break;
+                                case CommunicationCurrentState.RetryingDialUp:
+                                    bStateChanged = true;
+                                    break;
+                                case CommunicationCurrentState.Timeout:
+                                    bStateChanged = true;
+                                    break;
+                                case CommunicationCurrentState.Disconnected:
+                                    break;
+                                case CommunicationCurrentState.Unspecified:
+                                    bStateChanged = true;
+                                    break;
+                                case CommunicationCurrentState.OutOfCoverage:
+                                    break;
+                                default:
+                                    break;
+                            }
+
+                            if(bStateChanged == true)
+                            {
+                                // With a limit of 10, attempts 1 to 10 are made. After that, polling
+                                // continues without reopening until the count is reset, either by
+                                // Connected or by the restart detection event.
+                                if(nRedetectAttempts > 0)
                                 {
-                                    bAttemptReconnecting = true;
+                                    if(nAttemptCount < nRedetectAttempts)
+                                    {
+                                        bAttemptReconnecting = true;
+                                    }
+                                    else
+                                    {
+                                        bAttemptReconnecting = false;
+                                    }
                                 }
                                 else
                                 {
-                                    bAttemptReconnecting = false;
+                                    bAttemptReconnecting = true;
                                 }
-                            }
-                            else
-                            {
-                                bAttemptReconnecting = true;
-                            }
 
-                            if(bAttemptReconnecting == true)
-                            {
-                                // Saturates rather than wrapping negative. This matters with
-                                // unlimited attempts, where the count keeps rising.
-                                if(nAttemptCount < Int32.MaxValue)
+                                if(bAttemptReconnecting == true)
                                 {
-                                    nAttemptCount++;
-                                }
-                                AttemptCountEvent(enConnectionType, usPortNumber, sIP, nAttemptCount);
-                                Application.DoEvents();
+                                    // Saturates rather than wrapping negative. This matters with
+                                    // unlimited attempts, where the count keeps rising.
+                                    if(nAttemptCount < Int32.MaxValue)
+                                    {
+                                        nAttemptCount++;
+                                    }
+                                    AttemptCountEvent(enConnectionType, usPortNumber, sIP, nAttemptCount);
+                                    Application.DoEvents();
 
-                                // The delay, timeout and baud rate are applied before the open
-                                // call, so the open uses them. A dial-up modem type matches no
-                                // case here and is never opened by this loop.
-                                switch (enConnectionType)
-                                {
-                                    case ConnectionType.LAN:
-                                        SetPortDelayEvent(ConnectionType.LAN, usPortNumber, sIP, nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.LAN, usPortNumber, sIP, nTimeBetweenAttempts);
-                                        OpenConnectionEvent(ConnectionType.LAN, usPortNumber, sIP, bConnectAsClient);
-                                        break;
-                                    case ConnectionType.COM:
-                                        SetPortDelayEvent(ConnectionType.COM, usPortNumber, "", nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.COM, usPortNumber, "", nTimeBetweenAttempts);
-                                        // The cast keeps only the low byte of the port number. For
-                                        // example, 300 becomes 44.
-                                        SetPortBaudrateEvent(ConnectionType.COM, (byte)usPortNumber, nCOMBaudRate);
-                                        OpenConnectionEvent(ConnectionType.COM, usPortNumber, "", false);
-                                        break;
-                                    case ConnectionType.MODEM:
-                                        SetPortDelayEvent(ConnectionType.MODEM, usPortNumber, "", nDelay);
-                                        SetConnectionTimeoutEvent(ConnectionType.MODEM, usPortNumber, "", nTimeBetweenAttempts);
-                                        SetPortBaudrateEvent(ConnectionType.MODEM, (byte)usPortNumber, nMODEMBaudRate);
-                                        SetModemPropertyEvent((byte)usPortNumber, sPhoneNumber, enModemDialMode, enModemVolume);
-                                        OpenConnectionEvent(ConnectionType.MODEM, usPortNumber, "", false);
-                                        break;
+                                    // The delay, timeout and baud rate are applied before the open
+                                    // call, so the open uses them. A dial-up modem type matches no
+                                    // case here and is never opened by this loop.
+                                    switch (enConnectionType)
+                                    {
+                                        case ConnectionType.LAN:
+                                            SetPortDelayEvent(ConnectionType.LAN, usPortNumber, sIP, nDelay);
+                                            SetConnectionTimeoutEvent(ConnectionType.LAN, usPortNumber, sIP, nTimeBetweenAttempts);
+                                            OpenConnectionEvent(ConnectionType.LAN, usPortNumber, sIP, bConnectAsClient);
+                                            break;
+                                        case ConnectionType.COM:
+                                            SetPortDelayEvent(ConnectionType.COM, usPortNumber, "", nDelay);
+                                            SetConnectionTimeoutEvent(ConnectionType.COM, usPortNumber, "", nTimeBetweenAttempts);
+                                            // The cast keeps only the low byte of the port number. For
+                                            // example, 300 becomes 44.
+                                            SetPortBaudrateEvent(ConnectionType.COM, (byte)usPortNumber, nCOMBaudRate);
+                                            OpenConnectionEvent(ConnectionType.COM, usPortNumber, "", false);
+                                            break;
+                                        case ConnectionType.MODEM:
+                                            SetPortDelayEvent(ConnectionType.MODEM, usPortNumber, "", nDelay);
+                                            SetConnectionTimeoutEvent(ConnectionType.MODEM, usPortNumber, "", nTimeBetweenAttempts);
+                                            SetPortBaudrateEvent(ConnectionType.MODEM, (byte)usPortNumber, nMODEMBaudRate);
+                                            SetModemPropertyEvent((byte)usPortNumber, sPhoneNumber, enModemDialMode, enModemVolume);
+                                            OpenConnectionEvent(ConnectionType.MODEM, usPortNumber, "", false);
+                                            break;
                                     
-                                    case ConnectionType.None:
-                                        goto default;
-                                    default:
-                                        break;
+                                        case ConnectionType.None:
+                                            goto default;
+                                        default:
+                                            break;
 
+                                    }
                                 }
                             }
+                        }
+                        catch (Exception exception)
+                        {
+                            // The thread goes on: the next poll probes and reopens the port again
+                            LogError(exception.ToString());
                         }
                         
                         Application.DoEvents();
@@ -625,20 +633,27 @@ namespace PADevicesService
                             // Closes the connection but keeps the thread running. Whether it
                             // reopens depends on the state reported at the next poll.
                             case 6://force to disconnect event
-                                switch (enConnectionType)
+                                try
                                 {
-                                    case ConnectionType.LAN:
-                                        CloseConnectionEvent(enConnectionType, usPortNumber, sIP, bConnectAsClient);
-                                        break;
-                                    case ConnectionType.COM:
-                                        goto default;
-                                    case ConnectionType.DialUpModem:
-                                        goto default;
-                                    case ConnectionType.MODEM:
-                                        goto default;
-                                    default:
-                                        CloseConnectionEvent(enConnectionType, usPortNumber, "", false);
-                                        break;
+                                    switch (enConnectionType)
+                                    {
+                                        case ConnectionType.LAN:
+                                            CloseConnectionEvent(enConnectionType, usPortNumber, sIP, bConnectAsClient);
+                                            break;
+                                        case ConnectionType.COM:
+                                            goto default;
+                                        case ConnectionType.DialUpModem:
+                                            goto default;
+                                        case ConnectionType.MODEM:
+                                            goto default;
+                                        default:
+                                            CloseConnectionEvent(enConnectionType, usPortNumber, "", false);
+                                            break;
+                                    }
+                                }
+                                catch (Exception exception)
+                                {
+                                    LogError(exception.ToString());
                                 }
                                 break;
                             case 0://ack event
@@ -670,6 +685,23 @@ namespace PADevicesService
                 catch
                 {
                     return;
+                }
+            }
+
+            /// <summary>
+            /// Written straight to the event log: the job has no reference to the manager's LogError.
+            /// </summary>
+            private void LogError(string sMessage)
+            {
+                try
+                {
+                    using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                    {
+                        eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    }
+                }
+                catch
+                {
                 }
             }
         }
@@ -1153,8 +1185,10 @@ namespace PADevicesService
                 {
                     // Any failure to write to the event log is swallowed, so logging never throws
                     // back into the caller.
-                    EventLog eventlog = new EventLog("Application", ".", "PADevicesService");
-                    eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                    {
+                        eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    }
                 }
                 catch
                 {
@@ -1173,8 +1207,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventlog = new EventLog("Application", ".", "PADevicesService");
-                    eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                    {
+                        eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    }
                 }
                 catch
                 {
@@ -1193,8 +1229,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog eventlog = new EventLog("Application", ".", "PADevicesService");
-                    eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                    {
+                        eventlog.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    }
                 }
                 catch
                 {
@@ -1226,8 +1264,10 @@ namespace PADevicesService
                     {
                         try
                         {
-                            EventLog eventlog = new EventLog("Application", ".", "PADevicesService");
-                            eventlog.WriteEntry(objectError.ToString().Trim(), EventLogEntryType.Error, 1);
+                            using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                            {
+                                eventlog.WriteEntry(objectError.ToString().Trim(), EventLogEntryType.Error, 1);
+                            }
                         }
                         catch
                         {
@@ -1241,8 +1281,10 @@ namespace PADevicesService
                 {
                     try
                     {
-                        EventLog eventlog = new EventLog("Application", ".", "PADevicesService");
-                        eventlog.WriteEntry(objectError.ToString().Trim(), EventLogEntryType.Error, 1);
+                        using (EventLog eventlog = new EventLog("Application", ".", "PADevicesService"))
+                        {
+                            eventlog.WriteEntry(objectError.ToString().Trim(), EventLogEntryType.Error, 1);
+                        }
                     }
                     catch
                     {

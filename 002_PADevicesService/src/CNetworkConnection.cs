@@ -87,7 +87,8 @@ public class CNetworkConnection
         }
 
         /// <summary>
-        /// Errors are swallowed because the socket may already be closed by the peer.
+        /// Errors are swallowed because the socket may already be closed by the peer; the socket is
+        /// closed even then.
         /// </summary>
         private void Close()
         {
@@ -96,11 +97,14 @@ public class CNetworkConnection
 				_CTransparency.StopTransmitingFrame();
 				_CTransparency.StopReceivingFrame();
                 _Socket.Shutdown(SocketShutdown.Both);
-                _Socket.Close();
             }
             catch(Exception)
             {
 
+            }
+            finally
+            {
+                _Socket.Close();
             }
         }
 
@@ -268,16 +272,28 @@ public class CNetworkConnection
 	    	if(octetRange.Length == 4)
     		{
 	    		// Each octet goes through byte.Parse, so a value outside 0..255 or non-numeric
-	    		// text throws instead of binding.
-	    		ipAddress					= IPAddress.Parse(byte.Parse(octetRange[0]).ToString().Trim() + "." + byte.Parse(octetRange[1]).ToString().Trim() + "." + byte.Parse(octetRange[2]).ToString().Trim() + "." + byte.Parse(octetRange[3]).ToString().Trim());
+	    		// text is logged as an invalid address instead of binding.
+	    		try
+	    		{
+	    			ipAddress				= IPAddress.Parse(byte.Parse(octetRange[0]).ToString().Trim() + "." + byte.Parse(octetRange[1]).ToString().Trim() + "." + byte.Parse(octetRange[2]).ToString().Trim() + "." + byte.Parse(octetRange[3]).ToString().Trim());
+	    		}
+	    		catch(Exception)
+	    		{
+			    	this.LogError("Invalid IP Address format on Network Connection Request. Given IP Address is: " + sServerIPAddress);
+	    		}
 	    	}
 	    	else
 	    	{
 		    	this.LogError("Invalid IP Address format on Network Connection Request. Given IP Address is: " + sServerIPAddress);
     		}
 		}
-		// ipAddress stays null if no IPv4 address was found or the fixed address had not four
-		// parts.
+		// ipAddress stays null if no IPv4 address was found or the fixed address was invalid; the
+		// listener then does not start.
+		if(ipAddress == null)
+		{
+			newsock.Close();
+			return;
+		}
 		IPEndPoint endp					= new IPEndPoint(ipAddress, usServerPortNumber);
 		newsock.Bind(endp);
 		// Up to 100 pending connections may wait in the backlog.
@@ -456,7 +472,15 @@ public class CNetworkConnection
 			}
 			else
 			{
-				csock.Shutdown(SocketShutdown.Both);
+				// A client that has already gone makes Shutdown throw; its socket is closed all the same.
+				try
+				{
+					csock.Shutdown(SocketShutdown.Both);
+				}
+				catch(SocketException)
+				{
+
+				}
 				Application.DoEvents();
 				csock.Close();
 				Application.DoEvents();
@@ -631,8 +655,10 @@ public class CNetworkConnection
 		{
 			try
 			{
-				System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService");
-				el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+				using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService"))
+				{
+					el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+				}
 			}
 			catch
 			{
@@ -654,8 +680,10 @@ public class CNetworkConnection
 		{
 			try
 			{
-				System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService");
-				el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Warning, 1);
+				using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService"))
+				{
+					el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Warning, 1);
+				}
 			}
 			catch
 			{
@@ -677,8 +705,10 @@ public class CNetworkConnection
 		{
 			try
 			{
-				System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService");
-				el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Information, 1);
+				using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService"))
+				{
+					el.WriteEntry(sMessage.Trim(), System.Diagnostics.EventLogEntryType.Information, 1);
+				}
 			}
 			catch
 			{
@@ -709,8 +739,10 @@ public class CNetworkConnection
 		            // this method.
 		            try
 		            {
-			            System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService");
-						el.WriteEntry(oErrorMessage.ToString().Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+			            using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService"))
+			            {
+			                el.WriteEntry(oErrorMessage.ToString().Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+			            }
 			        }
 			        catch
 			        {
@@ -724,8 +756,10 @@ public class CNetworkConnection
 			{
 	            try
 	            {
-		            System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService");
-					el.WriteEntry(oErrorMessage.ToString().Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+		            using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog("Application", ".", "PADevicesService"))
+		            {
+		                el.WriteEntry(oErrorMessage.ToString().Trim(), System.Diagnostics.EventLogEntryType.Error, 1);
+		            }
 		        }
 		        catch
 		        {

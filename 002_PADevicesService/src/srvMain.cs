@@ -350,6 +350,7 @@ namespace PADevicesService
 					catch
 					{
 					}
+					myLog.Dispose();
 					break;
 				default:
 					break;
