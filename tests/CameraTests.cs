@@ -188,5 +188,17 @@ namespace Tests
                 Assert.Empty(Application.OpenForms.OfType<frmCaptureImage>());
             }
         }
+
+        [Fact]
+        public void CamerasFileThatCannotBeReadIsKeptOnDeleteAndAdd()
+        {
+            AddCamera("Gate camera", "http://<IP>:<Port>/snap.jpg");
+            string text = BreakSettingsFile("CamerasProperties");
+            modals.Answer(DialogResult.Yes).Answer(DialogResult.OK).Answer(DialogResult.OK);
+            SelectRow(Get<DataGridView>(form, "grdCameraProperty"), "CameraName", "Gate camera");
+            Click(form, "btnDelete");
+            AddCamera("Yard camera", "http://<IP>:<Port>/snap.jpg", 81);
+            Assert.Equal(text, SettingsFileText("CamerasProperties"));
+        }
     }
 }

@@ -48,6 +48,19 @@ namespace Tests
             foreach (string name in new[] { "ServiceOptions", "NetworkConnectionProperties", "DeviceConnectionProperties", "CamerasProperties", "StaticIDProperties" })
                 File.Delete(Path.Combine(Application.StartupPath, name + ".xml"));
         }
+
+        /// <summary>Cuts the closing tag off the named settings file, so it cannot be read, and returns the text left.</summary>
+        public static string BreakSettingsFile(string name)
+        {
+            string path = Path.Combine(Application.StartupPath, name + ".xml"), text = File.ReadAllText(path);
+            File.WriteAllText(path, text = text.Remove(text.LastIndexOf("</")));
+            return text;
+        }
+
+        public static string SettingsFileText(string name)
+        {
+            return File.ReadAllText(Path.Combine(Application.StartupPath, name + ".xml"));
+        }
     }
 
     /// <summary>

@@ -204,5 +204,73 @@ namespace Tests
                 ChannelServices.UnregisterChannel(channel);
             }
         }
+
+        [Fact]
+        public void DevicesFileThatCannotBeReadIsKeptOnDeleteAndAdd()
+        {
+            var form = new frmDevicesProperty();
+            form.Show();
+            AddDevice(form, "Gate1", 0, "5600", ip: "127.000.000.001");
+            string text = BreakSettingsFile("DeviceConnectionProperties");
+            modals.Answer(DialogResult.Yes).Answer(DialogResult.OK).Answer(DialogResult.OK);
+            SelectRow(Get<DataGridView>(form, "grdDeviceConnection"), "DeviceName", "Gate1");
+            Click(form, "btnDelete");
+            AddDevice(form, "Gate2", 0, "5601", ip: "127.000.000.002");
+            Assert.Equal(text, SettingsFileText("DeviceConnectionProperties"));
+        }
+
+        [Fact]
+        public void StaticIDFileThatCannotBeReadIsKeptOnDeleteAndAdd()
+        {
+            var form = new frmStaticID();
+            form.Show();
+            Click(form, "btnAdd");
+            Get<TextBox>(form, "txtTag").Text = "T1";
+            Click(form, "btnAdd");
+            string text = BreakSettingsFile("StaticIDProperties");
+            modals.Answer(DialogResult.Yes).Answer(DialogResult.OK).Answer(DialogResult.OK);
+            SelectRow(Get<DataGridView>(form, "grdStaticID"), "Tag", "T1");
+            Click(form, "btnDelete");
+            Click(form, "btnAdd");
+            Get<TextBox>(form, "txtTag").Text = "T2";
+            Click(form, "btnAdd");
+            Assert.Equal(text, SettingsFileText("StaticIDProperties"));
+        }
+
+        [Fact]
+        public void LanDeviceIsSavedUnderACultureWithACommaDecimalSeparator()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var form = new frmDevicesProperty();
+                form.Show();
+                AddDevice(form, "Gate1", 0, "5600", ip: "127.000.000.001");
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Empty(modals.Messages);
+            Assert.Equal("127.000.000.001", Devices().Single().sIP);
+        }
+
+        [Fact]
+        public void EditingAComDeviceIntoLanRefusesAnIPAnotherDeviceUses()
+        {
+            var form = new frmDevicesProperty();
+            form.Show();
+            AddDevice(form, "Gate1", 0, "5600", ip: "127.000.000.001");
+            AddDevice(form, "Com1", 1, "3");
+            SelectRow(Get<DataGridView>(form, "grdDeviceConnection"), "DeviceName", "Com1");
+            Click(form, "btnEdit");
+            Get<ComboBox>(form, "cmbConnectionType").SelectedIndex = 0;
+            Get<MaskedTextBox>(form, "mtxIP").Text = "127.000.000.001";
+            modals.Answer(DialogResult.OK);
+            Click(form, "btnEdit");
+            Assert.Equal(new[] { "IP address already exists." }, modals.Messages);
+            Assert.Equal(SoltaBex.ConnectionType.COM, Devices().Single(d => d.sDeviceName == "Com1").enConnectionType);
+        }
     }
 }

@@ -286,6 +286,7 @@ namespace VelbeTix
             this.mtxIP.AllowPromptAsInput = false;
             this.mtxIP.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.mtxIP.Culture = System.Globalization.CultureInfo.InvariantCulture;
             this.mtxIP.Location = new System.Drawing.Point(383, 3);
             this.mtxIP.Mask = "000.000.000.000";
             this.mtxIP.Name = "mtxIP";

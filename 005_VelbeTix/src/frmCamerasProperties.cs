@@ -232,14 +232,16 @@ namespace VelbeTix
                     // below holds only the new entry.
                     if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
                     {
-                        // After a failed read the code goes on with whatever entries the list
-                        // received. The error text is shown only when it is not blank.
+                        // After a failed read nothing is saved, so the file keeps the entries it
+                        // holds. The error text is shown only when it is not blank.
                         if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
 
+                        btnAdd.Enabled = false;
                         for (int i = 0; i < commonArrayList.Count; i++)
                         {
                             CCamerasProperties tmpCamerasProperties = (CCamerasProperties)commonArrayList[i];
@@ -315,13 +317,16 @@ namespace VelbeTix
                             }
 
                             // DoEvents lets pending window messages, including clicks on this
-                            // form, run between iterations of the scan.
+                            // form, run between iterations of the scan. Save is disabled meanwhile,
+                            // so a second click cannot start another save.
                             Application.DoEvents();
                         }
+                        btnAdd.Enabled = true;
                     }
                     else if (thrownException.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
 
                     if (bError)
@@ -530,6 +535,7 @@ namespace VelbeTix
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
 
                         for (int i = 0; i < commonArrayList.Count; i++)
@@ -561,14 +567,14 @@ namespace VelbeTix
 
                             if (bError)
                             {
-                                // Server names are compared only when all three use server-name
-                                // mode. An equal name, ignoring case, is reported only when it
-                                // differs from the record's original server name.
-                                if (!tmpCamerasProperties.bUseIPAddress && !bEditingUseIPAddress && !optIPAddress.Checked)
+                                // Server names are compared only when the stored entry and the
+                                // chosen mode use server-name mode. An equal name, ignoring case,
+                                // is reported unless the record already had that server name.
+                                if (!tmpCamerasProperties.bUseIPAddress && !optIPAddress.Checked)
                                 {
                                     if (tmpCamerasProperties.sServerName.ToLower().Equals(txtServerName.Text.Trim().ToLower()))
                                     {
-                                        if (!tmpCamerasProperties.sServerName.ToLower().Equals(sEditingServerName.ToLower()))
+                                        if (bEditingUseIPAddress || !tmpCamerasProperties.sServerName.ToLower().Equals(sEditingServerName.ToLower()))
                                         {
                                             MessageBox.Show(xrm.GetObject("message_server_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                             bError = false;
@@ -581,11 +587,9 @@ namespace VelbeTix
 
                             if (bError)
                             {
-                                // Addresses are compared only when the stored entry, the record's
-                                // original mode and the chosen mode all use an IP address.
-                                // Changing a record from server name to IP address skips this
-                                // duplicate check.
-                                if (tmpCamerasProperties.bUseIPAddress && bEditingUseIPAddress && optIPAddress.Checked)
+                                // Addresses are compared only when the stored entry and the chosen
+                                // mode use an IP address.
+                                if (tmpCamerasProperties.bUseIPAddress && optIPAddress.Checked)
                                 {
                                     string[] sSubString2 = null, sSubString3 = null, sSubString4 = null;
 
@@ -620,14 +624,13 @@ namespace VelbeTix
                                             sSubString3[2].PadLeft(3, '0').Equals(sSubString4[2].PadLeft(3, '0')) &&
                                             sSubString3[3].PadLeft(3, '0').Equals(sSubString4[3].PadLeft(3, '0')))
                                         {
-                                            // A matching address is reported only when it differs
-                                            // from the address the record had before editing, so
-                                            // keeping the record's own address is not a conflict.
-                                            // If the original address did not split into four
-                                            // parts, no duplicate is reported here.
-                                            if (sSubString2.Length == 4)
+                                            // A matching address is reported unless the record
+                                            // used an IP address and this was its address before
+                                            // editing, so keeping the record's own address is not
+                                            // a conflict.
+                                            if (!bEditingUseIPAddress || sSubString2.Length == 4)
                                             {
-                                                if (!sSubString3[0].PadLeft(3, '0').Equals(sSubString2[0].PadLeft(3, '0')) ||
+                                                if (!bEditingUseIPAddress || !sSubString3[0].PadLeft(3, '0').Equals(sSubString2[0].PadLeft(3, '0')) ||
                                                     !sSubString3[1].PadLeft(3, '0').Equals(sSubString2[1].PadLeft(3, '0')) ||
                                                     !sSubString3[2].PadLeft(3, '0').Equals(sSubString2[2].PadLeft(3, '0')) ||
                                                     !sSubString3[3].PadLeft(3, '0').Equals(sSubString2[3].PadLeft(3, '0')))
@@ -649,6 +652,7 @@ namespace VelbeTix
                     else if (thrownException.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
 
                     // Nothing is saved when the original entry was not found, for example when the
@@ -742,11 +746,13 @@ namespace VelbeTix
                     {
                         if (thrownException.ToString().Trim().Length != 0)
                             MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 else if (thrownException.ToString().Trim().Length != 0)
                 {
                     MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
 
                 foreach (DataGridViewRow row in selectedRows)
@@ -1197,7 +1203,10 @@ namespace VelbeTix
                 frmShowCapturedImg.CamerasProperties = selectedCamerasProperties;
                 frmShowCapturedImg.CapturedImage = frmCapImg.CapturedImage;
                 frmShowCapturedImg.ShowDialog(this);
+                frmShowCapturedImg.Dispose();
+                frmCapImg.CapturedImage.Dispose();
             }
+            frmCapImg.Dispose();
         }        
        #endregion
     }

@@ -92,7 +92,7 @@ namespace VelbeTix
         private string sEditingDeviceName = "";
         /// <summary>
         /// The original IP of the row being edited, as shown in the grid, i.e. in three-digit
-        /// padded form.
+        /// padded form; empty when the row is not LAN.
         /// </summary>
         private string sEditingIP = "";
         /// <summary>
@@ -760,6 +760,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         for (int i = 0; i < DevicesConnectionProperties.Count; i++)
                         {
@@ -856,6 +857,7 @@ namespace VelbeTix
                         if (ServiceException.ToString().Trim().Length != 0)
                         {
                             MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
                     }
                     #endregion
@@ -1070,6 +1072,7 @@ namespace VelbeTix
                 {
                     txtDeviceName.Text = SelectedRow[0].Cells["DeviceName"].Value.ToString().Trim();
                     sEditingDeviceName = SelectedRow[0].Cells["DeviceName"].Value.ToString().Trim();
+                    sEditingIP = "";
                     txtTag.Text = SelectedRow[0].Cells["Tag"].Value.ToString().Trim();
                     // The enum is read back from the hidden value column, not from the localized
                     // text. The text depends on the resource language and cannot be mapped back.
@@ -1326,6 +1329,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         for (int i = 0; i < DevicesConnectionProperties.Count; i++)
                         {
@@ -1383,10 +1387,12 @@ namespace VelbeTix
                                                 if ((tmpOldSplitString[0].PadLeft(3, '0').Equals(tmpIPToWriteSplitString[0].PadLeft(3, '0'))) &&
                                                     (tmpOldSplitString[1].PadLeft(3, '0').Equals(tmpIPToWriteSplitString[1].PadLeft(3, '0'))) &&
                                                     (tmpOldSplitString[2].PadLeft(3, '0').Equals(tmpIPToWriteSplitString[2].PadLeft(3, '0'))) &&
-                                                    (tmpOldSplitString[3].PadLeft(3, '0').Equals(tmpIPToWriteSplitString[3].PadLeft(3, '0'))) &&
-                                                    tmpEditingSplitString.Length == 4)
+                                                    (tmpOldSplitString[3].PadLeft(3, '0').Equals(tmpIPToWriteSplitString[3].PadLeft(3, '0'))))
                                                 {
-                                                    if ((!tmpOldSplitString[0].PadLeft(3, '0').Equals(tmpEditingSplitString[0].PadLeft(3, '0'))) ||
+                                                    // A row that was not LAN has no IP of its own,
+                                                    // so every LAN entry with this IP clashes.
+                                                    if (tmpEditingSplitString.Length != 4 ||
+                                                        (!tmpOldSplitString[0].PadLeft(3, '0').Equals(tmpEditingSplitString[0].PadLeft(3, '0'))) ||
                                                         (!tmpOldSplitString[1].PadLeft(3, '0').Equals(tmpEditingSplitString[1].PadLeft(3, '0'))) ||
                                                         (!tmpOldSplitString[2].PadLeft(3, '0').Equals(tmpEditingSplitString[2].PadLeft(3, '0'))) ||
                                                         (!tmpOldSplitString[3].PadLeft(3, '0').Equals(tmpEditingSplitString[3].PadLeft(3, '0'))))
@@ -1405,11 +1411,12 @@ namespace VelbeTix
                                     if ((DeviceConnectionProperty.enConnectionType == SoltaBex.ConnectionType.COM) ||
                                         (DeviceConnectionProperty.enConnectionType == SoltaBex.ConnectionType.MODEM))
                                     {
-                                        // A port clash is skipped when the matching entry's port
-                                        // equals the port the row had when editing began, so an
-                                        // unchanged port does not clash with itself.
+                                        // A port clash is skipped only for the record being
+                                        // edited (its original name) on the port it had when
+                                        // editing began, so an unchanged port does not clash
+                                        // with itself.
                                         if (DeviceConnectionProperty.usPortNumber == UInt16.Parse(mtxPortNumber.Text.Trim()) &&
-                                            DeviceConnectionProperty.usPortNumber != usEditingPortNumber)
+                                            (DeviceConnectionProperty.usPortNumber != usEditingPortNumber || !DeviceConnectionProperty.sDeviceName.ToLower().Equals(sEditingDeviceName.ToLower())))
                                         {
                                             MessageBox.Show(GettingRescouce.GetObject("message_port_number_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                             bInputDataValid = false;
@@ -1431,6 +1438,7 @@ namespace VelbeTix
                         if (ServiceException.ToString().Trim().Length != 0)
                         {
                             MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
                     }
                     #endregion
@@ -1649,6 +1657,7 @@ namespace VelbeTix
                         {
                             MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
+                        return;
                     }
                 }
                 else
@@ -1656,6 +1665,7 @@ namespace VelbeTix
                     if (ServiceException.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(ServiceException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 foreach (DataGridViewRow Row in SelectedRows)
@@ -2273,6 +2283,7 @@ namespace VelbeTix
             this.mtxIP.AllowPromptAsInput = false;
             this.mtxIP.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.mtxIP.Culture = System.Globalization.CultureInfo.InvariantCulture;
             this.mtxIP.Location = new System.Drawing.Point(61, 3);
             this.mtxIP.Mask = "000.000.000.000";
             this.mtxIP.Name = "mtxIP";

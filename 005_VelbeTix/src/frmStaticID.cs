@@ -170,6 +170,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         for (int i = 0; i < aryStaticIDProperties.Count; i++)
                         {
@@ -206,6 +207,7 @@ namespace VelbeTix
                         if (oException.ToString().Trim().Length != 0)
                         {
                             MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
                     }
                     if (bValidate)
@@ -221,6 +223,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         this.bStaticIDChanged = true;
                         this.bAddingNewRecord = false;
@@ -316,6 +319,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         for (int i = 0; i < aryStaticIDProperties.Count; i++)
                         {
@@ -360,6 +364,7 @@ namespace VelbeTix
                         if (oException.ToString().Trim().Length != 0)
                         {
                             MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
                     }
                     // If the original entry is no longer in the file, nothing is written and edit
@@ -379,6 +384,7 @@ namespace VelbeTix
                             {
                                 MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
+                            return;
                         }
                         this.bStaticIDChanged = true;
                         bEditingExistRecord = false;
@@ -428,6 +434,7 @@ namespace VelbeTix
                         {
                             MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
+                        return;
                     }
                 }
                 else
@@ -435,6 +442,7 @@ namespace VelbeTix
                     if (oException.ToString().Trim().Length != 0)
                     {
                         MessageBox.Show(oException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 // Each selected row removes at most one entry: the first whose tag matches exactly
