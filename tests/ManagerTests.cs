@@ -310,5 +310,25 @@ namespace Tests
             Assert.Equal(new[] { "IP address already exists." }, modals.Messages);
             Assert.Equal(SoltaBex.ConnectionType.COM, Devices().Single(d => d.sDeviceName == "Com1").enConnectionType);
         }
+
+        [Fact]
+        public void OptionsApplyAcceptsAnIPUnderACultureWithACommaDecimalSeparator()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var form = new frmOptions();
+                form.Show();
+                modals.Answer(DialogResult.OK).Answer(DialogResult.OK).Answer(DialogResult.OK);
+                Get<MaskedTextBox>(form, "mtxClientsConnectionIPAddress").Text = "127.000.000.001";
+                Click(form, "btnApply");
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Empty(modals.Messages);
+        }
     }
 }

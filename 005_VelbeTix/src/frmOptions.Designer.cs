@@ -187,6 +187,7 @@ namespace VelbeTix
             // mtxDevicesConnectionIPAddress
             // 
             this.mtxDevicesConnectionIPAddress.Location = new System.Drawing.Point(91, 3);
+            this.mtxDevicesConnectionIPAddress.Culture = System.Globalization.CultureInfo.InvariantCulture;
             this.mtxDevicesConnectionIPAddress.Mask = "000.000.000.000";
             this.mtxDevicesConnectionIPAddress.Name = "mtxDevicesConnectionIPAddress";
             this.mtxDevicesConnectionIPAddress.Size = new System.Drawing.Size(109, 20);
@@ -301,6 +302,7 @@ namespace VelbeTix
             // mtxClientsConnectionIPAddress
             // 
             this.mtxClientsConnectionIPAddress.Location = new System.Drawing.Point(91, 3);
+            this.mtxClientsConnectionIPAddress.Culture = System.Globalization.CultureInfo.InvariantCulture;
             this.mtxClientsConnectionIPAddress.Mask = "000.000.000.000";
             this.mtxClientsConnectionIPAddress.Name = "mtxClientsConnectionIPAddress";
             this.mtxClientsConnectionIPAddress.Size = new System.Drawing.Size(109, 20);
@@ -401,6 +403,7 @@ namespace VelbeTix
             // mtxVirtualDevicesConnectionIPAddress
             // 
             this.mtxVirtualDevicesConnectionIPAddress.Location = new System.Drawing.Point(91, 3);
+            this.mtxVirtualDevicesConnectionIPAddress.Culture = System.Globalization.CultureInfo.InvariantCulture;
             this.mtxVirtualDevicesConnectionIPAddress.Mask = "000.000.000.000";
             this.mtxVirtualDevicesConnectionIPAddress.Name = "mtxVirtualDevicesConnectionIPAddress";
             this.mtxVirtualDevicesConnectionIPAddress.Size = new System.Drawing.Size(109, 20);
