@@ -109,6 +109,73 @@ namespace Tests
             AssertStates(CommunicationCurrentState.Connecting, CommunicationCurrentState.Failed);
         }
 
+        [Fact]
+        public void ChannelEventsWithoutHandlersAreDropped()
+        {
+            // Only data is subscribed: the COM link's state changes and the LAN server's missing address (an
+            // error) have no handler.
+            var connection = new CDeviceConnection();
+            connection.DataReceivedEvent += d => { };
+            using (new PtyDevice(ComPort, false, null))
+            {
+                var link = new CSendReceivedData { enConnectionType = ConnectionType.COM, usPortNumber = ComPort };
+                connection.OpenConnection(link);
+                Assert.Equal(CommunicationCurrentState.Connected, connection.GetPortState(ConnectionType.COM, ComPort, ""));
+                connection.CloseConnection(link);
+            }
+            connection.SetServerProperty(false, "");
+            connection.OpenConnection(new CSendReceivedData { enConnectionType = ConnectionType.LAN, usPortNumber = 47233 });
+        }
+
+        [Fact]
+        public void ModemRepliesArrivingByteByByteConnect()
+        {
+            // Each reply, the setup's "0" CR and the dial's "12" CR, reaches the link one byte at a time.
+            using (var modem = new PtyDevice(ModemPort, true, "12") { nReplyByteDelay = 50 })
+            {
+                var control = NewControl();
+                control.OpenConnection(ConnectionType.MODEM, ModemPort);
+                AssertStates(CommunicationCurrentState.Connecting, CommunicationCurrentState.Dialing, CommunicationCurrentState.Connected);
+                Assert.Equal(new[] { "ATE0", "ATQ0", "ATV0", "ATM1", "ATL1", "ATX4", "ATDT" }, modem.Commands);
+                control.CloseConnection(ConnectionType.MODEM, ModemPort);
+            }
+        }
+
+        [Fact]
+        public void ModemThatHangsUpDuringSetupFailsAndFreesThePort()
+        {
+            using (var modem = new PtyDevice(ModemPort, true, "12"))
+            {
+                var control = NewControl();
+                // The modem goes as the dial starts, so writing the dial command fails.
+                control.ChannelStateChanged += d => { if (d.enCurrentState == CommunicationCurrentState.Dialing) modem.HangUp(); };
+                control.OpenConnection(ConnectionType.MODEM, ModemPort);
+                AssertStates(CommunicationCurrentState.Connecting, CommunicationCurrentState.Dialing, CommunicationCurrentState.Failed);
+                Assert.Equal(0, control.TotalConnection(ConnectionType.MODEM));
+            }
+        }
+
+        [Fact]
+        public void SendFromHandlerWhileAFailedSendUnwindsReturns()
+        {
+            foreach (var type in new[] { ConnectionType.COM, ConnectionType.MODEM })
+            {
+                byte port = type == ConnectionType.COM ? ComPort : ModemPort;
+                using (var device = new PtyDevice(port, type == ConnectionType.MODEM, "12"))
+                {
+                    var control = NewControl();
+                    control.OpenConnection(type, port);
+                    device.HangUp();
+                    // The failed send closes the link, and a handler sends again on Disconnecting.
+                    control.ChannelStateChanged += d => { if (d.enCurrentState == CommunicationCurrentState.Disconnecting) control.SendData(type, port, new byte[] { 2 }); };
+                    var send = new Thread(() => control.SendData(type, port, new byte[] { 1 })) { IsBackground = true };
+                    send.Start();
+                    Assert.True(send.Join(10000), type + ": the send never returned");
+                    Assert.Equal(0, control.TotalConnection(type));
+                }
+            }
+        }
+
         /// <summary>
         /// A device on a pty whose slave, left as the pty makes it, is linked as ./COMn. It returns every byte it gets; as a
         /// modem it first answers AT command lines in numeric mode ("0" CR = OK, the dial with
@@ -138,7 +205,9 @@ namespace Tests
             readonly string sDialReply;
             readonly Thread tReader;
             volatile bool bStop;
-            bool bConnected, bSkipLf;
+            bool bConnected, bSkipLf, bHungUp;
+            /// <summary>When above 0, answers go out one byte at a time with this pause (ms) after each.</summary>
+            public int nReplyByteDelay;
             readonly StringBuilder sbLine = new StringBuilder();
             readonly List<string> lstCommands = new List<string>();
             readonly List<byte> lstData = new List<byte>();
@@ -183,7 +252,13 @@ namespace Tests
                     lock (lstData)
                         for (int i = 0; i < nRead; i++)
                             Take(byBuffer[i], lstAnswer);
-                    if (lstAnswer.Count > 0)
+                    if (nReplyByteDelay > 0)
+                        foreach (byte byChar in lstAnswer)
+                        {
+                            write(nMaster, new[] { byChar }, (IntPtr)1);
+                            Thread.Sleep(nReplyByteDelay);
+                        }
+                    else if (lstAnswer.Count > 0)
                         write(nMaster, lstAnswer.ToArray(), (IntPtr)lstAnswer.Count);
                 }
             }
@@ -219,13 +294,23 @@ namespace Tests
                 lstAnswer.AddRange(Encoding.ASCII.GetBytes((bDial ? sDialReply : "0") + "\r"));
             }
 
-            public void Dispose()
+            /// <summary>The device goes away: both ends are closed, so the link's writes fail.</summary>
+            public void HangUp()
             {
                 bStop = true;
                 tReader.Join();
+                if (!bHungUp)
+                {
+                    close(nSlave);
+                    close(nMaster);
+                }
+                bHungUp = true;
+            }
+
+            public void Dispose()
+            {
+                HangUp();
                 unlink(sLink);
-                close(nSlave);
-                close(nMaster);
             }
         }
     }

@@ -205,13 +205,20 @@ namespace SoltaBex
         // Subscribe 'Child event' (BusyStateChangedEvent)
         cLocalNetworkJob.BusyStateChangedEvent += new LocalNetworkBusyStateChangedDelegate(BusyStateChangedEvent);
 
-        // Pumps window messages until the previous send on this port has cleared its busy flag.
-        // The body runs at least once even when the port is idle. The flag is raised only after
-        // the wait, and the job's Send clears it in its finally block.
+        // Pumps window messages, sleeping 1 ms between checks, until the previous send on this port
+        // has cleared its busy flag. The body runs at least once even when the port is idle. The
+        // flag is raised only after the wait, and the job's Send clears it in its finally block
+        // (after a socket error, already before it disconnects).
         do
         {
           // Free window messages stack space ( prevent from dead-lock )
           Application.DoEvents();
+
+          // Yield the processor while an earlier send still holds the port
+          if ( bBusyState[usPortNumber] == true )
+          {
+            Thread.Sleep(1);
+          }
         }
         while ( bBusyState[usPortNumber] == true );
 
@@ -491,10 +498,10 @@ namespace SoltaBex
             }
             else
             {
-              byte[] byTemp = new byte[(int)1];
-
               for ( int nInx=byData.GetLowerBound(0); nInx<=byData.GetUpperBound(0); nInx++ )
               {
+                // A buffer of its own for each byte, as an earlier send may still be pending
+                byte[] byTemp = new byte[(int)1];
                 byTemp[0] = byData[nInx];
 
                 //Send data
@@ -515,6 +522,10 @@ namespace SoltaBex
         }
         catch ( SocketException )
         {
+          // The port is no longer busy, so a send started from the reports of the Disconnect
+          // below does not wait for this one
+          BusyStateChangedEvent(usPortNumber, sIP, false);
+
           //Close socket when error occurred
           try
           {
@@ -725,13 +736,17 @@ namespace SoltaBex
         }
         catch ( SocketException )
         {
-          // The new socket is closed and Failed is reported. The port's slot is left as it was.
-          if ( cSocketTemp.Connected == true )
+          // The new socket, if one was made, is closed and Failed is reported. The port's slot is
+          // left as it was.
+          if ( cSocketTemp != null )
           {
-            cSocketTemp.Shutdown(SocketShutdown.Both);
-          }
+            if ( cSocketTemp.Connected == true )
+            {
+              cSocketTemp.Shutdown(SocketShutdown.Both);
+            }
 
-          cSocketTemp.Close();
+            cSocketTemp.Close();
+          }
 
           enCurrentState = CommunicationCurrentState.Failed;
 

@@ -241,17 +241,21 @@ namespace SoltaBex
                 cSerialPortJob.CloseExistConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(CloseExistConnectionEvent);
                 cSerialPortJob.BusyStateChangedEvent += new SerialPortBusyStateChangedDelegate(BusyStateChangedEvent);
 
-                // Waits, while still pumping UI messages, until the previous send on this port
-                // clears the busy flag. Sends on one port are thereby serialized, while other
-                // ports stay independent.
+                // Waits, while still pumping UI messages and sleeping 1 ms between checks, until the
+                // previous send on this port clears the busy flag. Sends on one port are thereby
+                // serialized, while other ports stay independent.
                 do
                 {
                     Application.DoEvents();
+                    if (bBusyState[byPortNumber])
+                    {
+                        Thread.Sleep(1);
+                    }
                 } while (bBusyState[byPortNumber]);
 
-                // The flag is set before Send and cleared in Send's finally through
-                // BusyStateChangedEvent. Send always reaches that finally, so the flag cannot stay
-                // set after a send.
+                // The flag is set before Send and cleared in Send's finally (after a failed write,
+                // already in its catch) through BusyStateChangedEvent. Send always reaches that
+                // finally, so the flag cannot stay set after a send.
                 bBusyState[byPortNumber] = true;
 
                 cSerialPortJob.Send();
@@ -706,7 +710,9 @@ namespace SoltaBex
                 catch
                 {
                     // Any write failure tears the link down, which reports Disconnecting and
-                    // Disconnected and frees the port slot.
+                    // Disconnected and frees the port slot. The port is no longer busy by then, so
+                    // a send started from those reports does not wait for this one.
+                    BusyStateChangedEvent(byPortNumber, false);
                     Disconnect();
                 }
                 finally
@@ -1127,11 +1133,12 @@ namespace SoltaBex
                 }
                 catch
                 {
-                    // Any exception during setup closes the port if one was created and reports
-                    // Failed.
+                    // Any exception during setup closes the port if one was created, releases its
+                    // slot (a port registered before a write failed) and reports Failed.
                     if (cSerialPort != null)
                     {
                         cSerialPort.Close();
+                        CloseExistConnectionEvent(byPortNumber, cSerialPort);
                         System.Windows.Forms.Application.DoEvents();
                     }
 
@@ -1192,7 +1199,8 @@ namespace SoltaBex
             /// <param name="byData">Byte陣列</param>
             private void CheckModemReceivedData(byte[] byData)
             {
-                // During the setup commands any received byte counts as a full reply. While
+                // During the setup commands a reply is complete at the carriage return (13) after
+                // its text, so "0" CR or CR LF "OK" CR LF counts once however it is split. While
                 // dialing, a reply needs at least three bytes, the third or a later one being a
                 // carriage return (13); for example, "1" followed by CR and LF completes on the
                 // third byte.
@@ -1202,49 +1210,49 @@ namespace SoltaBex
                     {
                         case ConnectingState.SetCommandEchoOff:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
                         case ConnectingState.SetModemResultCodesOn:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
                         case ConnectingState.SetModemResultCodesToNumeric:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
                         case ConnectingState.SetModemControlUntilConnect:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
                         case ConnectingState.SetModemVolume:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
                         case ConnectingState.SetModemReportsTypeAll:
                             {
-                                bComplete[0] = true;
+                                bComplete[0] = bComplete[0] || (byChar != (byte)13 && byChar != (byte)10);
                                 bComplete[1] = true;
-                                bComplete[2] = true;
+                                bComplete[2] = bComplete[2] || (bComplete[0] && byChar == (byte)13);
                             }
                             break;
 
@@ -1285,10 +1293,10 @@ namespace SoltaBex
 
                     _eventAck.Set();
                 }
-                else
+                else if (_ConnectingState == ConnectingState.Dialing && Array.IndexOf(byData, (byte)13) >= 0)
                 {
-                    // Any chunk that does not complete the pattern signals Nack, which ends the
-                    // current wait as Nack.
+                    // A dial reply whose carriage return came without completing the pattern
+                    // signals Nack, which ends the wait as Nack; a part of a reply waits for the rest.
                     _eventNack.Set();
                 }
             }

@@ -143,12 +143,14 @@ namespace SoltaBex
                 cSerialPortJobClass.AcceptNewConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(AcceptNewConnectionEvent);
                 cSerialPortJobClass.CloseExistConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(CloseExistConnectionEvent);
                 cSerialPortJobClass.BusyStateChangedEvent += new SerialPortBusyStateChangedDelegate(BusyStateChangedEvent);
-                // Spins, pumping the message loop, until any earlier send on this port has cleared
-                // its busy flag; this keeps sends serialised per port while the UI stays
-                // responsive.
+                // Waits, pumping the message loop and sleeping 1 ms between checks, until any earlier
+                // send on this port has cleared its busy flag; this keeps sends serialised per port
+                // while the UI stays responsive.
                 do
                 {
                     Application.DoEvents();
+                    if (bBusyState[byPortNumber])
+                        System.Threading.Thread.Sleep(1);
                 } while (bBusyState[byPortNumber]);
                 // Set before sending; the job clears it in its finally block, so a failed send
                 // cannot leave the port locked.
@@ -419,7 +421,9 @@ namespace SoltaBex
                 catch
                 {
                     // Any write failure closes the port and reports it, instead of passing the
-                    // exception on to the caller.
+                    // exception on to the caller. The port is no longer busy by then, so a send
+                    // started from those reports does not wait for this one.
+                    BusyStateChangedEvent(byPortNumber, false);
                     Disconnect();
                 }
                 finally

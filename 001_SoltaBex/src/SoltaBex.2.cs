@@ -158,10 +158,9 @@ namespace SoltaBex
             cSendReceivedData_New.sIP = sIP;
             cSendReceivedData_New.enExceptionType = enException;
             cSendReceivedData_New.sExceptionMessage = sMessage;
-            // The event is raised without a null check, so a handler must be attached to
-            // ExceptionOccurred before a channel can report an error, or this line throws
-            // NullReferenceException on the thread that raised it.
-            ExceptionOccurred(cSendReceivedData_New);
+            // With no handler attached to ExceptionOccurred the error is dropped.
+            if (ExceptionOccurred != null)
+                ExceptionOccurred(cSendReceivedData_New);
         }
         void cModem_ExceptionOccurred(ushort usPortNumber, ExceptionType enException, string sMessage)
         {
@@ -170,7 +169,8 @@ namespace SoltaBex
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.enExceptionType = enException;
             cSendReceivedData_New.sExceptionMessage = sMessage;
-            ExceptionOccurred(cSendReceivedData_New);
+            if (ExceptionOccurred != null)
+                ExceptionOccurred(cSendReceivedData_New);
         }
         void cRS232_ExceptionOccurred(ushort usPortNumber, ExceptionType enException, string sMessage)
         {
@@ -179,7 +179,8 @@ namespace SoltaBex
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.enExceptionType = enException;
             cSendReceivedData_New.sExceptionMessage = sMessage;
-            ExceptionOccurred(cSendReceivedData_New);
+            if (ExceptionOccurred != null)
+                ExceptionOccurred(cSendReceivedData_New);
         }
         #endregion
         #region Changes
@@ -190,9 +191,9 @@ namespace SoltaBex
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.sIP = sIP;
             cSendReceivedData_New.enCurrentState = enNewState;
-            // Raised without a null check: ChannelStateChanged must have a subscriber before any
-            // port is opened or closed, otherwise the state change ends in NullReferenceException.
-            ChannelStateChanged(cSendReceivedData_New);
+            // With no subscriber to ChannelStateChanged the state change is dropped.
+            if (ChannelStateChanged != null)
+                ChannelStateChanged(cSendReceivedData_New);
         }
         void cRS232_ChannelStateChanged(ushort usPortNumber, CommunicationCurrentState enNewState)
         {
@@ -200,7 +201,8 @@ namespace SoltaBex
             cSendReceivedData_New.enConnectionType = ConnectionType.COM;
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.enCurrentState = enNewState;
-            ChannelStateChanged(cSendReceivedData_New);
+            if (ChannelStateChanged != null)
+                ChannelStateChanged(cSendReceivedData_New);
         }
         void cModem_ChannelStateChanged(ushort usPortNumber, CommunicationCurrentState enNewState)
         {
@@ -208,7 +210,8 @@ namespace SoltaBex
             cSendReceivedData_New.enConnectionType = ConnectionType.MODEM;
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.enCurrentState = enNewState;
-            ChannelStateChanged(cSendReceivedData_New);
+            if (ChannelStateChanged != null)
+                ChannelStateChanged(cSendReceivedData_New);
         }
         #endregion
         #region Data Receive
@@ -218,9 +221,10 @@ namespace SoltaBex
             cSendReceivedData_New.enConnectionType = ConnectionType.COM;
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.byData = byData;
-            // DataReceivedEvent is invoked directly, so a subscriber is required before data
-            // arrives on any channel; the byData array is passed on as received, not copied.
-            DataReceivedEvent(cSendReceivedData_New);
+            // With no subscriber to DataReceivedEvent the data is dropped; the byData array is
+            // passed on as received, not copied.
+            if (DataReceivedEvent != null)
+                DataReceivedEvent(cSendReceivedData_New);
         }
         void cModem_DataReceivedEvent(ushort usPortNumber, byte[] byData)
         {
@@ -228,7 +232,8 @@ namespace SoltaBex
             cSendReceivedData_New.enConnectionType = ConnectionType.MODEM;
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.byData = byData;
-            DataReceivedEvent(cSendReceivedData_New);
+            if (DataReceivedEvent != null)
+                DataReceivedEvent(cSendReceivedData_New);
         }
         void cLocalNetwork_DataReceivedEvent(ushort usPortNumber, string sIP, byte[] byData)
         {
@@ -237,7 +242,8 @@ namespace SoltaBex
             cSendReceivedData_New.usPortNumber = usPortNumber;
             cSendReceivedData_New.sIP = sIP;
             cSendReceivedData_New.byData = byData;
-            DataReceivedEvent(cSendReceivedData_New);
+            if (DataReceivedEvent != null)
+                DataReceivedEvent(cSendReceivedData_New);
         }
         #endregion
 
