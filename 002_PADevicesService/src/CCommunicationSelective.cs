@@ -212,8 +212,10 @@ namespace PADevicesService
                 {
                     // A failure to write to the event log, such as a missing source or a lack of
                     // rights, is swallowed so that logging never throws to the caller.
-                    EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication");
-                    log.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    using (EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication"))
+                    {
+                        log.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+                    }
                 }
                 catch
                 {
@@ -228,8 +230,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication");
-                    log.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    using (EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication"))
+                    {
+                        log.WriteEntry(sMessage.Trim(), EventLogEntryType.Warning, 1);
+                    }
                 }
                 catch
                 {
@@ -244,8 +248,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication");
-                    log.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    using (EventLog log = new EventLog("Application", ".", "PADevicesService.OldVersionCommunication"))
+                    {
+                        log.WriteEntry(sMessage.Trim(), EventLogEntryType.Information, 1);
+                    }
                 }
                 catch
                 {
@@ -273,8 +279,10 @@ namespace PADevicesService
                 {
                     try
                     {
-                        EventLog log = new EventLog("Application", ".", "PADevicesService");
-                        log.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                        using (EventLog log = new EventLog("Application", ".", "PADevicesService"))
+                        {
+                            log.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                        }
                     }
                     catch
                     {
@@ -285,8 +293,10 @@ namespace PADevicesService
             {
                 try
                 {
-                    EventLog log2 = new EventLog("Application", ".", "PADevicesService");
-                    log2.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                    using (EventLog log2 = new EventLog("Application", ".", "PADevicesService"))
+                    {
+                        log2.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                    }
                 }
                 catch
                 {
