@@ -177,8 +177,10 @@ namespace AgentService
             }
             try
             {
-                EventLog eventLog = new EventLog("Application", ".", sAgentName);
-                eventLog.WriteEntry(sMessage.Trim(), enType, 1);
+                using (EventLog eventLog = new EventLog("Application", ".", sAgentName))
+                {
+                    eventLog.WriteEntry(sMessage.Trim(), enType, 1);
+                }
             }
             catch
             {
