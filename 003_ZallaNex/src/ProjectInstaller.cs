@@ -21,36 +21,36 @@ namespace ZallaNex{
         /// InitializeComponent.
         /// </summary>
         protected override void OnAfterInstall(IDictionary savedState){
-            ServiceController sc1 = new ServiceController("Minolin Talbetec Devices Service Agent");
+            ServiceController serviceController = new ServiceController("Minolin Talbetec Devices Service Agent");
             Application.DoEvents();
             try{
                 Application.DoEvents();
-                sc1.Start();
+                serviceController.Start();
                 Application.DoEvents();
                 // Waits up to 30 s for the service to report Running; a start that fails is reported below.
-                sc1.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+                serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 Application.DoEvents();
             }catch (System.Exception exception) when (exception is System.InvalidOperationException || exception is System.ServiceProcess.TimeoutException){
                 Application.DoEvents();
                 MessageBox.Show("Error, 'Minolin Talbetec Devices Service Agent' can not start automatically. Please start the Service manually.", "Starting Minolin Talbetec Devices Service Agent", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Application.DoEvents();
             }
-            sc1.Close();
+            serviceController.Close();
         }
 
         protected override void OnBeforeUninstall(IDictionary savedState)
         {
-            ServiceController ServiceSc1 = new ServiceController("Minolin Talbetec Devices Service Agent");
+            ServiceController serviceController = new ServiceController("Minolin Talbetec Devices Service Agent");
             Application.DoEvents();
             // Only a paused or running service is stopped; in any other state the uninstall goes
             // straight on.
-            if ((ServiceSc1.Status == ServiceControllerStatus.Paused) ||
-                (ServiceSc1.Status == ServiceControllerStatus.Running)){
+            if ((serviceController.Status == ServiceControllerStatus.Paused) ||
+                (serviceController.Status == ServiceControllerStatus.Running)){
                 try{
                     Application.DoEvents();
-                    ServiceSc1.Stop();
+                    serviceController.Stop();
                     Application.DoEvents();
-                    ServiceSc1.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                    serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     Application.DoEvents();
                 }catch (System.Exception exception) when (exception is System.InvalidOperationException || exception is System.ServiceProcess.TimeoutException){
                     Application.DoEvents();
@@ -58,7 +58,7 @@ namespace ZallaNex{
                     Application.DoEvents();
                 }
             }
-            ServiceSc1.Close();
+            serviceController.Close();
         }
 
         protected override void Dispose(bool disposing)
