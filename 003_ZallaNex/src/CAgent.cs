@@ -171,7 +171,7 @@ namespace AgentService
         /// </summary>
         private void LogMessage(string sMessage, EventLogEntryType enType)
         {
-            if ((int)enType > (int)cProperties.enMessageLevel)
+            if (enType > cProperties.enMessageLevel)
             {
                 return;
             }
