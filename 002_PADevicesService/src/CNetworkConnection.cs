@@ -314,10 +314,10 @@ public class CNetworkConnection
 		{
 			bConnectionAlive		= false;
 			DictionaryEntry de		= new DictionaryEntry();
-			foreach(DictionaryEntry de2 in htClients)
+			foreach(DictionaryEntry deCurrent in htClients)
 			{
 				bConnectionAlive	= true;
-				de					= de2;
+				de					= deCurrent;
 				break;
 			}
 
@@ -428,10 +428,10 @@ public class CNetworkConnection
 							{
 								// Each pair is decoded as one little-endian UTF-16 character, e.g.
 								// 0x41 0x00 gives 'A'.
-								byte[] _byarray		= {LastByte,byData[0]};
-	            				char[] carray 		= new char[1];
-								System.Text.Encoding.Unicode.GetChars(_byarray, 0, _byarray.Length, carray, 0);
-								byTag.Add(carray[0]);
+								byte[] byCharPair	= {LastByte,byData[0]};
+	            				char[] chDecoded	= new char[1];
+								System.Text.Encoding.Unicode.GetChars(byCharPair, 0, byCharPair.Length, chDecoded, 0);
+								byTag.Add(chDecoded[0]);
 
 								Application.DoEvents();
 							}
@@ -468,7 +468,7 @@ public class CNetworkConnection
 
 				// begin retrieving the first chunk of data from the socket, once the client is
 				// registered and announced, so data sent right after the handshake is not lost
-				csock.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
+				csock.BeginReceive(state.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReadCallback), state);
 			}
 			else
 			{
@@ -584,7 +584,7 @@ public class CNetworkConnection
 					}
 					// Receiving is re-armed only after data arrived; on error or close the read
 					// loop ends.
-					state.WorkSocket.BeginReceive(state.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), state);
+					state.WorkSocket.BeginReceive(state.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReadCallback), state);
 				}
 				else
 				{
