@@ -104,22 +104,22 @@ namespace PADevicesService
             // they are.
             if (!this.htDeviceProtocolList.ContainsKey(key))
             {
-                CProtocol value = new CProtocol(sDeviceName, enCommunicationProtocol);
+                CProtocol cProtocol = new CProtocol(sDeviceName, enCommunicationProtocol);
                 // Subscribed before the protocol is stored; the CProtocol constructor has already
                 // started the data-link layer by this point.
-                value.ResponseEvent += new ResponseEventDelegate(this.cProtocol_ResponseEvent);
-                this.htDeviceProtocolList.Add(key, value);
+                cProtocol.ResponseEvent += new ResponseEventDelegate(this.cProtocol_ResponseEvent);
+                this.htDeviceProtocolList.Add(key, cProtocol);
             }
         }
 
         public void EstablishConnection(string sDeviceName)
         {
             object key = sDeviceName.Trim();
-            object obj2 = null;
+            object oProtocol = null;
             // Unknown device names are skipped silently here and in the other per-device methods.
-            if (this.htDeviceProtocolList.Value(key, ref obj2))
+            if (this.htDeviceProtocolList.Value(key, ref oProtocol))
             {
-                ((CProtocol)obj2).EstablishConnection();
+                ((CProtocol)oProtocol).EstablishConnection();
                 Application.DoEvents();
             }
         }
@@ -145,10 +145,10 @@ namespace PADevicesService
         public void DeleteExistConnection(string sDeviceName)
         {
             object key = sDeviceName.Trim();
-            object obj2 = null;
-            if (this.htDeviceProtocolList.Value(key, ref obj2))
+            object oProtocol = null;
+            if (this.htDeviceProtocolList.Value(key, ref oProtocol))
             {
-                ((CProtocol)obj2).DisposeProtocol();
+                ((CProtocol)oProtocol).DisposeProtocol();
                 Application.DoEvents();
                 this.htDeviceProtocolList.Remove(key);
             }
@@ -157,10 +157,10 @@ namespace PADevicesService
         public void ReleaseConnection(string sDeviceName)
         {
             object key = sDeviceName.Trim();
-            object obj2 = null;
-            if (this.htDeviceProtocolList.Value(key, ref obj2))
+            object oProtocol = null;
+            if (this.htDeviceProtocolList.Value(key, ref oProtocol))
             {
-                ((CProtocol)obj2).ReleaseConnection();
+                ((CProtocol)oProtocol).ReleaseConnection();
                 Application.DoEvents();
             }
         }
@@ -178,10 +178,10 @@ namespace PADevicesService
         public void SendPacket(string sDeviceName, CCalviTroPacket cCalviTroPacket)
         {
             object key = sDeviceName.Trim();
-            object obj2 = null;
-            if (this.htDeviceProtocolList.Value(key, ref obj2))
+            object oProtocol = null;
+            if (this.htDeviceProtocolList.Value(key, ref oProtocol))
             {
-                ((CProtocol)obj2).SendPacket(cCalviTroPacket);
+                ((CProtocol)oProtocol).SendPacket(cCalviTroPacket);
                 Application.DoEvents();
             }
         }
@@ -189,10 +189,10 @@ namespace PADevicesService
         public void ReceiveTransparency(string sDeviceName, byte[] byData)
         {
             object key = sDeviceName.Trim();
-            object obj2 = null;
-            if (this.htDeviceProtocolList.Value(key, ref obj2))
+            object oProtocol = null;
+            if (this.htDeviceProtocolList.Value(key, ref oProtocol))
             {
-                ((CProtocol)obj2).ReceiveTransparency(byData);
+                ((CProtocol)oProtocol).ReceiveTransparency(byData);
                 Application.DoEvents();
             }
         }
@@ -270,18 +270,18 @@ namespace PADevicesService
             // A read failure is logged unconditionally under the main service source, bypassing
             // the bLogErrors switch, because the options themselves may be unreadable.
             CServiceCommon common = new CServiceCommon();
-            object obj2 = null;
-            if (common.CheckServiceOptionsFileExist(Application.StartupPath, ref obj2))
+            object oErrorMessage = null;
+            if (common.CheckServiceOptionsFileExist(Application.StartupPath, ref oErrorMessage))
             {
                 // Only a non-empty error text is logged; if the read fails, the options object
                 // keeps whatever values it had before.
-                if (!common.ReadServiceOptionsFile(Application.StartupPath, this._CServiceOptions, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                if (!common.ReadServiceOptionsFile(Application.StartupPath, this._CServiceOptions, ref oErrorMessage) && (oErrorMessage.ToString().Trim().Length != 0))
                 {
                     try
                     {
                         using (EventLog log = new EventLog("Application", ".", "PADevicesService"))
                         {
-                            log.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                            log.WriteEntry(oErrorMessage.ToString().Trim(), EventLogEntryType.Error, 1);
                         }
                     }
                     catch
@@ -289,13 +289,13 @@ namespace PADevicesService
                     }
                 }
             }
-            else if (obj2.ToString().Trim().Length != 0)
+            else if (oErrorMessage.ToString().Trim().Length != 0)
             {
                 try
                 {
-                    using (EventLog log2 = new EventLog("Application", ".", "PADevicesService"))
+                    using (EventLog log = new EventLog("Application", ".", "PADevicesService"))
                     {
-                        log2.WriteEntry(obj2.ToString().Trim(), EventLogEntryType.Error, 1);
+                        log.WriteEntry(oErrorMessage.ToString().Trim(), EventLogEntryType.Error, 1);
                     }
                 }
                 catch
@@ -327,8 +327,7 @@ namespace PADevicesService
             {
                 this.sDeviceName = sDeviceNameValue;
                 this.enCommunicationProtocol = enCommunicationProtocolValue;
-                CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
+                if (this.enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     // The handlers are attached to the private events before the events are passed
                     // on, so the LAPD object receives non-null delegates.
@@ -405,11 +404,11 @@ namespace PADevicesService
                 }
                 if ((cCalviTroPacket.byData != null) && (cCalviTroPacket.byData.Count > 0))
                 {
-                    CCommunicationResponse response2 = new CCommunicationResponse();
-                    response2.sDeviceName = this.sDeviceName;
-                    response2.bTransparencyDataReceived = true;
-                    response2.byDataArray = new CARRAYLIST(cCalviTroPacket.byData.ReadAllToByte());
-                    this.ResponseEvent(response2);
+                    CCommunicationResponse echoResponse = new CCommunicationResponse();
+                    echoResponse.sDeviceName = this.sDeviceName;
+                    echoResponse.bTransparencyDataReceived = true;
+                    echoResponse.byDataArray = new CARRAYLIST(cCalviTroPacket.byData.ReadAllToByte());
+                    this.ResponseEvent(echoResponse);
                     Application.DoEvents();
                     Thread.Sleep(50);
                     Application.DoEvents();
@@ -418,8 +417,7 @@ namespace PADevicesService
 
             public void ReceiveTransparency(byte[] byData)
             {
-                CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol != CommunicationProtocol.CustomizedLAP_D)
+                if (this.enCommunicationProtocol != CommunicationProtocol.CustomizedLAP_D)
                 {
                     CCalviTroPacket cCalviTroPacket = new CCalviTroPacket();
                     // The fixed IDs are MaxValue-2 (65533) for the receiver and MaxValue (65535)
@@ -467,8 +465,7 @@ namespace PADevicesService
 
             public void DisposeProtocol()
             {
-                CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
+                if (this.enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     // Safe only for LAPD; for other protocols, paLAPDProtocol stays null and is
                     // never touched.
@@ -480,8 +477,7 @@ namespace PADevicesService
 
             public void EstablishConnection()
             {
-                CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
+                if (this.enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     this.paLAPDProtocol.EstablishConnection();
                 }
@@ -490,8 +486,7 @@ namespace PADevicesService
 
             public void ReleaseConnection()
             {
-                CommunicationProtocol enCommunicationProtocol = this.enCommunicationProtocol;
-                if (enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
+                if (this.enCommunicationProtocol == CommunicationProtocol.CustomizedLAP_D)
                 {
                     this.paLAPDProtocol.ReleaseConnection();
                 }
