@@ -345,7 +345,7 @@ namespace PADevicesService
 					{
 						// Writing the About entry is best effort; any event log failure is
 						// swallowed so the custom command never faults the service.
-						myLog.WriteEntry(sMessage, EventLogEntryType.Information, (int)1);
+						myLog.WriteEntry(sMessage, EventLogEntryType.Information, 1);
 					}
 					catch
 					{
