@@ -28,7 +28,7 @@ namespace PADevicesService
         private SoltaBex.SoltaBex soltaBex;
 
         /// <summary>
-        /// Delay used by devices with the AUTOMATIC protocol. It stays 0 until DELAY is set, unlike
+        /// Delay used by devices with the None protocol. It stays 0 until DELAY is set, unlike
         /// the fixed 50 given to the RS232 presets.
         /// </summary>
         private int nDELAY;
@@ -711,7 +711,7 @@ namespace PADevicesService
         #region GetSet Methods
 
         /// <summary>
-        /// Applies only to devices whose protocol is AUTOMATIC or unlisted. It must be set before
+        /// Applies only to devices whose protocol is None or unlisted. It must be set before
         /// Start, because each job copies the value when it is created.
         /// </summary>
         public int COMBaudRate
@@ -983,7 +983,7 @@ namespace PADevicesService
         }
 
         /// <summary>
-        /// Only network, RS232 and IC socket types open anything. A dial-up modem and unlisted
+        /// Only LAN, COM and MODEM types open anything. A dial-up modem and unlisted
         /// types are ignored.
         /// </summary>
         private void mscjc_OpenConnectionEvent(ConnectionType enConnectionType, ushort usPortNumber, string sIP, bool bConnectAsClient)
