@@ -178,7 +178,7 @@ namespace PADevicesService
 
             //----
 
-            bool bUsable;
+            bool bInUse;
 
             //----
 
@@ -190,7 +190,7 @@ namespace PADevicesService
                 {
                     //----
 
-                    bUsable = false;
+                    bInUse = false;
 
                     //----
 
@@ -206,12 +206,12 @@ namespace PADevicesService
                     {
                         //----
 
-                        bUsable = true;
+                        bInUse = true;
                     }
 
                     //----            
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -219,13 +219,13 @@ namespace PADevicesService
                         {
                             //----
 
-                            bUsable = true;
+                            bInUse = true;
                         }
                     }
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -233,13 +233,13 @@ namespace PADevicesService
                         {
                             //----
 
-                            bUsable = true;
+                            bInUse = true;
                         }
                     }
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -255,7 +255,7 @@ namespace PADevicesService
                             {
                                 //----
 
-                                bUsable = true;
+                                bInUse = true;
 
                                 //----
 
@@ -270,7 +270,7 @@ namespace PADevicesService
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -302,7 +302,7 @@ namespace PADevicesService
 
             //----
 
-            CServiceCommon cx = new CServiceCommon();
+            CServiceCommon cServiceCommon = new CServiceCommon();
 
             //----
 
@@ -310,11 +310,11 @@ namespace PADevicesService
 
             //----            
 
-            if (cx.CheckStaticIDPropertiesFileExist(Application.StartupPath, ref objRet) == true)
+            if (cServiceCommon.CheckStaticIDPropertiesFileExist(Application.StartupPath, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadStaticIDPropertiesFile(Application.StartupPath, StaticIDProperties, ref objRet))
+                if (!cServiceCommon.ReadStaticIDPropertiesFile(Application.StartupPath, StaticIDProperties, ref objRet))
                 {
                     //----
 
@@ -1848,7 +1848,7 @@ namespace PADevicesService
 
                             ushort usOwnerID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -1866,11 +1866,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayOwnerInquiry.Add((byte)(sClientTag.Length));
+                                arrayOwnerInquiry.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayOwnerInquiry.Add((byte)(cc % 256));
 
@@ -2793,7 +2793,7 @@ namespace PADevicesService
 
                             ushort usOwnerID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -2811,11 +2811,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayOwnerInquiry.Add((byte)(sClientTag.Length));
+                                arrayOwnerInquiry.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayOwnerInquiry.Add((byte)(cc % 256));
 
@@ -3407,10 +3407,10 @@ namespace PADevicesService
         {
             //----
 
-            CARRAYLIST dltrClient = new CARRAYLIST();
+            CARRAYLIST arrayClientList = new CARRAYLIST();
 
             ushort ReqUSID = 0;
-            string sClientTag = "";
+            string sClientIP = "";
 
             foreach (System.Collections.DictionaryEntry item in htClientConnection)
             {
@@ -3422,21 +3422,21 @@ namespace PADevicesService
 
                 ReqUSID = cClientProperty.usID;
 
-                dltrClient.Add((byte)(ReqUSID % 256));
+                arrayClientList.Add((byte)(ReqUSID % 256));
 
-                dltrClient.Add((byte)(ReqUSID / 256));
+                arrayClientList.Add((byte)(ReqUSID / 256));
 
                 //----
 
-                sClientTag = cClientProperty.sIP;
+                sClientIP = cClientProperty.sIP;
 
-                dltrClient.Add((byte)(sClientTag.Length));
+                arrayClientList.Add((byte)(sClientIP.Length));
 
-                foreach (char cc in sClientTag)
+                foreach (char cc in sClientIP)
                 {
-                    dltrClient.Add((byte)(cc % 256));
+                    arrayClientList.Add((byte)(cc % 256));
 
-                    dltrClient.Add((byte)(cc / 256));
+                    arrayClientList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3446,9 +3446,9 @@ namespace PADevicesService
 
             //----
 
-            byte[] byClientList = new byte[dltrClient.Count];
+            byte[] byClientList = new byte[arrayClientList.Count];
 
-            dltrClient.ReadAll().CopyTo(byClientList, 0);
+            arrayClientList.ReadAll().CopyTo(byClientList, 0);
 
             //----
 
@@ -3509,34 +3509,34 @@ namespace PADevicesService
 
                     //----
 
-                    dltrClient.Clear();
+                    arrayClientList.Clear();
 
                     ReqUSID = cClientProperty.usID;
 
-                    dltrClient.Add((byte)(ReqUSID % 256));
+                    arrayClientList.Add((byte)(ReqUSID % 256));
 
-                    dltrClient.Add((byte)(ReqUSID / 256));
+                    arrayClientList.Add((byte)(ReqUSID / 256));
 
                     //----
 
-                    sClientTag = cClientProperty.sIP;
+                    sClientIP = cClientProperty.sIP;
 
-                    dltrClient.Add((byte)(sClientTag.Length));
+                    arrayClientList.Add((byte)(sClientIP.Length));
 
-                    foreach (char cc in sClientTag)
+                    foreach (char cc in sClientIP)
                     {
-                        dltrClient.Add((byte)(cc % 256));
+                        arrayClientList.Add((byte)(cc % 256));
 
-                        dltrClient.Add((byte)(cc / 256));
+                        arrayClientList.Add((byte)(cc / 256));
 
                         Application.DoEvents();
                     }
 
                     //----
 
-                    byClientList = new byte[dltrClient.Count];
+                    byClientList = new byte[arrayClientList.Count];
 
-                    dltrClient.ReadAll().CopyTo(byClientList, 0);
+                    arrayClientList.ReadAll().CopyTo(byClientList, 0);
 
                     //----
 
@@ -3604,7 +3604,7 @@ namespace PADevicesService
         {
             //----
 
-            CARRAYLIST dltrDevice = new CARRAYLIST();
+            CARRAYLIST arrayDeviceList = new CARRAYLIST();
 
             ushort ReqUSID = 0;
             string sDeviceTag = "";
@@ -3620,31 +3620,31 @@ namespace PADevicesService
 
                 ReqUSID = cDeviceProperty.usID;
 
-                dltrDevice.Add((byte)(ReqUSID % 256));
+                arrayDeviceList.Add((byte)(ReqUSID % 256));
 
-                dltrDevice.Add((byte)(ReqUSID / 256));
+                arrayDeviceList.Add((byte)(ReqUSID / 256));
 
                 //----
 
                 ReqUSType = (ushort)cDeviceProperty.enDeviceType;
 
-                dltrDevice.Add((byte)(ReqUSType % 256));
+                arrayDeviceList.Add((byte)(ReqUSType % 256));
 
-                dltrDevice.Add((byte)(ReqUSType / 256));
+                arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                dltrDevice.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
 
                 //----
 
                 sDeviceTag = cDeviceProperty.sDeviceName;
 
-                dltrDevice.Add((byte)(sDeviceTag.Length));
+                arrayDeviceList.Add((byte)(sDeviceTag.Length));
 
                 foreach (char cc in sDeviceTag)
                 {
-                    dltrDevice.Add((byte)(cc % 256));
+                    arrayDeviceList.Add((byte)(cc % 256));
 
-                    dltrDevice.Add((byte)(cc / 256));
+                    arrayDeviceList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3664,31 +3664,31 @@ namespace PADevicesService
 
                 ReqUSID = cVirtualDeviceProperty.usID;
 
-                dltrDevice.Add((byte)(ReqUSID % 256));
+                arrayDeviceList.Add((byte)(ReqUSID % 256));
 
-                dltrDevice.Add((byte)(ReqUSID / 256));
+                arrayDeviceList.Add((byte)(ReqUSID / 256));
 
                 //----
 
                 ReqUSType = (ushort)cVirtualDeviceProperty.enDeviceType;
 
-                dltrDevice.Add((byte)(ReqUSType % 256));
+                arrayDeviceList.Add((byte)(ReqUSType % 256));
 
-                dltrDevice.Add((byte)(ReqUSType / 256));
+                arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                dltrDevice.Add((byte)((byte)cVirtualDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)((byte)cVirtualDeviceProperty.enCommunicationProtocol));
 
                 //----
 
                 sDeviceTag = cVirtualDeviceProperty.sDeviceName;
 
-                dltrDevice.Add((byte)(sDeviceTag.Length));
+                arrayDeviceList.Add((byte)(sDeviceTag.Length));
 
                 foreach (char cc in sDeviceTag)
                 {
-                    dltrDevice.Add((byte)(cc % 256));
+                    arrayDeviceList.Add((byte)(cc % 256));
 
-                    dltrDevice.Add((byte)(cc / 256));
+                    arrayDeviceList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3698,9 +3698,9 @@ namespace PADevicesService
 
             //----
 
-            byte[] byDeviceList = new byte[dltrDevice.Count];
+            byte[] byDeviceList = new byte[arrayDeviceList.Count];
 
-            dltrDevice.ReadAll().CopyTo(byDeviceList, 0);
+            arrayDeviceList.ReadAll().CopyTo(byDeviceList, 0);
 
             //----
 
@@ -4388,7 +4388,7 @@ namespace PADevicesService
 
                             ushort usClientID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -4406,11 +4406,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayClient.Add((byte)(sClientTag.Length));
+                                arrayClient.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayClient.Add((byte)(cc % 256));
 
@@ -4914,7 +4914,7 @@ namespace PADevicesService
 
             //----
 
-            public CMonitorConnectionStateJobClass(CSyncEvents e,
+            public CMonitorConnectionStateJobClass(CSyncEvents syncEvents,
                                                    CHASHTABLE htDeviceConnectionValue)
             {
                 //----
@@ -4923,7 +4923,7 @@ namespace PADevicesService
                 {
                     //----
 
-                    _syncEvents = e;
+                    _syncEvents = syncEvents;
 
                     htDeviceConnection = htDeviceConnectionValue;
 
@@ -4949,17 +4949,17 @@ namespace PADevicesService
 
                     _eventArray[1] = _eventNack;
 
-                    e.ExitThreadEvent.Reset();
+                    syncEvents.ExitThreadEvent.Reset();
 
-                    _eventArray[2] = e.ExitThreadEvent;
+                    _eventArray[2] = syncEvents.ExitThreadEvent;
 
-                    e.ServicePausedEvent.Reset();
+                    syncEvents.ServicePausedEvent.Reset();
 
-                    _eventArray[3] = e.ServicePausedEvent;
+                    _eventArray[3] = syncEvents.ServicePausedEvent;
 
-                    e.ServiceResumedEvent.Reset();
+                    syncEvents.ServiceResumedEvent.Reset();
 
-                    _eventArray[4] = e.ServiceResumedEvent;
+                    _eventArray[4] = syncEvents.ServiceResumedEvent;
                 }
                 catch (Exception ex)
                 {
@@ -4977,11 +4977,11 @@ namespace PADevicesService
                 {
                     CApplicationCommunicationResponse oAppRes = new CApplicationCommunicationResponse();
 
-                    bool bContinue = false;
+                    bool bExitThread = false;
 
                     //----
 
-                    while (bContinue == false)
+                    while (bExitThread == false)
                     {
                         if (bPauseState == false)
                         {
@@ -5111,7 +5111,7 @@ namespace PADevicesService
 
                                 //----
 
-                                bContinue = true;
+                                bExitThread = true;
 
                                 break;
 
@@ -5278,7 +5278,7 @@ namespace PADevicesService
         {
             //----
 
-            CServiceCommon cx = new CServiceCommon();
+            CServiceCommon cServiceCommon = new CServiceCommon();
 
             //----
 
@@ -5286,11 +5286,11 @@ namespace PADevicesService
 
             //----
 
-            if (cx.CheckServiceOptionsFileExist(Application.StartupPath, ref objRet) == true)
+            if (cServiceCommon.CheckServiceOptionsFileExist(Application.StartupPath, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objRet))
+                if (!cServiceCommon.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objRet))
                 {
                     //----
 
