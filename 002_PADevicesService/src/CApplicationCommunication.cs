@@ -186,7 +186,7 @@ namespace PADevicesService
             {
                 //----
 
-                for (ushort ii = 1024; ii <= 65500; ii++)
+                for (ushort ii = usFirstNetworkID; ii <= 65500; ii++)
                 {
                     //----
 
@@ -922,16 +922,12 @@ namespace PADevicesService
             {
                 //----
 
-                ushort ReqUSID = 0;
-
-                //----
-
                 cCameraProperty NewCameraConnection = new cCameraProperty();
 
                 //----
 
                 NewCameraConnection.sCameraName = sCameraName.Trim();
-                NewCameraConnection.usID = ReqUSID;
+                NewCameraConnection.usID = 0;
 
                 //----
 
@@ -1305,11 +1301,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -1785,9 +1777,7 @@ namespace PADevicesService
 
                             //----
 
-                            string sKey = (sIP.Trim() + ":" + usPort.ToString());
-
-                            object objKey = sKey;
+                            object objKey = (sIP.Trim() + ":" + usPort.ToString());
 
                             object objValue = null;
 
@@ -1960,7 +1950,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
@@ -2254,11 +2244,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -2904,7 +2890,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
@@ -3632,7 +3618,7 @@ namespace PADevicesService
 
                 arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                 //----
 
@@ -3676,7 +3662,7 @@ namespace PADevicesService
 
                 arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                arrayDeviceList.Add((byte)((byte)cVirtualDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)cVirtualDeviceProperty.enCommunicationProtocol);
 
                 //----
 
@@ -3848,11 +3834,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -4498,7 +4480,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
