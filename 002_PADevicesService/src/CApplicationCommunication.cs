@@ -178,7 +178,7 @@ namespace PADevicesService
 
             //----
 
-            bool bUsable;
+            bool bInUse;
 
             //----
 
@@ -186,11 +186,11 @@ namespace PADevicesService
             {
                 //----
 
-                for (ushort ii = 1024; ii <= 65500; ii++)
+                for (ushort ii = usFirstNetworkID; ii <= 65500; ii++)
                 {
                     //----
 
-                    bUsable = false;
+                    bInUse = false;
 
                     //----
 
@@ -206,12 +206,12 @@ namespace PADevicesService
                     {
                         //----
 
-                        bUsable = true;
+                        bInUse = true;
                     }
 
                     //----            
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -219,13 +219,13 @@ namespace PADevicesService
                         {
                             //----
 
-                            bUsable = true;
+                            bInUse = true;
                         }
                     }
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -233,13 +233,13 @@ namespace PADevicesService
                         {
                             //----
 
-                            bUsable = true;
+                            bInUse = true;
                         }
                     }
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -255,7 +255,7 @@ namespace PADevicesService
                             {
                                 //----
 
-                                bUsable = true;
+                                bInUse = true;
 
                                 //----
 
@@ -270,7 +270,7 @@ namespace PADevicesService
 
                     //----
 
-                    if (bUsable == false)
+                    if (bInUse == false)
                     {
                         //----
 
@@ -302,7 +302,7 @@ namespace PADevicesService
 
             //----
 
-            CServiceCommon cx = new CServiceCommon();
+            CServiceCommon cServiceCommon = new CServiceCommon();
 
             //----
 
@@ -310,11 +310,11 @@ namespace PADevicesService
 
             //----            
 
-            if (cx.CheckStaticIDPropertiesFileExist(Application.StartupPath, ref objRet) == true)
+            if (cServiceCommon.CheckStaticIDPropertiesFileExist(Application.StartupPath, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadStaticIDPropertiesFile(Application.StartupPath, StaticIDProperties, ref objRet))
+                if (!cServiceCommon.ReadStaticIDPropertiesFile(Application.StartupPath, StaticIDProperties, ref objRet))
                 {
                     //----
 
@@ -922,16 +922,12 @@ namespace PADevicesService
             {
                 //----
 
-                ushort ReqUSID = 0;
-
-                //----
-
                 cCameraProperty NewCameraConnection = new cCameraProperty();
 
                 //----
 
                 NewCameraConnection.sCameraName = sCameraName.Trim();
-                NewCameraConnection.usID = ReqUSID;
+                NewCameraConnection.usID = 0;
 
                 //----
 
@@ -1305,11 +1301,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -1785,9 +1777,7 @@ namespace PADevicesService
 
                             //----
 
-                            string sKey = (sIP.Trim() + ":" + usPort.ToString());
-
-                            object objKey = sKey;
+                            object objKey = (sIP.Trim() + ":" + usPort.ToString());
 
                             object objValue = null;
 
@@ -1848,7 +1838,7 @@ namespace PADevicesService
 
                             ushort usOwnerID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -1866,11 +1856,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayOwnerInquiry.Add((byte)(sClientTag.Length));
+                                arrayOwnerInquiry.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayOwnerInquiry.Add((byte)(cc % 256));
 
@@ -1960,7 +1950,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
@@ -2254,11 +2244,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -2793,7 +2779,7 @@ namespace PADevicesService
 
                             ushort usOwnerID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -2811,11 +2797,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayOwnerInquiry.Add((byte)(sClientTag.Length));
+                                arrayOwnerInquiry.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayOwnerInquiry.Add((byte)(cc % 256));
 
@@ -2904,7 +2890,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
@@ -3407,10 +3393,10 @@ namespace PADevicesService
         {
             //----
 
-            CARRAYLIST dltrClient = new CARRAYLIST();
+            CARRAYLIST arrayClientList = new CARRAYLIST();
 
             ushort ReqUSID = 0;
-            string sClientTag = "";
+            string sClientIP = "";
 
             foreach (System.Collections.DictionaryEntry item in htClientConnection)
             {
@@ -3422,21 +3408,21 @@ namespace PADevicesService
 
                 ReqUSID = cClientProperty.usID;
 
-                dltrClient.Add((byte)(ReqUSID % 256));
+                arrayClientList.Add((byte)(ReqUSID % 256));
 
-                dltrClient.Add((byte)(ReqUSID / 256));
+                arrayClientList.Add((byte)(ReqUSID / 256));
 
                 //----
 
-                sClientTag = cClientProperty.sIP;
+                sClientIP = cClientProperty.sIP;
 
-                dltrClient.Add((byte)(sClientTag.Length));
+                arrayClientList.Add((byte)(sClientIP.Length));
 
-                foreach (char cc in sClientTag)
+                foreach (char cc in sClientIP)
                 {
-                    dltrClient.Add((byte)(cc % 256));
+                    arrayClientList.Add((byte)(cc % 256));
 
-                    dltrClient.Add((byte)(cc / 256));
+                    arrayClientList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3446,9 +3432,9 @@ namespace PADevicesService
 
             //----
 
-            byte[] byClientList = new byte[dltrClient.Count];
+            byte[] byClientList = new byte[arrayClientList.Count];
 
-            dltrClient.ReadAll().CopyTo(byClientList, 0);
+            arrayClientList.ReadAll().CopyTo(byClientList, 0);
 
             //----
 
@@ -3509,34 +3495,34 @@ namespace PADevicesService
 
                     //----
 
-                    dltrClient.Clear();
+                    arrayClientList.Clear();
 
                     ReqUSID = cClientProperty.usID;
 
-                    dltrClient.Add((byte)(ReqUSID % 256));
+                    arrayClientList.Add((byte)(ReqUSID % 256));
 
-                    dltrClient.Add((byte)(ReqUSID / 256));
+                    arrayClientList.Add((byte)(ReqUSID / 256));
 
                     //----
 
-                    sClientTag = cClientProperty.sIP;
+                    sClientIP = cClientProperty.sIP;
 
-                    dltrClient.Add((byte)(sClientTag.Length));
+                    arrayClientList.Add((byte)(sClientIP.Length));
 
-                    foreach (char cc in sClientTag)
+                    foreach (char cc in sClientIP)
                     {
-                        dltrClient.Add((byte)(cc % 256));
+                        arrayClientList.Add((byte)(cc % 256));
 
-                        dltrClient.Add((byte)(cc / 256));
+                        arrayClientList.Add((byte)(cc / 256));
 
                         Application.DoEvents();
                     }
 
                     //----
 
-                    byClientList = new byte[dltrClient.Count];
+                    byClientList = new byte[arrayClientList.Count];
 
-                    dltrClient.ReadAll().CopyTo(byClientList, 0);
+                    arrayClientList.ReadAll().CopyTo(byClientList, 0);
 
                     //----
 
@@ -3604,7 +3590,7 @@ namespace PADevicesService
         {
             //----
 
-            CARRAYLIST dltrDevice = new CARRAYLIST();
+            CARRAYLIST arrayDeviceList = new CARRAYLIST();
 
             ushort ReqUSID = 0;
             string sDeviceTag = "";
@@ -3620,31 +3606,31 @@ namespace PADevicesService
 
                 ReqUSID = cDeviceProperty.usID;
 
-                dltrDevice.Add((byte)(ReqUSID % 256));
+                arrayDeviceList.Add((byte)(ReqUSID % 256));
 
-                dltrDevice.Add((byte)(ReqUSID / 256));
+                arrayDeviceList.Add((byte)(ReqUSID / 256));
 
                 //----
 
                 ReqUSType = (ushort)cDeviceProperty.enDeviceType;
 
-                dltrDevice.Add((byte)(ReqUSType % 256));
+                arrayDeviceList.Add((byte)(ReqUSType % 256));
 
-                dltrDevice.Add((byte)(ReqUSType / 256));
+                arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                dltrDevice.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                 //----
 
                 sDeviceTag = cDeviceProperty.sDeviceName;
 
-                dltrDevice.Add((byte)(sDeviceTag.Length));
+                arrayDeviceList.Add((byte)(sDeviceTag.Length));
 
                 foreach (char cc in sDeviceTag)
                 {
-                    dltrDevice.Add((byte)(cc % 256));
+                    arrayDeviceList.Add((byte)(cc % 256));
 
-                    dltrDevice.Add((byte)(cc / 256));
+                    arrayDeviceList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3664,31 +3650,31 @@ namespace PADevicesService
 
                 ReqUSID = cVirtualDeviceProperty.usID;
 
-                dltrDevice.Add((byte)(ReqUSID % 256));
+                arrayDeviceList.Add((byte)(ReqUSID % 256));
 
-                dltrDevice.Add((byte)(ReqUSID / 256));
+                arrayDeviceList.Add((byte)(ReqUSID / 256));
 
                 //----
 
                 ReqUSType = (ushort)cVirtualDeviceProperty.enDeviceType;
 
-                dltrDevice.Add((byte)(ReqUSType % 256));
+                arrayDeviceList.Add((byte)(ReqUSType % 256));
 
-                dltrDevice.Add((byte)(ReqUSType / 256));
+                arrayDeviceList.Add((byte)(ReqUSType / 256));
 
-                dltrDevice.Add((byte)((byte)cVirtualDeviceProperty.enCommunicationProtocol));
+                arrayDeviceList.Add((byte)cVirtualDeviceProperty.enCommunicationProtocol);
 
                 //----
 
                 sDeviceTag = cVirtualDeviceProperty.sDeviceName;
 
-                dltrDevice.Add((byte)(sDeviceTag.Length));
+                arrayDeviceList.Add((byte)(sDeviceTag.Length));
 
                 foreach (char cc in sDeviceTag)
                 {
-                    dltrDevice.Add((byte)(cc % 256));
+                    arrayDeviceList.Add((byte)(cc % 256));
 
-                    dltrDevice.Add((byte)(cc / 256));
+                    arrayDeviceList.Add((byte)(cc / 256));
 
                     Application.DoEvents();
                 }
@@ -3698,9 +3684,9 @@ namespace PADevicesService
 
             //----
 
-            byte[] byDeviceList = new byte[dltrDevice.Count];
+            byte[] byDeviceList = new byte[arrayDeviceList.Count];
 
-            dltrDevice.ReadAll().CopyTo(byDeviceList, 0);
+            arrayDeviceList.ReadAll().CopyTo(byDeviceList, 0);
 
             //----
 
@@ -3848,11 +3834,7 @@ namespace PADevicesService
 
             //----
 
-            bool bfRet = cCalviTroPacket.ExtractPacket();
-
-            //----
-
-            if (bfRet == true)
+            if (cCalviTroPacket.ExtractPacket() == true)
             {
                 if (cCalviTroPacket.usTransmitterID >= usFirstNetworkID)
                 {
@@ -4388,7 +4370,7 @@ namespace PADevicesService
 
                             ushort usClientID = 0;
 
-                            string sClientTag = "";
+                            string sClientIP = "";
 
                             foreach (System.Collections.DictionaryEntry item in htClientConnection)
                             {
@@ -4406,11 +4388,11 @@ namespace PADevicesService
 
                                 //----
 
-                                sClientTag = cClientProperty.sIP;
+                                sClientIP = cClientProperty.sIP;
 
-                                arrayClient.Add((byte)(sClientTag.Length));
+                                arrayClient.Add((byte)(sClientIP.Length));
 
-                                foreach (char cc in sClientTag)
+                                foreach (char cc in sClientIP)
                                 {
                                     arrayClient.Add((byte)(cc % 256));
 
@@ -4498,7 +4480,7 @@ namespace PADevicesService
 
                                 arrayDeviceList.Add((byte)(usDeviceType / 256));
 
-                                arrayDeviceList.Add((byte)((byte)cDeviceProperty.enCommunicationProtocol));
+                                arrayDeviceList.Add((byte)cDeviceProperty.enCommunicationProtocol);
 
                                 //----
 
@@ -4914,7 +4896,7 @@ namespace PADevicesService
 
             //----
 
-            public CMonitorConnectionStateJobClass(CSyncEvents e,
+            public CMonitorConnectionStateJobClass(CSyncEvents syncEvents,
                                                    CHASHTABLE htDeviceConnectionValue)
             {
                 //----
@@ -4923,7 +4905,7 @@ namespace PADevicesService
                 {
                     //----
 
-                    _syncEvents = e;
+                    _syncEvents = syncEvents;
 
                     htDeviceConnection = htDeviceConnectionValue;
 
@@ -4949,17 +4931,17 @@ namespace PADevicesService
 
                     _eventArray[1] = _eventNack;
 
-                    e.ExitThreadEvent.Reset();
+                    syncEvents.ExitThreadEvent.Reset();
 
-                    _eventArray[2] = e.ExitThreadEvent;
+                    _eventArray[2] = syncEvents.ExitThreadEvent;
 
-                    e.ServicePausedEvent.Reset();
+                    syncEvents.ServicePausedEvent.Reset();
 
-                    _eventArray[3] = e.ServicePausedEvent;
+                    _eventArray[3] = syncEvents.ServicePausedEvent;
 
-                    e.ServiceResumedEvent.Reset();
+                    syncEvents.ServiceResumedEvent.Reset();
 
-                    _eventArray[4] = e.ServiceResumedEvent;
+                    _eventArray[4] = syncEvents.ServiceResumedEvent;
                 }
                 catch (Exception ex)
                 {
@@ -4977,11 +4959,11 @@ namespace PADevicesService
                 {
                     CApplicationCommunicationResponse oAppRes = new CApplicationCommunicationResponse();
 
-                    bool bContinue = false;
+                    bool bExitThread = false;
 
                     //----
 
-                    while (bContinue == false)
+                    while (bExitThread == false)
                     {
                         if (bPauseState == false)
                         {
@@ -5111,7 +5093,7 @@ namespace PADevicesService
 
                                 //----
 
-                                bContinue = true;
+                                bExitThread = true;
 
                                 break;
 
@@ -5278,7 +5260,7 @@ namespace PADevicesService
         {
             //----
 
-            CServiceCommon cx = new CServiceCommon();
+            CServiceCommon cServiceCommon = new CServiceCommon();
 
             //----
 
@@ -5286,11 +5268,11 @@ namespace PADevicesService
 
             //----
 
-            if (cx.CheckServiceOptionsFileExist(Application.StartupPath, ref objRet) == true)
+            if (cServiceCommon.CheckServiceOptionsFileExist(Application.StartupPath, ref objRet) == true)
             {
                 //----
 
-                if (!cx.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objRet))
+                if (!cServiceCommon.ReadServiceOptionsFile(Application.StartupPath, _CServiceOptions, ref objRet))
                 {
                     //----
 
