@@ -27,13 +27,13 @@ namespace SoltaBex
       ExceptionOccurred += new LocalNetworkExceptionEventDelegate(CLocalNetwork_ExceptionOccurred);
 
 		  // Slot 0 is skipped and keeps the array defaults.
-		  for ( int nInx=(int)1; nInx<=(int)(ushort.MaxValue); nInx++ )
+		  for ( int nInx=1; nInx<=ushort.MaxValue; nInx++ )
       {
         cSocket[nInx] = null;
-        nDelay[nInx] = (int)0;
+        nDelay[nInx] = 0;
         enCurrentState[nInx] = CommunicationCurrentState.Unspecified;
         // The default wait for connecting and disconnecting is 10000 ms per port.
-        nConnectionTimeout[nInx] = (int)10000; // 10sec
+        nConnectionTimeout[nInx] = 10000; // 10sec
         bBusyState[nInx] = false;
       }
 
@@ -140,10 +140,10 @@ namespace SoltaBex
     {
       get
       {
-        int nCount = (int)0;
+        int nCount = 0;
 
         // Counts occupied socket slots from port 1 upward.
-        for ( int nInx=(int)1; nInx<=(int)(ushort.MaxValue); nInx++ )
+        for ( int nInx=1; nInx<=ushort.MaxValue; nInx++ )
         {
           if ( cSocket[nInx] != null )
           {
@@ -151,7 +151,7 @@ namespace SoltaBex
           }
         }
 
-        return (int)nCount;
+        return nCount;
       }
     }
 
@@ -444,12 +444,12 @@ namespace SoltaBex
         cSocket = cSocketValue;
         enCurrentState = enCurrentStateValue;
 
-        usPortNumber = (ushort)0;
+        usPortNumber = 0;
         sIP = "";
         bConnectAsClient = false;
         byData = null;
-        nDelayBetweenBytes = (int)0;
-        nWaitForLANConnecting = (int)10000; // 10sec
+        nDelayBetweenBytes = 0;
+        nWaitForLANConnecting = 10000; // 10sec
         bAutomaticIPAddressDetection = true;
         sServerIPAddress = "127.000.000.001";
 
@@ -484,7 +484,7 @@ namespace SoltaBex
             // A zero delay sends the whole buffer in one call. Any other value sends one byte per
             // call and sleeps after each byte, the last one included, on the calling thread. For
             // example, 5 bytes at 10 ms hold the caller for about 50 ms.
-            if ( nDelayBetweenBytes == (int)0 )
+            if ( nDelayBetweenBytes == 0 )
             {
               //Send data
               cSocket.BeginSend(
@@ -501,7 +501,7 @@ namespace SoltaBex
               for ( int nInx=byData.GetLowerBound(0); nInx<=byData.GetUpperBound(0); nInx++ )
               {
                 // A buffer of its own for each byte, as an earlier send may still be pending
-                byte[] byTemp = new byte[(int)1];
+                byte[] byTemp = new byte[1];
                 byTemp[0] = byData[nInx];
 
                 //Send data
@@ -618,7 +618,7 @@ namespace SoltaBex
           if ( bConnectAsClient == true )
           {
             string[] sRemoteSplit = sIP.Split('.');
-            if ( sRemoteSplit.Length == (int)4 )
+            if ( sRemoteSplit.Length == 4 )
             {
               // Normalize dotted IP address
               IPAddress cRemoteIP = IPAddress.Parse(
@@ -651,7 +651,7 @@ namespace SoltaBex
             if ( bAutomaticIPAddressDetection == true )
             {
               IPHostEntry cLocalHostInfo = Dns.GetHostEntry(Dns.GetHostName());
-              for ( int nInx=(int)0; nInx<cLocalHostInfo.AddressList.Length; nInx++)
+              for ( int nInx=0; nInx<cLocalHostInfo.AddressList.Length; nInx++)
               {
                 if ( cLocalHostInfo.AddressList[nInx].AddressFamily == AddressFamily.InterNetwork )
                 {
@@ -665,7 +665,7 @@ namespace SoltaBex
             else
             {
               string[] sIPSplit = sServerIPAddress.Split('.');
-              if ( sIPSplit.Length == (int)4 )
+              if ( sIPSplit.Length == 4 )
               {
                 // Normalize dotted IP address
                 cLocalIP = IPAddress.Parse(
@@ -687,21 +687,21 @@ namespace SoltaBex
             cSocketTemp.Bind(cLocal);
             // The backlog is 100, but AcceptCallback takes one connection and then closes the
             // listener, so each Connect call in server mode yields a single peer.
-            cSocketTemp.Listen((int)100);
+            cSocketTemp.Listen(100);
             cSocketTemp.BeginAccept(new AsyncCallback(AcceptCallback), cSocketTemp);
           }
 
           // Waiting for connect feedback event timeout
           switch ( WaitHandle.WaitAny(_eventArray, nWaitForLANConnecting, true) )
           {
-            case (int)0: // _eventAck
+            case 0: // _eventAck
               enCurrentState = CommunicationCurrentState.Connected;
 
               // Update current state
               CurrentStateChanged();
 
               break;
-            case (int)1: // _eventNack
+            case 1: // _eventNack
               enCurrentState = CommunicationCurrentState.Failed;
               
               // Update current state
@@ -878,14 +878,14 @@ namespace SoltaBex
             {
               // On Ack, DisconnectCallback has already closed the socket and cleared the slot, so
               // only the state remains to be reported.
-              case (int)0: // _eventAck
+              case 0: // _eventAck
                 enCurrentState = CommunicationCurrentState.Disconnected;
 
                 // Update current state
                 CurrentStateChanged();
 
                 break;
-              case (int)1: // _eventNack
+              case 1: // _eventNack
                 enCurrentState = CommunicationCurrentState.Failed;
                 
                 // Update current state
@@ -1010,7 +1010,7 @@ namespace SoltaBex
       /// Each read takes at most 1024 bytes, so a 2500-byte message reaches DataReceivedEvent in at
       /// least three parts (1024, 1024, 452). TCP may split it further.
       /// </summary>
-      public const int BufferSize = (int)1024;
+      public const int BufferSize = 1024;
       public byte[] byBuffer = new byte[BufferSize];
     }
 
@@ -1039,7 +1039,7 @@ namespace SoltaBex
           case SocketError.Success:
             // A zero-byte read with Success (the peer closed) ends the receive loop and starts a
             // Disconnect, as a socket error does.
-            if ( nRead > (int)0 )
+            if ( nRead > 0 )
             {
               // Param
               byte[] byData;

@@ -159,7 +159,7 @@ namespace SoltaBex
             }
             catch (Exception ex)
             {
-                ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingSendThreadFailed, ex.ToString());
+                ExceptionOccurred(byPortNumber, ExceptionType.StartingSendThreadFailed, ex.ToString());
                 Application.DoEvents();
             }
         }
@@ -193,7 +193,7 @@ namespace SoltaBex
             }
             catch (Exception ex)
             {
-                ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingConnectThreadFailed, ex.ToString());
+                ExceptionOccurred(byPortNumber, ExceptionType.StartingConnectThreadFailed, ex.ToString());
                 Application.DoEvents();
             }
         }
@@ -221,7 +221,7 @@ namespace SoltaBex
             }
             catch (Exception ex)
             {
-                ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingDisconnectThreadFailed, ex.ToString());
+                ExceptionOccurred(byPortNumber, ExceptionType.StartingDisconnectThreadFailed, ex.ToString());
                 Application.DoEvents();
             }
         }
@@ -306,7 +306,7 @@ namespace SoltaBex
             }
             catch (Exception ex)
             {
-                ExceptionOccurred((byte)byPortNumber, ExceptionType.SerialPortDataReceivedFailed, ex.ToString());
+                ExceptionOccurred(byPortNumber, ExceptionType.SerialPortDataReceivedFailed, ex.ToString());
                 Application.DoEvents();
             }
         }
