@@ -1020,13 +1020,13 @@ namespace SoltaBex
                                 enCurrentState = CommunicationCurrentState.Dialing;
                                 CurrentStateChanged();
 
-                                byte[] byTemp = new byte[sPhoneNumber.Length];
+                                byte[] byPhoneNumber = new byte[sPhoneNumber.Length];
                                 for (int nJ = 0; nJ < sPhoneNumber.Length; ++nJ)
                                 {
                                     // Each character is cast straight to a byte, keeping only its
                                     // low 8 bits; only single-byte characters reach the modem
                                     // unchanged.
-                                    byTemp[nJ] = (byte)sPhoneNumber[nJ];
+                                    byPhoneNumber[nJ] = (byte)sPhoneNumber[nJ];
                                     Application.DoEvents();
                                 }
 
@@ -1037,9 +1037,9 @@ namespace SoltaBex
                                 // directly as the character after "ATD".
                                 aryList.Add((byte)enDialMode);
 
-                                foreach (byte byTemp1 in byTemp)
+                                foreach (byte byPhoneChar in byPhoneNumber)
                                 {
-                                    aryList.Add(byTemp1);
+                                    aryList.Add(byPhoneChar);
                                     Application.DoEvents();
                                 }
 

@@ -260,10 +260,10 @@ namespace SoltaBex
                 // host form can run inside this call.
                 Application.DoEvents();
             }
-            catch (Exception excpp)
+            catch (Exception ex)
             {
                 bReturnValue = false;
-                oMessage = excpp;
+                oMessage = ex;
             }
             return bReturnValue;
         }
