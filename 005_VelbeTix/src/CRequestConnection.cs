@@ -82,9 +82,9 @@ namespace VelbeTix
             public event NetworkConnectionStatusEventDelegate DisconnectingCompletedEvent;
             public event NetworkConnectionErrorEventDelegate ErrorConditionEvent;
 
-            public LocalNetworkJobClass(SyncEvents e, Socket skLanValue, SoltaBex.CommunicationCurrentState enCurrentStateValue)
+            public LocalNetworkJobClass(SyncEvents syncEventsValue, Socket skLanValue, SoltaBex.CommunicationCurrentState enCurrentStateValue)
             {
-                this._syncEvents = e;
+                this._syncEvents = syncEventsValue;
 
                 this.skLan = skLanValue;
                 this.enCurrentState = enCurrentStateValue;
@@ -108,8 +108,8 @@ namespace VelbeTix
 
                 // Clears any exit signal left over from an earlier job on the same port. Without
                 // this the next wait would end at once as Canceled.
-                e.ExitThreadEvent.Reset();
-                this._eventArray[2] = e.ExitThreadEvent;
+                syncEventsValue.ExitThreadEvent.Reset();
+                this._eventArray[2] = syncEventsValue.ExitThreadEvent;
             }
             #region "Functions"
             public void Send()
@@ -413,8 +413,8 @@ namespace VelbeTix
 
             // Both events get an empty handler so they are never null when ReadCallback and the
             // state handlers raise them without a null check.
-            DataReceivedEvent += new NetworkConnectionDataReceivedEventDelegate(CNetworkConnection_DataReceivedEvent);
-            ChannelStateChanged += new NetworkConnectionChannelStateChangedEventDelegate(CNetworkConnection_ChannelStateChanged);
+            DataReceivedEvent += new NetworkConnectionDataReceivedEventDelegate(CRequestConnection_DataReceivedEvent);
+            ChannelStateChanged += new NetworkConnectionChannelStateChangedEventDelegate(CRequestConnection_ChannelStateChanged);
         }
         #endregion
 
@@ -425,10 +425,10 @@ namespace VelbeTix
             Connect(usPortNumber, sIP);
             Application.DoEvents();
         }
-        private void CNetworkConnection_DataReceivedEvent(ushort usPortNumber, string sIP, byte[] byData)
+        private void CRequestConnection_DataReceivedEvent(ushort usPortNumber, string sIP, byte[] byData)
         {
         }
-        private void CNetworkConnection_ChannelStateChanged(ushort usPortNumber, string sIP, SoltaBex.CommunicationCurrentState enNewState)
+        private void CRequestConnection_ChannelStateChanged(ushort usPortNumber, string sIP, SoltaBex.CommunicationCurrentState enNewState)
         {
         }
 
@@ -655,7 +655,7 @@ namespace VelbeTix
                     cStateObject.WorkSocket = clanProperty.cSocket;
 
                     // BeginReceive needs byBuffer to hold at least 1024 bytes.
-                    clanProperty.cSocket.BeginReceive(cStateObject.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), cStateObject);
+                    clanProperty.cSocket.BeginReceive(cStateObject.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReadCallback), cStateObject);
                 }
             }
         }
@@ -726,7 +726,7 @@ namespace VelbeTix
                         Array.Copy(cStateObject.byBuffer, byBuffer, nBytesRead);
 
                         this.DataReceivedEvent(usClientPortNumber, sClientIP, byBuffer);
-                        cSocket.BeginReceive(cStateObject.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(this.ReadCallback), cStateObject);
+                        cSocket.BeginReceive(cStateObject.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(this.ReadCallback), cStateObject);
                     }
                     else
                     {
