@@ -126,7 +126,7 @@ namespace VelbeTix
             System.Resources.ResourceManager xrm = new System.Resources.ResourceManager("VelbeTix.Properties.VelbeTix", System.Reflection.Assembly.GetExecutingAssembly());
             xrm.IgnoreCase = false;
 
-            bool bError = false;
+            bool bInputDataValid = false;
             ushort usPortNumber = 0;
 
             // The first click enters add mode. The button becomes Save, Close becomes Cancel, and
@@ -147,23 +147,23 @@ namespace VelbeTix
             }
             else
             {
-                // From here bError stays true while every check has passed. Each failed check
-                // clears it, shows one message and focuses the field, and the later checks are
-                // skipped.
-                bError = true;
+                // From here bInputDataValid stays true while every check has passed. Each failed
+                // check clears it, shows one message and focuses the field, and the later checks
+                // are skipped.
+                bInputDataValid = true;
 
                 if (txtCameraName.Text.Trim().Length == 0)
                 {
                     MessageBox.Show(xrm.GetObject("message_invalid_camera_name").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    bError = false;
+                    bInputDataValid = false;
                     txtCameraName.Focus();
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     try
                     {
-                        bError = true;
+                        bInputDataValid = true;
                         // The port mask allows five digits, so values from 65536 to 99999 pass the
                         // mask but make ushort.Parse throw. For example, 70000 is rejected here,
                         // and an empty field is rejected the same way.
@@ -172,22 +172,22 @@ namespace VelbeTix
                     catch
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_port_number").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         mtxPortNumber.Focus();
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (optServerName.Checked && txtServerName.Text.Trim().Length == 0)
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_server_name").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         txtServerName.Focus();
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (optIPAddress.Checked)
                     {
@@ -205,7 +205,7 @@ namespace VelbeTix
                             catch
                             {
                                 MessageBox.Show(xrm.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                bError = false;
+                                bInputDataValid = false;
                                 mtxIP.Focus();
                                 break;
                             }
@@ -213,28 +213,28 @@ namespace VelbeTix
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (chkUseProxy.Checked && txtProxyAddress.Text.Trim().Length == 0)
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_proxy_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         txtProxyAddress.Focus();
                     }                    
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     CARRAYLIST commonArrayList = new CARRAYLIST();
-                    CServiceCommon obj = new CServiceCommon();
+                    CServiceCommon serviceCommon = new CServiceCommon();
                     object thrownException = null;
                     // When the file does not exist, no duplicate checks run and the list written
                     // below holds only the new entry.
-                    if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
+                    if (serviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
                     {
                         // After a failed read nothing is saved, so the file keeps the entries it
                         // holds. The error text is shown only when it is not blank.
-                        if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                        if (!serviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -251,25 +251,25 @@ namespace VelbeTix
                             if (tmpCamerasProperties.sCameraName.ToLower().Equals(txtCameraName.Text.Trim().ToLower()))
                             {
                                 MessageBox.Show(xrm.GetObject("message_camera_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                bError = false;
+                                bInputDataValid = false;
                                 txtCameraName.Focus();
                                 break;
                             }
 
-                            if (bError)
+                            if (bInputDataValid)
                             {
                                 // IP addresses are compared only with entries that also use an IP
                                 // address, and server names only with server-name entries. The
                                 // scan stops at the first conflict.
                                 if (tmpCamerasProperties.bUseIPAddress && optIPAddress.Checked)
                                 {
-                                    string[] sSubString2 = null, sSubString3 = null;
-                                    bool bError4 = false;
+                                    string[] sStoredIPParts = null, sNewIPParts = null;
+                                    bool bInvalidIP = false;
 
-                                    sSubString2 = tmpCamerasProperties.sIP.Trim().Split('.');
-                                    sSubString3 = mtxIP.Text.Trim().Split('.');
-                                    bError4 = false;
-                                    foreach (string s in sSubString3)
+                                    sStoredIPParts = tmpCamerasProperties.sIP.Trim().Split('.');
+                                    sNewIPParts = mtxIP.Text.Trim().Split('.');
+                                    bInvalidIP = false;
+                                    foreach (string s in sNewIPParts)
                                     {
                                         try
                                         {
@@ -277,27 +277,27 @@ namespace VelbeTix
                                         }
                                         catch
                                         {
-                                            bError4 = true;
+                                            bInvalidIP = true;
                                             break;
                                         }
                                     }
-                                    if (bError4)
+                                    if (bInvalidIP)
                                     {
                                         MessageBox.Show(xrm.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                        bError = false;
+                                        bInputDataValid = false;
                                         mtxIP.Focus();
                                         break;
                                     }
 
-                                    if (sSubString2.Length == 4 && sSubString3.Length == 4)
+                                    if (sStoredIPParts.Length == 4 && sNewIPParts.Length == 4)
                                     {
-                                        if (sSubString2[0].PadLeft(3, '0').Equals(sSubString3[0].PadLeft(3, '0')) &&
-                                            sSubString2[1].PadLeft(3, '0').Equals(sSubString3[1].PadLeft(3, '0')) &&
-                                            sSubString2[2].PadLeft(3, '0').Equals(sSubString3[2].PadLeft(3, '0')) &&
-                                            sSubString2[3].PadLeft(3, '0').Equals(sSubString3[3].PadLeft(3, '0')))
+                                        if (sStoredIPParts[0].PadLeft(3, '0').Equals(sNewIPParts[0].PadLeft(3, '0')) &&
+                                            sStoredIPParts[1].PadLeft(3, '0').Equals(sNewIPParts[1].PadLeft(3, '0')) &&
+                                            sStoredIPParts[2].PadLeft(3, '0').Equals(sNewIPParts[2].PadLeft(3, '0')) &&
+                                            sStoredIPParts[3].PadLeft(3, '0').Equals(sNewIPParts[3].PadLeft(3, '0')))
                                         {
                                             MessageBox.Show(xrm.GetObject("message_ip_address_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                            bError = false;
+                                            bInputDataValid = false;
                                             mtxIP.Focus();
                                             break;
                                         }
@@ -309,7 +309,7 @@ namespace VelbeTix
                                     if (tmpCamerasProperties.sServerName.ToLower().Equals(txtServerName.Text.Trim().ToLower()))
                                     {
                                         MessageBox.Show(xrm.GetObject("message_server_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                        bError = false;
+                                        bInputDataValid = false;
                                         txtServerName.Focus();
                                         break;
                                     }
@@ -329,7 +329,7 @@ namespace VelbeTix
                         return;
                     }
 
-                    if (bError)
+                    if (bInputDataValid)
                     {
                         CCamerasProperties camerasPropertiesData = new CCamerasProperties();
 
@@ -341,8 +341,8 @@ namespace VelbeTix
                         camerasPropertiesData.sServerName = txtServerName.Text.Trim();
                         if (optIPAddress.Checked)
                         {
-                            string[] strArray = mtxIP.Text.Trim().Split('.');
-                            camerasPropertiesData.sIP = byte.Parse(strArray[0]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[1]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[2]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[3]).ToString().PadLeft(3, '0');
+                            string[] sIPParts = mtxIP.Text.Trim().Split('.');
+                            camerasPropertiesData.sIP = byte.Parse(sIPParts[0]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[1]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[2]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[3]).ToString().PadLeft(3, '0');
                         }
                         else
                         {
@@ -365,7 +365,7 @@ namespace VelbeTix
 
                         // A failed write shows its message, but the form still leaves add mode
                         // below and reloads the grid from the file.
-                        if (!obj.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                        if (!serviceCommon.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -395,14 +395,14 @@ namespace VelbeTix
             System.Resources.ResourceManager xrm = new System.Resources.ResourceManager("VelbeTix.Properties.VelbeTix", System.Reflection.Assembly.GetExecutingAssembly());
             xrm.IgnoreCase = false;
 
-            bool bError = false;
+            bool bInputDataValid = false;
             ushort usPortNumber = 0;
 
             // This follows the same two-step pattern as Add. The first click loads the selected
             // row into the fields and enters edit mode; the second click validates and saves.
             if (!bEditingExistRecord)
             {
-                bError = true;
+                bInputDataValid = true;
 
                 DataGridViewSelectedRowCollection selectedRows = grdCameraProperty.SelectedRows;
                 // Editing needs exactly one selected row. Zero or several selected rows give the
@@ -410,7 +410,7 @@ namespace VelbeTix
                 if (selectedRows.Count != 1)
                 {
                     MessageBox.Show(xrm.GetObject("message_more_camera_property_selected").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    bError = false;
+                    bInputDataValid = false;
                     return;
                 }
 
@@ -457,40 +457,40 @@ namespace VelbeTix
             }
             else
             {
-                bError = true;
+                bInputDataValid = true;
 
                 if (txtCameraName.Text.Trim().Length == 0)
                 {
                     MessageBox.Show(xrm.GetObject("message_invalid_camera_name").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    bError = false;
+                    bInputDataValid = false;
                     txtCameraName.Focus();
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     try
                     {
-                        bError = true;
+                        bInputDataValid = true;
                         usPortNumber = ushort.Parse(mtxPortNumber.Text.Trim());
                     }
                     catch
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_port_number").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         mtxPortNumber.Focus();
                     }
                 }
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (optServerName.Checked && txtServerName.Text.Trim().Length == 0)
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_server_name").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         txtServerName.Focus();
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (optIPAddress.Checked)
                     {
@@ -505,7 +505,7 @@ namespace VelbeTix
                             catch
                             {
                                 MessageBox.Show(xrm.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                bError = false;
+                                bInputDataValid = false;
                                 mtxIP.Focus();
                                 break;
                             }
@@ -513,25 +513,25 @@ namespace VelbeTix
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     if (chkUseProxy.Checked && txtProxyAddress.Text.Trim().Length == 0)
                     {
                         MessageBox.Show(xrm.GetObject("message_invalid_proxy_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        bError = false;
+                        bInputDataValid = false;
                         txtProxyAddress.Focus();
                     }
                 }
 
-                if (bError)
+                if (bInputDataValid)
                 {
                     CCamerasProperties existingCamerasPropertiesData = null;
                     CARRAYLIST commonArrayList = new CARRAYLIST();
-                    CServiceCommon obj = new CServiceCommon();
+                    CServiceCommon serviceCommon = new CServiceCommon();
                     object thrownException = null;
-                    if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
+                    if (serviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
                     {
-                        if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                        if (!serviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -559,13 +559,13 @@ namespace VelbeTix
                                 if (!tmpCamerasProperties.sCameraName.ToLower().Equals(sEditingCameraName.ToLower()))
                                 {
                                     MessageBox.Show(xrm.GetObject("message_camera_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                    bError = false;
+                                    bInputDataValid = false;
                                     txtCameraName.Focus();
                                     break;
                                 }
                             }
 
-                            if (bError)
+                            if (bInputDataValid)
                             {
                                 // Server names are compared only when the stored entry and the
                                 // chosen mode use server-name mode. An equal name, ignoring case,
@@ -577,7 +577,7 @@ namespace VelbeTix
                                         if (bEditingUseIPAddress || !tmpCamerasProperties.sServerName.ToLower().Equals(sEditingServerName.ToLower()))
                                         {
                                             MessageBox.Show(xrm.GetObject("message_server_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                            bError = false;
+                                            bInputDataValid = false;
                                             txtServerName.Focus();
                                             break;
                                         }
@@ -585,19 +585,19 @@ namespace VelbeTix
                                 }
                             }
 
-                            if (bError)
+                            if (bInputDataValid)
                             {
                                 // Addresses are compared only when the stored entry and the chosen
                                 // mode use an IP address.
                                 if (tmpCamerasProperties.bUseIPAddress && optIPAddress.Checked)
                                 {
-                                    string[] sSubString2 = null, sSubString3 = null, sSubString4 = null;
+                                    string[] sEditingIPParts = null, sStoredIPParts = null, sNewIPParts = null;
 
-                                    sSubString2 = sEditingIP.Trim().Split('.');
-                                    sSubString3 = tmpCamerasProperties.sIP.Trim().Split('.');
-                                    sSubString4 = mtxIP.Text.Trim().Split('.');
-                                    bool bError4 = false;
-                                    foreach (string s in sSubString4)
+                                    sEditingIPParts = sEditingIP.Trim().Split('.');
+                                    sStoredIPParts = tmpCamerasProperties.sIP.Trim().Split('.');
+                                    sNewIPParts = mtxIP.Text.Trim().Split('.');
+                                    bool bInvalidIP = false;
+                                    foreach (string s in sNewIPParts)
                                     {
                                         try
                                         {
@@ -605,38 +605,38 @@ namespace VelbeTix
                                         }
                                         catch
                                         {
-                                            bError4 = true;
+                                            bInvalidIP = true;
                                             break;
                                         }
                                     }
-                                    if (bError4)
+                                    if (bInvalidIP)
                                     {
                                         MessageBox.Show(xrm.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                        bError = false;
+                                        bInputDataValid = false;
                                         mtxIP.Focus();
                                         break;
                                     }
 
-                                    if (sSubString3.Length == 4 && sSubString4.Length == 4)
+                                    if (sStoredIPParts.Length == 4 && sNewIPParts.Length == 4)
                                     {
-                                        if (sSubString3[0].PadLeft(3, '0').Equals(sSubString4[0].PadLeft(3, '0')) &&
-                                            sSubString3[1].PadLeft(3, '0').Equals(sSubString4[1].PadLeft(3, '0')) &&
-                                            sSubString3[2].PadLeft(3, '0').Equals(sSubString4[2].PadLeft(3, '0')) &&
-                                            sSubString3[3].PadLeft(3, '0').Equals(sSubString4[3].PadLeft(3, '0')))
+                                        if (sStoredIPParts[0].PadLeft(3, '0').Equals(sNewIPParts[0].PadLeft(3, '0')) &&
+                                            sStoredIPParts[1].PadLeft(3, '0').Equals(sNewIPParts[1].PadLeft(3, '0')) &&
+                                            sStoredIPParts[2].PadLeft(3, '0').Equals(sNewIPParts[2].PadLeft(3, '0')) &&
+                                            sStoredIPParts[3].PadLeft(3, '0').Equals(sNewIPParts[3].PadLeft(3, '0')))
                                         {
                                             // A matching address is reported unless the record
                                             // used an IP address and this was its address before
                                             // editing, so keeping the record's own address is not
                                             // a conflict.
-                                            if (!bEditingUseIPAddress || sSubString2.Length == 4)
+                                            if (!bEditingUseIPAddress || sEditingIPParts.Length == 4)
                                             {
-                                                if (!bEditingUseIPAddress || !sSubString3[0].PadLeft(3, '0').Equals(sSubString2[0].PadLeft(3, '0')) ||
-                                                    !sSubString3[1].PadLeft(3, '0').Equals(sSubString2[1].PadLeft(3, '0')) ||
-                                                    !sSubString3[2].PadLeft(3, '0').Equals(sSubString2[2].PadLeft(3, '0')) ||
-                                                    !sSubString3[3].PadLeft(3, '0').Equals(sSubString2[3].PadLeft(3, '0')))
+                                                if (!bEditingUseIPAddress || !sStoredIPParts[0].PadLeft(3, '0').Equals(sEditingIPParts[0].PadLeft(3, '0')) ||
+                                                    !sStoredIPParts[1].PadLeft(3, '0').Equals(sEditingIPParts[1].PadLeft(3, '0')) ||
+                                                    !sStoredIPParts[2].PadLeft(3, '0').Equals(sEditingIPParts[2].PadLeft(3, '0')) ||
+                                                    !sStoredIPParts[3].PadLeft(3, '0').Equals(sEditingIPParts[3].PadLeft(3, '0')))
                                                 {
                                                     MessageBox.Show(xrm.GetObject("message_ip_address_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                                    bError = false;
+                                                    bInputDataValid = false;
                                                     mtxIP.Focus();
                                                     break;
                                                 }
@@ -657,7 +657,7 @@ namespace VelbeTix
 
                     // Nothing is saved when the original entry was not found, for example when the
                     // file does not exist. The form then stays in edit mode with the Save caption.
-                    if (bError && (existingCamerasPropertiesData != null))
+                    if (bInputDataValid && (existingCamerasPropertiesData != null))
                     {
                         CCamerasProperties camerasPropertiesData = new CCamerasProperties();
 
@@ -667,8 +667,8 @@ namespace VelbeTix
                         camerasPropertiesData.sServerName = txtServerName.Text.Trim();
                         if (optIPAddress.Checked)
                         {
-                            string[] strArray = mtxIP.Text.Trim().Split('.');
-                            camerasPropertiesData.sIP = byte.Parse(strArray[0]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[1]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[2]).ToString().PadLeft(3, '0') + "." + byte.Parse(strArray[3]).ToString().PadLeft(3, '0');
+                            string[] sIPParts = mtxIP.Text.Trim().Split('.');
+                            camerasPropertiesData.sIP = byte.Parse(sIPParts[0]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[1]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[2]).ToString().PadLeft(3, '0') + "." + byte.Parse(sIPParts[3]).ToString().PadLeft(3, '0');
                         }
                         else
                         {
@@ -692,7 +692,7 @@ namespace VelbeTix
                         commonArrayList.Remove(existingCamerasPropertiesData);
                         commonArrayList.Add(camerasPropertiesData);
 
-                        if (!obj.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                        if (!serviceCommon.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                         {
                             if (thrownException.ToString().Trim().Length != 0)
                                 MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -718,7 +718,7 @@ namespace VelbeTix
             System.Resources.ResourceManager xrm = new System.Resources.ResourceManager("VelbeTix.Properties.VelbeTix", System.Reflection.Assembly.GetExecutingAssembly());
             xrm.IgnoreCase = false;
 
-            bool bError = true;
+            bool bAskForDelete = true;
 
             DataGridViewSelectedRowCollection selectedRows = grdCameraProperty.SelectedRows;
             // Delete accepts several selected rows. With none selected it shows a warning, and
@@ -726,23 +726,23 @@ namespace VelbeTix
             if (selectedRows.Count <= 0)
             {
                 MessageBox.Show(xrm.GetObject("message_no_camera_property_selected").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                bError = false;
+                bAskForDelete = false;
             }
             else
             {
                 DialogResult result = MessageBox.Show(xrm.GetObject("message_confirm_camera_property_deletion").ToString(), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (result != DialogResult.Yes)
-                    bError = false;
+                    bAskForDelete = false;
             }
 
-            if (bError)
+            if (bAskForDelete)
             {
                 CARRAYLIST commonArrayList = new CARRAYLIST();
-                CServiceCommon obj = new CServiceCommon();
+                CServiceCommon serviceCommon = new CServiceCommon();
                 object thrownException = null;
-                if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
+                if (serviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
                 {
-                    if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                    if (!serviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                     {
                         if (thrownException.ToString().Trim().Length != 0)
                             MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -783,7 +783,7 @@ namespace VelbeTix
                 }
 
                 // The file is written once, after all selected rows have been processed.
-                if (!obj.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                if (!serviceCommon.WriteCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                 {
                     if (thrownException.ToString().Trim().Length != 0)
                         MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -830,11 +830,11 @@ namespace VelbeTix
                 // receives the stored settings, including the password that the grid keeps hidden.
                 string sCameraName = grdCameraProperty.Rows[e.RowIndex].Cells["CameraName"].Value.ToString().Trim();
                 CARRAYLIST commonArrayList = new CARRAYLIST();
-                CServiceCommon obj = new CServiceCommon();
+                CServiceCommon serviceCommon = new CServiceCommon();
                 object thrownException = null;
-                if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
+                if (serviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
                 {
-                    if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                    if (!serviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                     {
                         if (thrownException.ToString().Trim().Length != 0)
                         {
@@ -1064,14 +1064,14 @@ namespace VelbeTix
         private void UpdateDataView()
         {
             CARRAYLIST commonArrayList = new CARRAYLIST();
-            CServiceCommon obj = new CServiceCommon();
+            CServiceCommon serviceCommon = new CServiceCommon();
             object thrownException = null;
-            if (obj.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
+            if (serviceCommon.CheckCamerasPropertiesFileExist(Application.StartupPath, ref thrownException))
             {
                 System.Resources.ResourceManager xrm = new System.Resources.ResourceManager("VelbeTix.Properties.VelbeTix", System.Reflection.Assembly.GetExecutingAssembly());
                 xrm.IgnoreCase = false;
 
-                if (!obj.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
+                if (!serviceCommon.ReadCamerasPropertiesFile(Application.StartupPath, commonArrayList, ref thrownException))
                 {
                     if (thrownException.ToString().Trim().Length != 0)
                         System.Windows.Forms.MessageBox.Show(thrownException.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -784,12 +784,12 @@ namespace VelbeTix
                                 case 0:
                                     if (DeviceConnectionProperties.enConnectionType == SoltaBex.ConnectionType.LAN)
                                     {
-                                        // bKeepChecking set to true here means some part of the
+                                        // bInvalidIP set to true here means some part of the
                                         // new IP failed to parse as a byte. No clash comparison is
                                         // made in that case.
                                         string[] tmpOldSplitString = DeviceConnectionProperties.sIP.Trim().Split(new char[] { '.' });
                                         string[] tmpIPToWriteSplitString = mtxIP.Text.Trim().Split(new char[] { '.' });
-                                        bool bKeepChecking = false;
+                                        bool bInvalidIP = false;
                                         foreach (string tmpSplitString in tmpIPToWriteSplitString)
                                         {
                                             try
@@ -798,11 +798,11 @@ namespace VelbeTix
                                             }
                                             catch
                                             {
-                                                bKeepChecking = true;
+                                                bInvalidIP = true;
                                                 break;
                                             }
                                         }
-                                        if (bKeepChecking == true)
+                                        if (bInvalidIP == true)
                                         {
                                             MessageBox.Show(GettingRescouce.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                             bInputDataValid = false;
@@ -1361,7 +1361,7 @@ namespace VelbeTix
                                         string[] tmpEditingSplitString = sEditingIP.Trim().Split(new char[] { '.' });
                                         string[] tmpOldSplitString = DeviceConnectionProperty.sIP.Trim().Split(new char[] { '.' });
                                         string[] tmpIPToWriteSplitString = mtxIP.Text.Trim().Split(new char[] { '.' });
-                                        bool bKeepChecking = false;
+                                        bool bInvalidIP = false;
                                         foreach (string tmpSplitString in tmpIPToWriteSplitString)
                                         {
                                             try
@@ -1370,11 +1370,11 @@ namespace VelbeTix
                                             }
                                             catch
                                             {
-                                                bKeepChecking = true;
+                                                bInvalidIP = true;
                                                 break;
                                             }
                                         }
-                                        if (bKeepChecking == true)
+                                        if (bInvalidIP == true)
                                         {
                                             MessageBox.Show(GettingRescouce.GetObject("message_invalid_ip_address").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                             bInputDataValid = false;
@@ -1726,7 +1726,7 @@ namespace VelbeTix
             chkConnectAsClient.Checked = false;
             mtxPhoneNumber.Text = "";
             cmbDialMode.SelectedIndex = 0;
-            // Value 1 maps to VOLUME_LOW when saved.
+            // Value 1 maps to ModemVolume.Low when saved.
             trkSpeakerVolume.Value = 1;
             cmbDetectionType.SelectedIndex = 0;
             mtxRedetectionAttempts.Text = "10";
