@@ -24,7 +24,7 @@ namespace VelbeTix
         /// <summary>
         /// Set once Apply saves, for any kind of change. Close then returns OK instead of Cancel.
         /// </summary>
-        private bool bNetworkConnectionPropertyChanged = false;
+        private bool bOptionsSaved = false;
 
         #endregion
 
@@ -51,7 +51,7 @@ namespace VelbeTix
             this.UpdateOptionData();
 
             // A new dialog returns Cancel from Close until Apply succeeds.
-            this.bNetworkConnectionPropertyChanged = false;
+            this.bOptionsSaved = false;
         }
 
         #endregion
@@ -295,7 +295,7 @@ namespace VelbeTix
                 {
                     // OK reflects an earlier Apply. The unapplied edits being discarded now do not
                     // affect it.
-                    if (this.bNetworkConnectionPropertyChanged == true)
+                    if (this.bOptionsSaved == true)
                         DialogResult = DialogResult.OK;
                     else
                         DialogResult = DialogResult.Cancel;
@@ -305,7 +305,7 @@ namespace VelbeTix
             else
             {
                 // No unapplied edits, so the dialog closes without asking.
-                if (this.bNetworkConnectionPropertyChanged == true)
+                if (this.bOptionsSaved == true)
                     DialogResult = DialogResult.OK;
                 else
                     DialogResult = DialogResult.Cancel;
@@ -492,7 +492,7 @@ namespace VelbeTix
 
                 // Close now returns OK, so the caller learns that settings were saved during this
                 // session. This is set for log-only changes as well as network ones.
-                this.bNetworkConnectionPropertyChanged = true;
+                this.bOptionsSaved = true;
                 // These are cleared only after the write-backs above, whose TextChanged events set
                 // them.
                 this.btnApply.Enabled = false;
