@@ -1251,7 +1251,7 @@ namespace PALAPDProtocol
             // The payload is kept so that a T200 retransmission can resend exactly this frame.
             byIDataLast = byIData; // remember which information was send
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1336,7 +1336,7 @@ namespace PALAPDProtocol
             // control field   = 1 Byte
             // data part starts heree index: 3
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1411,7 +1411,7 @@ namespace PALAPDProtocol
             }
             lstByData.Add(byControlField2);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1453,7 +1453,7 @@ namespace PALAPDProtocol
             byControlField1 = (bP) ? ((byte)0x7F) : ((byte)0x6F);
             lstByData.Add(byControlField1);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1495,7 +1495,7 @@ namespace PALAPDProtocol
             byControlField1 = (bP) ? ((byte)0x53) : ((byte)0x43);
             lstByData.Add(byControlField1);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;

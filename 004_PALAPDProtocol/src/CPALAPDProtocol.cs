@@ -44,13 +44,13 @@ namespace PALAPDProtocol
 		{
 			if(cPalizAfzarPacket.bSendPacketWithAcknowledge)
 			{
-				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_DATA, PrimitiveType.Request,(byte[])cPalizAfzarPacket.byPacket.ReadAllToByte());
+				cDataLinkLayer.L3ToL2MessageTransceiver(PrimitiveName.DL_DATA, PrimitiveType.Request,cPalizAfzarPacket.byPacket.ReadAllToByte());
 			}
 			if(cPalizAfzarPacket.bSendPacketWithoutAcknowledge)
 			{
 				// A stream packet passes the data link layer by, as its PH_DATA requests do: it
 				// goes out with its FCS alone, with no link header, sequence or acknowledgement.
-				cFCSGenerationDetection.GenerateFCS((byte[])cPalizAfzarPacket.byPacket.ReadAllToByte());
+				cFCSGenerationDetection.GenerateFCS(cPalizAfzarPacket.byPacket.ReadAllToByte());
 			}
 			if(cPalizAfzarPacket.bEstablishDataLayer)
 			{
@@ -164,7 +164,7 @@ namespace PALAPDProtocol
 		{
 			if(cSendReceivedData.bFrameReceived)
 			{
-				cFCSGenerationDetection.DetectFCS((byte[])cSendReceivedData.byFrame.ReadAllToByte());
+				cFCSGenerationDetection.DetectFCS(cSendReceivedData.byFrame.ReadAllToByte());
 			}
 			if(cSendReceivedData.bFrameReceptionTimeout)
 			{
@@ -535,14 +535,13 @@ namespace PALAPDProtocol
 							byTmpPacket.Add((byte) 0x00);
 							Application.DoEvents();
 						}
-						byTmpPacket.Add((byte) bypacket);
+						byTmpPacket.Add(bypacket);
 						Application.DoEvents();
 					}
 					byTmpPacket.Add((byte) 0x81);
 					Application.DoEvents();
 					byte[] byTmp =new byte[byTmpPacket.Count];
-					object[] obby =(object[])byTmpPacket.ReadAll();
-					obby.CopyTo(byTmp,0);
+					byTmpPacket.ReadAll().CopyTo(byTmp,0);
 					SendTransparencyDG(byTmp);
 					CSendReceiveResponseClass cSendReceiveResponseClass =new CSendReceiveResponseClass();
 					cSendReceiveResponseClass.bSendComplete=true;
@@ -623,7 +622,7 @@ namespace PALAPDProtocol
 										nReceivedPacketLength++;
 										break;
 								}
-								byTmpBuffer.Add((byte) by);
+								byTmpBuffer.Add(by);
 								nReceivedPacketLength++;
 								bIsTransparentData =false;
 							}
@@ -659,7 +658,7 @@ namespace PALAPDProtocol
 										nReceivedPacketLength=0;
 										break; 
 									default:
-										byTmpBuffer.Add((byte) by);
+										byTmpBuffer.Add(by);
 										nReceivedPacketLength++;
 										break; 
 								}
