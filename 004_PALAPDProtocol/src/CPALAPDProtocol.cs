@@ -346,8 +346,8 @@ namespace PALAPDProtocol
 			// twice gives two consumers of one queue.
 			CSendReceiveJobClass SendJobClass = new CSendReceiveJobClass(syncEventsSend, SendTransparencyDG, qTrasmittedData );
 			SendJobClass.SendReceiveCompleteDG +=new SendReceiveCompleteDelegate(Sendjc_SendReceiveCompleteDG);
-			Thread ATAPIWindowsFileServerThread = new Thread(new ThreadStart(SendJobClass.Send));
-			ATAPIWindowsFileServerThread.Start();
+			Thread SendThread = new Thread(new ThreadStart(SendJobClass.Send));
+			SendThread.Start();
 		}
 		/// <summary>
 		/// Only signals the thread, which leaves after its current pass. It does not wait for the
@@ -384,8 +384,8 @@ namespace PALAPDProtocol
 		{
 			CSendReceiveJobClass ReceiveJobClass = new CSendReceiveJobClass(syncEventsReceive, null, qReceivedData);
 			ReceiveJobClass.SendReceiveCompleteDG +=new SendReceiveCompleteDelegate(Receivejc_SendReceiveCompleteDG);
-			Thread ATAPIWindowsFileServerThread = new Thread(new ThreadStart(ReceiveJobClass.Receive));
-			ATAPIWindowsFileServerThread.Start();
+			Thread ReceiveThread = new Thread(new ThreadStart(ReceiveJobClass.Receive));
+			ReceiveThread.Start();
 
 		}
 		public void StopReceivingFrame()
@@ -638,10 +638,10 @@ namespace PALAPDProtocol
 									case 0x81: // End
 										// On end byte the buffer is copied before it is cleared,
 										// so the handler receives its own array.
-										CSendReceiveResponseClass cSendReceiveResponseClass1 =new CSendReceiveResponseClass();
-										cSendReceiveResponseClass1.bReceptionTimeout=false;							
-										cSendReceiveResponseClass1.byBuffer=new CARRAYLIST(byTmpBuffer.ReadAllToByte());
-										SendReceiveCompleteDG(cSendReceiveResponseClass1);
+										CSendReceiveResponseClass cSendReceiveResponseClass =new CSendReceiveResponseClass();
+										cSendReceiveResponseClass.bReceptionTimeout=false;							
+										cSendReceiveResponseClass.byBuffer=new CARRAYLIST(byTmpBuffer.ReadAllToByte());
+										SendReceiveCompleteDG(cSendReceiveResponseClass);
 										Application.DoEvents();
 
 										byTmpBuffer.Clear();
