@@ -632,8 +632,8 @@ namespace PALAPDProtocol
             }
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = byData_Buffer;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -657,9 +657,9 @@ namespace PALAPDProtocol
         /// </summary>
         private void Worker(PrimitiveName Name, PrimitiveType Type, byte[] byData, bool bIFrameQueuedUp, bool bTimer200Timeout, bool bTimer203Timeout, bool bUA, bool bDM, bool bP, bool bF, bool bCR, bool bRR, bool bREJ, bool bICommand, int nN_S, int nN_R)
         {
-            PrimitiveType PrimitiveTypeDLConnect = 0;
-            PrimitiveType PrimitiveTypeDLDisconnect = 0;
-            PrimitiveType PrimitiveTypeDLData = 0;
+            PrimitiveType PrimitiveTypeDLConnect = PrimitiveType.VO_ID;
+            PrimitiveType PrimitiveTypeDLDisconnect = PrimitiveType.VO_ID;
+            PrimitiveType PrimitiveTypeDLData = PrimitiveType.VO_ID;
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
@@ -1180,8 +1180,8 @@ namespace PALAPDProtocol
         {
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = null;
             stDataLinkLayerEvent.bIFrameQueuedUp = true;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -1544,8 +1544,8 @@ namespace PALAPDProtocol
         {
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = null;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -1618,8 +1618,8 @@ namespace PALAPDProtocol
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName=0;
-            stDataLinkLayerEvent.enPrimitiveType=0;
+            stDataLinkLayerEvent.enPrimitiveName=PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType=PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData=null;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = true;
