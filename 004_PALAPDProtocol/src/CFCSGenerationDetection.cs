@@ -23,8 +23,8 @@ namespace PALAPDProtocol
                 do
                 {
                     original = fCSOperationCompleteEvent;
-                    TransceiverDataDelegate handler2 = (TransceiverDataDelegate) Delegate.Combine(original, value);
-                    fCSOperationCompleteEvent = Interlocked.CompareExchange<TransceiverDataDelegate>(ref this.fcsOperationCompleteHandler, handler2, original);
+                    TransceiverDataDelegate combined = (TransceiverDataDelegate) Delegate.Combine(original, value);
+                    fCSOperationCompleteEvent = Interlocked.CompareExchange<TransceiverDataDelegate>(ref this.fcsOperationCompleteHandler, combined, original);
                 }
                 while (fCSOperationCompleteEvent != original);
             }
@@ -35,8 +35,8 @@ namespace PALAPDProtocol
                 do
                 {
                     source = fCSOperationCompleteEvent;
-                    TransceiverDataDelegate handler2 = (TransceiverDataDelegate) Delegate.Remove(source, value);
-                    fCSOperationCompleteEvent = Interlocked.CompareExchange<TransceiverDataDelegate>(ref this.fcsOperationCompleteHandler, handler2, source);
+                    TransceiverDataDelegate remaining = (TransceiverDataDelegate) Delegate.Remove(source, value);
+                    fCSOperationCompleteEvent = Interlocked.CompareExchange<TransceiverDataDelegate>(ref this.fcsOperationCompleteHandler, remaining, source);
                 }
                 while (fCSOperationCompleteEvent != source);
             }
@@ -65,19 +65,19 @@ namespace PALAPDProtocol
             {
                 byte[] destinationArray = new byte[byData.Length - 2];
                 Array.Copy(byData, destinationArray, byData.Length - 2);
-                byte num = 0;
-                byte num2 = 0;
+                byte byEvenFCS = 0;
+                byte byOddFCS = 0;
                 for (int i = 0; i < destinationArray.Length; i += 2)
                 {
-                    num = (byte) (num ^ destinationArray[i]);
+                    byEvenFCS = (byte) (byEvenFCS ^ destinationArray[i]);
                     if ((i + 1) < destinationArray.Length)
                     {
-                        num2 = (byte) (num2 ^ destinationArray[i + 1]);
+                        byOddFCS = (byte) (byOddFCS ^ destinationArray[i + 1]);
                     }
                 }
                 // A matching checksum reports FCSDetectSucceccful. Any mismatch reports
                 // FCSDetectFailed.
-                if ((num == byData[byData.Length - 2]) && (num2 == byData[byData.Length - 1]))
+                if ((byEvenFCS == byData[byData.Length - 2]) && (byOddFCS == byData[byData.Length - 1]))
                 {
                     this.fcsOperationCompleteHandler(FCSType.FCSDetectSucceccful, destinationArray);
                 }
@@ -100,19 +100,19 @@ namespace PALAPDProtocol
             {
                 byte[] mergeArray = new byte[byData.Length + 2];
                 Array.Copy(byData, mergeArray, byData.Length);
-                byte num = 0;
-                byte num2 = 0;
+                byte byEvenFCS = 0;
+                byte byOddFCS = 0;
                 for (int i = 0; i < byData.Length; i += 2)
                 {
-                    num = (byte) (num ^ byData[i]);
+                    byEvenFCS = (byte) (byEvenFCS ^ byData[i]);
                     // For an odd length, the last byte only enters the even checksum.
                     if ((i + 1) < byData.Length)
                     {
-                        num2 = (byte) (num2 ^ byData[i + 1]);
+                        byOddFCS = (byte) (byOddFCS ^ byData[i + 1]);
                     }
                 }
-                mergeArray[mergeArray.Length - 2] = num;
-                mergeArray[mergeArray.Length - 1] = num2;
+                mergeArray[mergeArray.Length - 2] = byEvenFCS;
+                mergeArray[mergeArray.Length - 1] = byOddFCS;
                 this.fcsOperationCompleteHandler(FCSType.FCSGenerateSucceccful, mergeArray);
             }
             Application.DoEvents();
