@@ -632,8 +632,8 @@ namespace PALAPDProtocol
             }
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = byData_Buffer;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -657,9 +657,9 @@ namespace PALAPDProtocol
         /// </summary>
         private void Worker(PrimitiveName Name, PrimitiveType Type, byte[] byData, bool bIFrameQueuedUp, bool bTimer200Timeout, bool bTimer203Timeout, bool bUA, bool bDM, bool bP, bool bF, bool bCR, bool bRR, bool bREJ, bool bICommand, int nN_S, int nN_R)
         {
-            PrimitiveType PrimitiveTypeDLConnect = 0;
-            PrimitiveType PrimitiveTypeDLDisconnect = 0;
-            PrimitiveType PrimitiveTypeDLData = 0;
+            PrimitiveType PrimitiveTypeDLConnect = PrimitiveType.VO_ID;
+            PrimitiveType PrimitiveTypeDLDisconnect = PrimitiveType.VO_ID;
+            PrimitiveType PrimitiveTypeDLData = PrimitiveType.VO_ID;
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
@@ -1180,8 +1180,8 @@ namespace PALAPDProtocol
         {
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = null;
             stDataLinkLayerEvent.bIFrameQueuedUp = true;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -1251,7 +1251,7 @@ namespace PALAPDProtocol
             // The payload is kept so that a T200 retransmission can resend exactly this frame.
             byIDataLast = byIData; // remember which information was send
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1336,7 +1336,7 @@ namespace PALAPDProtocol
             // control field   = 1 Byte
             // data part starts heree index: 3
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1411,7 +1411,7 @@ namespace PALAPDProtocol
             }
             lstByData.Add(byControlField2);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1453,7 +1453,7 @@ namespace PALAPDProtocol
             byControlField1 = (bP) ? ((byte)0x7F) : ((byte)0x6F);
             lstByData.Add(byControlField1);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             // create physical request, which tunnelles the request over media channel to it's destination
             DataLinkLayerEventStructure stDataLinkLayerEvent;
@@ -1495,7 +1495,7 @@ namespace PALAPDProtocol
             byControlField1 = (bP) ? ((byte)0x53) : ((byte)0x43);
             lstByData.Add(byControlField1);
             byte[] byDataTotal = new byte[lstByData.Count];
-            ((object[])lstByData.ReadAll()).CopyTo(byDataTotal, 0);
+            lstByData.ReadAll().CopyTo(byDataTotal, 0);
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
@@ -1544,8 +1544,8 @@ namespace PALAPDProtocol
         {
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName = 0;
-            stDataLinkLayerEvent.enPrimitiveType = 0;
+            stDataLinkLayerEvent.enPrimitiveName = PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType = PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData = null;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = false;
@@ -1618,8 +1618,8 @@ namespace PALAPDProtocol
 
             DataLinkLayerEventStructure stDataLinkLayerEvent;
 
-            stDataLinkLayerEvent.enPrimitiveName=0;
-            stDataLinkLayerEvent.enPrimitiveType=0;
+            stDataLinkLayerEvent.enPrimitiveName=PrimitiveName.VO_ID;
+            stDataLinkLayerEvent.enPrimitiveType=PrimitiveType.VO_ID;
             stDataLinkLayerEvent.byData=null;
             stDataLinkLayerEvent.bIFrameQueuedUp = false;
             stDataLinkLayerEvent.bTimer200Timeout = true;
