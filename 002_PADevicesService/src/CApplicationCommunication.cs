@@ -31,17 +31,17 @@ namespace PADevicesService
         //----
 
         private CHASHTABLE htDeviceConnection;
-        private CHASHTABLE htDeviceConnection2;
+        private CHASHTABLE htDeviceConnectionByID;
 
         //----
 
         private CHASHTABLE htClientConnection;
-        private CHASHTABLE htClientConnection2;
+        private CHASHTABLE htClientConnectionByID;
 
         //----
 
         private CHASHTABLE htVirtualDeviceConnection;
-        private CHASHTABLE htVirtualDeviceConnection2;
+        private CHASHTABLE htVirtualDeviceConnectionByID;
 
         //----
 
@@ -151,17 +151,17 @@ namespace PADevicesService
             //----
 
             htDeviceConnection = new CHASHTABLE();
-            htDeviceConnection2 = new CHASHTABLE();
+            htDeviceConnectionByID = new CHASHTABLE();
 
             //----
 
             htClientConnection = new CHASHTABLE();
-            htClientConnection2 = new CHASHTABLE();
+            htClientConnectionByID = new CHASHTABLE();
 
             //----
 
             htVirtualDeviceConnection = new CHASHTABLE();
-            htVirtualDeviceConnection2 = new CHASHTABLE();
+            htVirtualDeviceConnectionByID = new CHASHTABLE();
 
             //----
 
@@ -202,7 +202,7 @@ namespace PADevicesService
 
                     //----
 
-                    if (htDeviceConnection2.Value(objKey, ref objValue) == true)
+                    if (htDeviceConnectionByID.Value(objKey, ref objValue) == true)
                     {
                         //----
 
@@ -215,7 +215,7 @@ namespace PADevicesService
                     {
                         //----
 
-                        if (htClientConnection2.Value(objKey, ref objValue) == true)
+                        if (htClientConnectionByID.Value(objKey, ref objValue) == true)
                         {
                             //----
 
@@ -229,7 +229,7 @@ namespace PADevicesService
                     {
                         //----
 
-                        if (htVirtualDeviceConnection2.Value(objKey, ref objValue) == true)
+                        if (htVirtualDeviceConnectionByID.Value(objKey, ref objValue) == true)
                         {
                             //----
 
@@ -500,7 +500,7 @@ namespace PADevicesService
                 //----
 
                 htDeviceConnection.Add(objKey, NewDeviceConnection);
-                htDeviceConnection2.Add(ReqUSID, objKey);
+                htDeviceConnectionByID.Add(ReqUSID, objKey);
 
                 //----
                 
@@ -712,7 +712,7 @@ namespace PADevicesService
 
             CIPPort NewIPPort = new CIPPort(sIP, usPort);
 
-            htClientConnection2.Add(ReqUSID, NewIPPort);
+            htClientConnectionByID.Add(ReqUSID, NewIPPort);
 
             //----
 
@@ -756,7 +756,7 @@ namespace PADevicesService
 
                 htClientConnection.Remove(objKey);
 
-                htClientConnection2.Remove(ReqUSID);
+                htClientConnectionByID.Remove(ReqUSID);
 
                 //----
 
@@ -804,7 +804,7 @@ namespace PADevicesService
 
             CIPPort NewIPPort = new CIPPort(sIP, usPort);
 
-            htVirtualDeviceConnection2.Add(ReqUSID, NewIPPort);
+            htVirtualDeviceConnectionByID.Add(ReqUSID, NewIPPort);
 
             //----
 
@@ -861,7 +861,7 @@ namespace PADevicesService
 
                 htVirtualDeviceConnection.Remove(objKey);
 
-                htVirtualDeviceConnection2.Remove(ReqUSID);
+                htVirtualDeviceConnectionByID.Remove(ReqUSID);
 
                 //----
 
@@ -970,7 +970,7 @@ namespace PADevicesService
                 //----
 
                 htDeviceConnection.Clear();
-                htDeviceConnection2.Clear();
+                htDeviceConnectionByID.Clear();
 
                 //----
 
@@ -1354,7 +1354,7 @@ namespace PADevicesService
 
                         //----
 
-                        if (htClientConnection2.Value(objSndKey, ref objSndValue) == true)
+                        if (htClientConnectionByID.Value(objSndKey, ref objSndValue) == true)
                         {
                             //----
                             
@@ -1589,7 +1589,7 @@ namespace PADevicesService
 
                                 //----
 
-                                if (htDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -1615,7 +1615,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htVirtualDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htVirtualDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -1644,7 +1644,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htClientConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htClientConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -2297,7 +2297,7 @@ namespace PADevicesService
 
                         //----
 
-                        if (htVirtualDeviceConnection2.Value(objSndKey, ref objSndValue) == true)
+                        if (htVirtualDeviceConnectionByID.Value(objSndKey, ref objSndValue) == true)
                         {
                             //----
                             
@@ -2530,7 +2530,7 @@ namespace PADevicesService
 
                                 //----
 
-                                if (htDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -2556,7 +2556,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htVirtualDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htVirtualDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -2585,7 +2585,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htClientConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htClientConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -3886,7 +3886,7 @@ namespace PADevicesService
 
                         //----
 
-                        if (htDeviceConnection2.Value(objSndKey, ref objSndValue) == true)
+                        if (htDeviceConnectionByID.Value(objSndKey, ref objSndValue) == true)
                         {
                             //----
                             
@@ -4124,7 +4124,7 @@ namespace PADevicesService
 
                                 //----
 
-                                if (htDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -4150,7 +4150,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htVirtualDeviceConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htVirtualDeviceConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
@@ -4179,7 +4179,7 @@ namespace PADevicesService
                                     break;
                                 }
 
-                                if (htClientConnection2.Value(objDstKey, ref objDstValue) == true)
+                                if (htClientConnectionByID.Value(objDstKey, ref objDstValue) == true)
                                 {
                                     //----
 
