@@ -14,7 +14,7 @@ namespace AgentService
 {
     public class ServiceController : IDisposable
     {
-        // What Windows setup registers: 002's ProjectInstaller installs PADevicesService.exe under this name.
+        // What Windows setup registers: the devices service's ProjectInstaller installs PADevicesService.exe under this name.
         private static readonly Dictionary<string, string> dictProgram = new Dictionary<string, string> { { "Minolin Talbetec Devices Service", "PADevicesService" } };
 
         private readonly string sServiceName;
